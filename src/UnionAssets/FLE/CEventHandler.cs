@@ -1,0 +1,7 @@
+namespace UnionAssets.FLE
+{
+    /// <summary>
+    /// Handler signature for events that carry no data.
+    /// </summary>
+    public delegate void EventHandlerFunction();
+}
