@@ -1,10 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Cache = Const.AUI_SpriteFileCache;
-using BASE = BaseSystem.BASE;
-using Define = Const.Define;
-using ATYPE = AResManager.eTYPE;
 using System.Text;
 
 

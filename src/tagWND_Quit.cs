@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using BaseSystem;
 
 /// <summary>
 /// Wrapper around the quit popup. As a struct it is copied on assignment, and Init must run before

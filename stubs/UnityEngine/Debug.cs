@@ -1,0 +1,71 @@
+// Stand-in for UnityEngine's Debug, Gizmos and Application: log lines go to the console and to
+// Application.logMessageReceived; DrawLine/DrawRay and Gizmos keep the lines they draw.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+
+	public struct DrawnLine
+	{
+		public Vector3 start, end;
+		public Color color;
+		public DrawnLine(Vector3 s, Vector3 e, Color c) { start = s; end = e; color = c; }
+	}
+
+	public static class Debug
+	{
+		public static readonly List<DrawnLine> Lines = new List<DrawnLine>();
+		public static bool isDebugBuild { get { return true; } }
+
+		static void Write(LogType eType, object message)
+		{
+			string st = message == null ? "Null" : message.ToString();
+			Console.WriteLine(eType == LogType.Log ? st : eType + ": " + st);
+			Application.Raise(st, eType);
+		}
+		public static void Log(object message) { Write(LogType.Log, message); }
+		public static void Log(object message, Object context) { Write(LogType.Log, message); }
+		public static void LogWarning(object message) { Write(LogType.Warning, message); }
+		public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
+		public static void LogError(object message) { Write(LogType.Error, message); }
+		public static void LogError(object message, Object context) { Write(LogType.Error, message); }
+		public static void LogException(Exception e) { Write(LogType.Exception, e); }
+
+		public static void DrawLine(Vector3 start, Vector3 end) { DrawLine(start, end, Color.white); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) { Lines.Add(new DrawnLine(start, end, color)); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { DrawLine(start, end, color); }
+		public static void DrawRay(Vector3 start, Vector3 dir) { DrawLine(start, start + dir, Color.white); }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { DrawLine(start, start + dir, color); }
+		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { DrawLine(start, start + dir, color); }
+	}
+
+	public static class Gizmos
+	{
+		public static readonly List<DrawnLine> Lines = new List<DrawnLine>();
+		public static Color color = Color.white;
+		public static void DrawLine(Vector3 from, Vector3 to) { Lines.Add(new DrawnLine(from, to, color)); }
+		public static void DrawRay(Vector3 from, Vector3 dir) { DrawLine(from, from + dir); }
+	}
+
+	public static class Application
+	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+		public static event LogCallback logMessageReceived;
+		public static RuntimePlatform platform = RuntimePlatform.Android;
+		public static bool isPlaying = true;
+		public static string persistentDataPath { get { return Environment.CurrentDirectory; } }
+		public static bool isQuitting { get; internal set; }
+
+		internal static void Raise(string condition, LogType type)
+		{
+			var handler = logMessageReceived;
+			if (handler != null)
+				handler(condition, type == LogType.Exception ? Environment.StackTrace : "", type);
+		}
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+		public static void Quit() { isQuitting = true; }
+	}
+}

@@ -1,0 +1,28 @@
+// The frame driver of the engine stand-in, used only by the host program and the tests: it steps
+// frames (moving Time), and clears the scene between runs.
+namespace UnityEngine
+{
+	public static class UnityHost
+	{
+		/// <summary>Runs one frame of dt seconds.</summary>
+		public static void Step(float dt) { Scene.Step(dt); }
+
+		/// <summary>Runs frames of dt seconds until the given game time has passed.</summary>
+		public static void Run(float seconds, float dt = 1f / 30f)
+		{
+			for (float t = 0; t < seconds - 1e-4f; t += dt) Scene.Step(dt);
+		}
+
+		/// <summary>Destroys every object and rewinds the clock, so a test starts on an empty scene.</summary>
+		public static void Reset()
+		{
+			foreach (GameObject go in Scene.AllObjects())
+				if (go.transform.parent == null) Scene.DestroyNow(go);
+			Scene.Clear();
+			Time.time = 0;
+			Time.frameCount = 0;
+			Debug.Lines.Clear();
+			Gizmos.Lines.Clear();
+		}
+	}
+}
