@@ -27,7 +27,7 @@ public struct t_NETWORK_STATUS : IPacketProc
 		BinaryWriter	kWriter = new BinaryWriter(kStream);
 
 		kWriter.Write((short)0);						// 0	: Packet Size
-		kWriter.Write((short)Packet.eType.NETWORK_STATUS);	// 	: Packet Type
+		kWriter.Write((short)Packet.eType.SOCKET_NETWORK_STATUS);	// 	: Packet Type
 		kWriter.Write((short)0);						// 	: Sequence #
 
 		kWriter.Write((byte)eResultStatus);
@@ -95,7 +95,7 @@ public struct cli_LOGIN_REQ
 		BinaryWriter kWriter = new BinaryWriter( kStream );
 
 		kWriter.Write( (short)0 );			// packet size
-		kWriter.Write( (short)Packet.eType.LOGIN );	// packet type
+		kWriter.Write( (short)Packet.eType.eCLI_LOGIN_REQ );	// packet type
 		kWriter.Write( (short)0 );			// sequence
 
 		// 아바타 번호 결정
@@ -219,7 +219,7 @@ public struct cli_BANK_TRADE_REQ
 		BinaryWriter kWriter = new BinaryWriter( kStream );
 
 		kWriter.Write( (short)0 );							// packet size
-		kWriter.Write( (short)Packet.eType.BANK_TRADE_REQ );	// packet type
+		kWriter.Write( (short)Packet.eType.eCLI_BANK_TRADE_REQ );	// packet type
 		kWriter.Write( (short)0 );							// sequence
 		// An 8-byte signed value, so the whole packet is 6 + 8 = 14 bytes.
 		kWriter.Write( biMoveMoney );						// move money

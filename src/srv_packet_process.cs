@@ -423,9 +423,8 @@ public class srv_CHANGE_CARD : IPacketProc
         m_wUserTime 	= kReader.ReadUInt16();
         m_bySlotFlags 	= kReader.ReadByte();
 
-        // Remaining bytes are measured against the full receive buffer, not against nPacketSize.
-        // This count includes every byte after this packet's payload, not just the card indices.
-        int nBytesLeft = (int)(kReader.BaseStream.Length - kReader.BaseStream.Position);
+        // Remaining bytes are measured against nPacketSize, so only this packet's card indices are read.
+        int nBytesLeft = (int)(nPacketSize - kReader.BaseStream.Position);
         if( nBytesLeft > 0 )
         {
             // If there are no bytes left, the preallocated 4-byte array is kept.
@@ -616,8 +615,8 @@ public class srv_MG_PLAY_CARD_SUPPLY : IPacketProc
                 }
             }
 
-            // Unlike srv_CHANGE_CARD, the remaining length here is bounded by the packet size, so
-            // the read stops at this packet's end.
+            // As in srv_CHANGE_CARD, the remaining length is bounded by the packet size, so the
+            // read stops at this packet's end.
             int nBytesLeft = (int)(nPacketSize - kReader.BaseStream.Position);
             if (nBytesLeft > 0)
             {
