@@ -75,13 +75,19 @@ namespace UnityEngine
 				return kCopy;
 			}
 			var kMap = new Dictionary<Object, Object>();
-			GameObject kRoot = CopyTree(kSrcRoot, kMap);
-			kRoot.name = kSrcRoot.name + "(Clone)";
-			foreach (var kPair in new List<KeyValuePair<Object, Object>>(kMap))
-				if (kPair.Key is Component && !(kPair.Key is Transform))
-					CopyFields(kPair.Key, kPair.Value, kMap);
-			if (parent != null) kRoot.transform.SetParent(parent, false);
-			if (bPlace) { kRoot.transform.position = pos; kRoot.transform.rotation = rot; }
+			Scene.ms_iSuspend++;
+			GameObject kRoot;
+			try
+			{
+				kRoot = CopyTree(kSrcRoot, kMap);
+				kRoot.name = kSrcRoot.name + "(Clone)";
+				foreach (var kPair in new List<KeyValuePair<Object, Object>>(kMap))
+					if (kPair.Key is Component && !(kPair.Key is Transform))
+						CopyFields(kPair.Key, kPair.Value, kMap);
+				if (parent != null) kRoot.transform.SetParent(parent, false);
+				if (bPlace) { kRoot.transform.position = pos; kRoot.transform.rotation = rot; }
+			}
+			finally { Scene.ms_iSuspend--; }
 			Scene.Activate(kRoot);
 			return kMap[original];
 		}
@@ -102,6 +108,7 @@ namespace UnityEngine
 				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
 				n.m_kGameObject = kDst;
 				kDst.m_kComponents.Add(n);
+				if (c is Behaviour) ((Behaviour)n).enabled = ((Behaviour)c).enabled;
 				kMap[c] = n;
 			}
 			for (int i = 0; i < t.childCount; ++i)

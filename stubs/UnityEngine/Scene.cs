@@ -12,6 +12,8 @@ namespace UnityEngine
 	internal static class Scene
 	{
 		internal static bool ms_bLoadingPrefab;
+		/// <summary>While above zero (a layout or a copy being built), no script message runs.</summary>
+		internal static int ms_iSuspend;
 		static List<GameObject> ms_kObjects = new List<GameObject>();
 		static List<KeyValuePair<Object, float>> ms_kDestroyQueue = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> ms_kMethods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
@@ -102,7 +104,7 @@ namespace UnityEngine
 		internal static void UpdateState(MonoBehaviour mb)
 		{
 			GameObject go = mb.gameObject;
-			if (go.m_bPrefab || mb.m_bDestroyed) return;
+			if (go.m_bPrefab || mb.m_bDestroyed || ms_iSuspend > 0) return;
 			bool bActive = go.IsLive;
 			if (bActive && !mb.m_bAwoken)
 			{

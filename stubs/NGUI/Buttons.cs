@@ -1,0 +1,78 @@
+// Stand-in for NGUI's UIButtonColor, UIButton and UIToggle: a button runs its onClick delegates when
+// clicked while enabled; a toggle flips its value on a click and runs its onChange delegates.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIButtonColor : MonoBehaviour
+{
+	public enum State { Normal, Hover, Pressed, Disabled }
+	protected State mState = State.Normal;
+	public GameObject tweenTarget;
+	public Color defaultColor = Color.white;
+	public virtual State state { get { return mState; } set { mState = value; } }
+	public void SetState(State s, bool immediate) { state = s; }
+}
+
+public class UIButton : UIButtonColor
+{
+	public static UIButton current;
+	public List<EventDelegate> onClick = new List<EventDelegate>();
+	public string normalSprite;
+	[SerializeField] bool mIsEnabled = true;
+
+	/// <summary>False turns the button's collider off and shows it disabled; a click then does nothing.</summary>
+	public bool isEnabled
+	{
+		get { return enabled && mIsEnabled; }
+		set
+		{
+			mIsEnabled = value;
+			Collider c = GetComponent<Collider>();
+			if (c != null) c.enabled = value;
+			mState = value ? State.Normal : State.Disabled;
+		}
+	}
+
+	void OnClick()
+	{
+		if (current != null || !isEnabled) return;
+		current = this;
+		EventDelegate.Execute(onClick);
+		current = null;
+	}
+}
+
+public class UIToggle : MonoBehaviour
+{
+	public static UIToggle current;
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+	public int group;
+	public bool startsActive;
+	[SerializeField] bool mIsActive = true;
+	bool mStarted;
+
+	public bool value
+	{
+		get { return mStarted ? mIsActive : startsActive; }
+		set
+		{
+			if (!mStarted) { startsActive = value; mIsActive = value; return; }
+			if (mIsActive == value) return;
+			mIsActive = value;
+			UIToggle kOld = current;
+			current = this;
+			EventDelegate.Execute(onChange);
+			current = kOld;
+		}
+	}
+	public bool isChecked { get { return value; } set { this.value = value; } }
+
+	void Start()
+	{
+		mStarted = true;
+		mIsActive = !startsActive;
+		value = startsActive;
+	}
+
+	void OnClick() { if (enabled) value = !value; }
+}

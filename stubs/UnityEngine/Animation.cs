@@ -1,0 +1,152 @@
+// Stand-in for UnityEngine's Animation, AnimationState, AnimationClip and Animator. Clips have only
+// a name and a length; Play, CrossFade and PlayQueued keep a timeline on Time.time, so isPlaying is
+// true until a non-looping clip's time has passed and a queued clip starts when the one before it
+// ends.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+	public class AnimationClip : Object
+	{
+		public float length = 1f;
+		public WrapMode wrapMode;
+	}
+
+	public class AnimationState
+	{
+		public string name;
+		public AnimationClip clip;
+		public WrapMode wrapMode;
+		public float speed = 1f;
+		public bool enabled;
+		internal float m_fStart;
+		internal Animation m_kOwner;
+		public float length { get { return clip.length; } }
+		public float time { get { return enabled ? Time.time - m_fStart : 0f; } set { m_fStart = Time.time - value; } }
+		public float normalizedTime { get { return length > 0 ? time / length : 0f; } }
+		internal WrapMode Mode { get { return wrapMode != WrapMode.Default ? wrapMode : m_kOwner.wrapMode; } }
+		internal float EndTime { get { return Mode == WrapMode.Loop || Mode == WrapMode.PingPong || Mode == WrapMode.ClampForever ? float.PositiveInfinity : m_fStart + length / Mathf.Max(speed, 1e-4f); } }
+	}
+
+	public class Animation : Behaviour, IEnumerable
+	{
+		WrapMode m_eWrapMode;
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		readonly List<AnimationState> m_kStates = new List<AnimationState>();
+		readonly List<AnimationState> m_kQueue = new List<AnimationState>();
+		AnimationState m_kCurrent;
+
+		/// <summary>Layout setting: "Idle:1.5,Attack1:0.8" adds clips with their lengths; the first is the default clip.</summary>
+		public string clips
+		{
+			set
+			{
+				foreach (string stClip in value.Split(','))
+				{
+					string[] k = stClip.Split(':');
+					AddClip(new AnimationClip { name = k[0], length = k.Length > 1 ? float.Parse(k[1], System.Globalization.CultureInfo.InvariantCulture) : 1f }, k[0]);
+				}
+			}
+		}
+
+		public WrapMode wrapMode
+		{
+			get { return m_eWrapMode; }
+			set { m_eWrapMode = value; foreach (AnimationState s in m_kStates) s.wrapMode = value; }
+		}
+
+		public void AddClip(AnimationClip c, string stName)
+		{
+			m_kStates.Add(new AnimationState { name = stName, clip = c, m_kOwner = this });
+			if (clip == null) clip = c;
+		}
+		public AnimationClip GetClip(string stName) { AnimationState s = this[stName]; return s == null ? null : s.clip; }
+		public int GetClipCount() { return m_kStates.Count; }
+		public AnimationState this[string stName] { get { return m_kStates.Find(s => s.name == stName); } }
+		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_kStates).GetEnumerator(); }
+
+		void Advance()
+		{
+			while (m_kCurrent != null && Time.time >= m_kCurrent.EndTime)
+			{
+				float fEnd = m_kCurrent.EndTime;
+				m_kCurrent.enabled = false;
+				m_kCurrent = null;
+				if (m_kQueue.Count > 0)
+				{
+					m_kCurrent = m_kQueue[0];
+					m_kQueue.RemoveAt(0);
+					m_kCurrent.enabled = true;
+					m_kCurrent.m_fStart = fEnd;
+				}
+			}
+		}
+
+		public bool isPlaying { get { Advance(); return m_kCurrent != null; } }
+		public bool IsPlaying(string stName) { Advance(); return m_kCurrent != null && m_kCurrent.name == stName; }
+
+		public bool Play() { return clip != null && Play(clip.name); }
+		public bool Play(string stName)
+		{
+			AnimationState s = this[stName];
+			if (s == null) return false;
+			Advance();
+			if (m_kCurrent != null) m_kCurrent.enabled = false;
+			m_kQueue.Clear();
+			m_kCurrent = s;
+			s.enabled = true;
+			s.m_fStart = Time.time;
+			return true;
+		}
+		public bool Play(string stName, PlayMode mode) { return Play(stName); }
+		public void CrossFade(string stName) { Play(stName); }
+		public void CrossFade(string stName, float fadeLength) { Play(stName); }
+
+		/// <summary>
+		/// Queues a copy of the clip's state: with CompleteOthers it starts when what plays now ends
+		/// (never after a looping clip), with PlayNow at once.
+		/// </summary>
+		public AnimationState PlayQueued(string stName, QueueMode mode = QueueMode.CompleteOthers)
+		{
+			AnimationState s = this[stName];
+			if (s == null) return null;
+			var q = new AnimationState { name = s.name, clip = s.clip, wrapMode = s.wrapMode, m_kOwner = this };
+			Advance();
+			if (mode == QueueMode.PlayNow || m_kCurrent == null)
+			{
+				if (m_kCurrent != null) m_kCurrent.enabled = false;
+				m_kQueue.Clear();
+				m_kCurrent = q;
+				q.enabled = true;
+				q.m_fStart = Time.time;
+			}
+			else
+				m_kQueue.Add(q);
+			return q;
+		}
+		public void Stop() { Advance(); if (m_kCurrent != null) m_kCurrent.enabled = false; m_kCurrent = null; m_kQueue.Clear(); }
+		public void Stop(string stName) { if (IsPlaying(stName)) Stop(); }
+	}
+
+	public class RuntimeAnimatorController : Object { }
+
+	public class Animator : Behaviour
+	{
+		public float speed = 1f;
+		public RuntimeAnimatorController runtimeAnimatorController;
+		readonly Dictionary<string, object> m_kParams = new Dictionary<string, object>();
+		public string m_stState = "";
+		public void Play(string stState) { m_stState = stState; }
+		public void SetTrigger(string stName) { m_kParams[stName] = true; }
+		public void SetBool(string stName, bool b) { m_kParams[stName] = b; }
+		public bool GetBool(string stName) { object o; return m_kParams.TryGetValue(stName, out o) && (bool)o; }
+		public void SetInteger(string stName, int i) { m_kParams[stName] = i; }
+		public void SetFloat(string stName, float f) { m_kParams[stName] = f; }
+	}
+}
