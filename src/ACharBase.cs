@@ -683,6 +683,16 @@ public abstract class ACharBase : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Hands out model indices: each read of eLAYER_MODEL gives the next number, so the index a unit
+	/// gets in SetModel names that unit alone and GetChar can find it again.
+	/// </summary>
+	public static class eLAYER
+	{
+		static int ms_iNextIndex = 0;
+		public static int eLAYER_MODEL { get { return ++ms_iNextIndex; } }
+	}
+
+	/// <summary>
 	/// The order matters. ACharGoblin maps the first six values by index onto its motion names, and
 	/// eAI_MAX marks an unset state.
 	/// </summary>

@@ -562,18 +562,18 @@ public class ACharManager
         if (null == kScrChar) {
             return;
         }
-        ACharBase.eTYPE eType = kScrChar.VGetType();
+        Const.UNIT eType = kScrChar.VGetType();
         switch (eType) {
-        case ACharBase.eTYPE.eWORKER:
+        case Const.UNIT.eWORKER:
             m_kListWorker.Remove((ACharGoblin)kScrChar);
             break;
-        case ACharBase.eTYPE.eSOLDIER:
+        case Const.UNIT.eSOLDIER:
             // Soldiers are kept in the hero list but are not removed from it here.
             break;
-        case ACharBase.eTYPE.eHERO:
+        case Const.UNIT.eHERO:
             m_kListHero.Remove((ACharHero)kScrChar);
             break;
-        case ACharBase.eTYPE.eMONSTER:
+        case Const.UNIT.eMONSTER:
             m_kListMon.Remove((ACharMonster)kScrChar);
             break;
         }

@@ -152,7 +152,7 @@ public class AResManager
 
 	public static string GetEquipItemIcon (int iItemNum)
 	{
-		string stSpriteName = ANativePlugIn.CSVStr (Const.eTABLE_ITEM, iItemNum, 0);
+		string stSpriteName = ANativePlugIn.CSVStr (Const.CConst.eTABLE_ITEM, iItemNum, 0);
 		return stSpriteName;
 	}
 	#endregion
@@ -273,7 +273,7 @@ public class AResManager
 			return m_kPfFloorLast;
 		}
 
-		int iBaseDepth =  ANativePlugIn.CSVInt (Const.eTABLE_UNDERGROUND, iZeroBaseIndex, 5, iRuinsNum);
+		int iBaseDepth =  ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iZeroBaseIndex, 5, iRuinsNum);
 		// The modulo wraps the table depth onto the loaded backgrounds. With 4 floors, a depth of
 		// 6 uses floor 2.
 		iBaseDepth %= m_kPfFloors.Count; // temp limit..
@@ -432,7 +432,7 @@ public class AResManager
 
 		// The row is iDepth1Base - 1 because the depth is counted from 1 while the table rows are
 		// counted from 0.
-		int iLampIndex = ANativePlugIn.CSVInt (Const.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsNum);
+		int iLampIndex = ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsNum);
 		if (iLampIndex <= 0)
 		{
 			return null;
@@ -449,7 +449,7 @@ public class AResManager
 	{
 		int iBaseIndex = 9; // according to csv format..
 		
-		int iValueColor = ANativePlugIn.CSVInt (Const.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsRum);
+		int iValueColor = ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsRum);
 		// The colour is packed as RRGGBB in decimal hundredths. For example, 504030 gives R 0.50,
 		// G 0.40 and B 0.30.
 		float fR = (iValueColor / 10000) / 100.0f;
@@ -463,7 +463,7 @@ public class AResManager
 		// Lamp positions sit in consecutive columns starting at 10, one per offset.
 		int iBaseIndex = 10 + iOffset; // according to csv format..
 		
-		int iRetNum = ANativePlugIn.CSVInt (Const.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsNum); 
+		int iRetNum = ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsNum); 
 		return iRetNum;
 	}
 	#endregion
@@ -761,12 +761,12 @@ public class AResManager
 		}
 
 		// Speech (new/speech)
-		int iRowCount = ANativePlugIn.CSVRowCount(Const.eTABLE_SPEECH);
+		int iRowCount = ANativePlugIn.CSVRowCount(Const.CConst.eTABLE_SPEECH);
 		// Starts at row 1, so row 0 of the speech table is never read as a line.
 		for (iC = 1 ; iC < iRowCount; iC ++)
 		{
-			int iUnitType = ANativePlugIn.CSVInt (Const.eTABLE_SPEECH, iC, 1, -1);
-			string stKey = ANativePlugIn.CSVStr (Const.eTABLE_SPEECH, iC, 0);
+			int iUnitType = ANativePlugIn.CSVInt (Const.CConst.eTABLE_SPEECH, iC, 1, -1);
+			string stKey = ANativePlugIn.CSVStr (Const.CConst.eTABLE_SPEECH, iC, 0);
 
 			if (string.Empty != stKey)
 			{
@@ -785,8 +785,8 @@ public class AResManager
 
 				tagSpeech kSpeech;
 				kSpeech.m_stKey = stKey;
-				kSpeech.m_iShowType = ANativePlugIn.CSVInt (Const.eTABLE_SPEECH, iC, 2, -1);
-				kSpeech.m_iLevelLimit = ANativePlugIn.CSVInt (Const.eTABLE_SPEECH, iC, 3, -1);
+				kSpeech.m_iShowType = ANativePlugIn.CSVInt (Const.CConst.eTABLE_SPEECH, iC, 2, -1);
+				kSpeech.m_iLevelLimit = ANativePlugIn.CSVInt (Const.CConst.eTABLE_SPEECH, iC, 3, -1);
 
 				// Slot is the unit type minus one. A raw 21 becomes 8 and lands in slot 7, and a
 				// raw 31 becomes 11 and lands in slot 10. This matches GetSpeech, which subtracts

@@ -177,3 +177,20 @@ namespace Const
     };
 
 }
+
+namespace Const
+{
+    /// <summary>
+    /// Table ids: the position of each table in AResManager's load list.
+    /// </summary>
+    public static class CConst
+    {
+        public const int eTABLE_BUILDING = 0;
+        public const int eTABLE_UNDERGROUND = 1;
+        public const int eTABLE_UNIT = 2;
+        public const int eTABLE_ITEM = 3;
+        public const int eTABLE_ACHIEVEMENT = 4;
+        public const int eTABLE_SPEECH = 5;
+        public const int eTABLE_MAP = 6;
+    }
+}

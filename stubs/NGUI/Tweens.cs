@@ -42,7 +42,7 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	public void ResetToBeginning() { mStart = -1f; tweenFactor = mForward ? 0f : 1f; OnUpdate(tweenFactor); }
-	public void Play(bool forward) { mForward = forward; mStart = -1f; enabled = true; }
+	public void Play(bool forward = true) { mForward = forward; mStart = -1f; enabled = true; }
 	public void PlayForward() { Play(true); }
 	public void PlayReverse() { Play(false); }
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }

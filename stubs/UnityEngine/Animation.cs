@@ -17,6 +17,7 @@ namespace UnityEngine
 		public WrapMode wrapMode;
 	}
 
+	[System.Serializable]
 	public class AnimationState
 	{
 		public string name;
@@ -38,8 +39,8 @@ namespace UnityEngine
 		WrapMode m_eWrapMode;
 		public AnimationClip clip;
 		public bool playAutomatically = true;
-		readonly List<AnimationState> m_kStates = new List<AnimationState>();
-		readonly List<AnimationState> m_kQueue = new List<AnimationState>();
+		List<AnimationState> m_kStates = new List<AnimationState>();
+		List<AnimationState> m_kQueue = new List<AnimationState>();
 		AnimationState m_kCurrent;
 
 		/// <summary>Layout setting: "Idle:1.5,Attack1:0.8" adds clips with their lengths; the first is the default clip.</summary>
@@ -136,13 +137,28 @@ namespace UnityEngine
 
 	public class RuntimeAnimatorController : Object { }
 
+	public struct AnimatorStateInfo
+	{
+		public float normalizedTime;
+	}
+
+	/// <summary>One layer; its state plays from when the object is enabled or Play is called, for stateLength seconds.</summary>
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
+		public float stateLength = 1f;
+		float m_fStart;
+		internal bool m_bWasActive;
+		public int layerCount { get { return 1; } }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
+		{
+			return new AnimatorStateInfo { normalizedTime = (Time.time - m_fStart) * speed / Mathf.Max(stateLength, 1e-4f) };
+		}
+		internal void Restart() { m_fStart = Time.time; }
 		public RuntimeAnimatorController runtimeAnimatorController;
 		readonly Dictionary<string, object> m_kParams = new Dictionary<string, object>();
 		public string m_stState = "";
-		public void Play(string stState) { m_stState = stState; }
+		public void Play(string stState) { m_stState = stState; Restart(); }
 		public void SetTrigger(string stName) { m_kParams[stName] = true; }
 		public void SetBool(string stName, bool b) { m_kParams[stName] = b; }
 		public bool GetBool(string stName) { object o; return m_kParams.TryGetValue(stName, out o) && (bool)o; }

@@ -100,6 +100,12 @@ namespace UnityEngine
 		internal static void Activate(GameObject go)
 		{
 			foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true)) UpdateState(mb);
+			foreach (Animator a in go.GetComponentsInChildren<Animator>(true))
+			{
+				bool bNow = a.gameObject.IsLive;
+				if (bNow && !a.m_bWasActive) a.Restart();
+				a.m_bWasActive = bNow;
+			}
 		}
 		internal static void UpdateState(MonoBehaviour mb)
 		{

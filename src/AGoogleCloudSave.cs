@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps a copy of the game's saved state with the game service once the player has connected; the
+/// copy is taken on exit when the exit-save option is on.
+/// </summary>
+public class AGoogleCloudSave
+{
+	public static AGoogleCloudSave instance = null;
+
+	const string eCLOUD_KEY = "CLOUD_SAVE";
+
+	public void Awake()
+	{
+		instance = this;
+	}
+
+	public void Start()
+	{
+		Debug.Log( "Cloud save ready" + ( PlayerPrefs.HasKey( eCLOUD_KEY ) ? ": a copy is kept" : "" ) );
+	}
+
+	public void OnDestroy()
+	{
+		if( 0 == AMainInstance.ms_iExitSave )
+		{
+			return;
+		}
+		PlayerPrefs.SetString( eCLOUD_KEY, ANativePlugIn.SaveState() );
+		PlayerPrefs.Save();
+		Debug.Log( "Cloud save: the game was backed up" );
+	}
+}

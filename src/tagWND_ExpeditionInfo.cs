@@ -1,0 +1,83 @@
+using UnityEngine;
+
+/// <summary>
+/// Choosing what an expedition takes: one row per camp, whose +/- buttons set how many of the
+/// camp's trained units go; the success rate and the price follow the total.
+/// </summary>
+public class tagWND_ExpeditionInfo : tagWND_BASE
+{
+	const int eROWS			= 7;
+	const int eRATE_PER_UNIT	= 10;	// percent of success each unit adds
+	const int ePRICE_PER_UNIT	= 100;	// money each unit costs to send
+
+	int[]		m_iCounts		= new int[ eROWS ];
+	UILabel[]	m_kLabelCounts	= new UILabel[ eROWS ];
+	UILabel		m_kLabelRate;
+	UILabel		m_kLabelPrice;
+
+	public tagWND_BASE Init( GameObject kObjParent )
+	{
+		m_kObjRoot		= GameObject.Find( "UI/Popup_ExpeditionInfo" );
+		m_kLabelRate	= GameObject.Find( "UI/Popup_ExpeditionInfo/Lbl_Rate" ).GetComponent<UILabel>();
+		m_kLabelPrice	= GameObject.Find( "UI/Popup_ExpeditionInfo/Lbl_Price" ).GetComponent<UILabel>();
+		for( int i = 0; i < eROWS; ++i )
+		{
+			GameObject kRow = GameObject.Find( "UI/Popup_ExpeditionInfo/Row" + i );
+			m_kLabelCounts[ i ] = kRow.transform.Find( "Lbl_Count" ).GetComponent<UILabel>();
+			AUI_BtnBattle kBtn = kRow.AddComponent<AUI_BtnBattle>();
+			kBtn.Init( -i );
+			Wire( kRow, "Btn_Plus", kBtn, "onClickExpeditionPlus" );
+			Wire( kRow, "Btn_Minus", kBtn, "onClickExpeditionMinus" );
+		}
+		return this;
+	}
+
+	static void Wire( GameObject kRow, string stButton, AUI_BtnBattle kTarget, string stMethod )
+	{
+		GameObject kObj = kRow.transform.Find( stButton ).gameObject;
+		EventDelegate.Add( kObj.GetComponent<UIButton>().onClick, new EventDelegate( kTarget, stMethod ) );
+		ARepeatButton kRepeat = kObj.AddComponent<ARepeatButton>();
+		kRepeat.m_kObjTarget	= kRow;
+		kRepeat.m_stCallBack	= stMethod;
+	}
+
+	public void Show()
+	{
+		for( int i = 0; i < eROWS; ++i )
+		{
+			m_iCounts[ i ] = 0;
+			m_kLabelCounts[ i ].text = "0";
+		}
+		foreach( ARepeatButton kRepeat in m_kObjRoot.GetComponentsInChildren<ARepeatButton>( true ) )
+		{
+			kRepeat.OnShow();
+		}
+		UpdateTotals();
+		VSetActive( true );
+	}
+
+	/// <summary>
+	/// One more (bPlus) or one fewer unit of camp iIndex + 1, within what the camp has trained;
+	/// returns the row's count.
+	/// </summary>
+	public int RatePriceRefresh( int iIndex, bool bPlus )
+	{
+		ARuins kRuins = AGameMain.instance.GetRuins( iIndex + 1 );
+		int iMax = null == kRuins ? 0 : kRuins.m_iTrainedUnitCount;
+		m_iCounts[ iIndex ] = Mathf.Clamp( m_iCounts[ iIndex ] + ( bPlus ? 1 : -1 ), 0, iMax );
+		m_kLabelCounts[ iIndex ].text = m_iCounts[ iIndex ].ToString();
+		UpdateTotals();
+		return m_iCounts[ iIndex ];
+	}
+
+	void UpdateTotals()
+	{
+		int iTotal = 0;
+		foreach( int iCount in m_iCounts )
+		{
+			iTotal += iCount;
+		}
+		m_kLabelRate.text	= Mathf.Min( 100, iTotal * eRATE_PER_UNIT ) + "%";
+		m_kLabelPrice.text	= AResManager.GetCommaNumber( iTotal * ePRICE_PER_UNIT );
+	}
+}
