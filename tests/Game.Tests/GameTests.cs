@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Boots the game from Layout/Main.txt through UnityHost, as the host does.</summary>
+public class GameBoot : IDisposable
+{
+	public readonly string m_stPrefs = Path.GetTempFileName();
+
+	public GameBoot() { Boot("TUTORIAL\ti\t1\n"); }
+
+	public void Boot(string stPrefs)
+	{
+		UnityHost.Reset();
+		if (null != stPrefs) File.WriteAllText(m_stPrefs, stPrefs);
+		PlayerPrefs.FilePath = m_stPrefs;
+		UnityHost.LoadScene(Path.Combine(Resources.ProjectPath, "Layout/Main.txt"));
+		for (int i = 0; i < 600 && !(null != AGameMain.instance && AGameMain.instance.IsLoaded()); ++i) UnityHost.Step(1f / 30f);
+		Assert.True(AGameMain.instance.IsLoaded());
+		UnityHost.Run(0.6f);
+	}
+
+	public static string Label(string stPath) { return GameObject.Find(stPath).GetComponent<UILabel>().text; }
+
+	public static void Click(string stPath)
+	{
+		UICamera.Touch(0, GameObject.Find(stPath), Vector2.zero);
+		UnityHost.Step(1f / 30f);
+	}
+
+	public void Dispose() { UnityHost.Reset(); }
+}
+
+public class GameTests : IClassFixture<GameBoot>
+{
+	readonly GameBoot m_kBoot;
+	public GameTests(GameBoot kBoot) { m_kBoot = kBoot; }
+
+	[Fact]
+	public void StartBuildsTheRuinsAndShowsThePlayer()
+	{
+		Assert.True(AResManager.instance.IsAllLoaded());
+		Assert.Equal(ANativePlugIn.eRUINS_COUNT, AGameMain.instance.m_kListRuins.Count);
+		Assert.NotNull(AGameMain.instance.GetRuinsFloor(1, 8));
+		Assert.True(AGameMain.instance.GetRuinsFloor(1, 5).IsOpenFloor());
+		Assert.False(AGameMain.instance.GetRuinsFloor(1, 6).IsOpenFloor());
+		Assert.True(AGameMain.instance.GetRuins(2).IsLocked());
+		int iWorkers = 0;
+		for (int f = 1; f <= 5; ++f) iWorkers += AGameMain.instance.GetRuinsFloor(1, f).GetLevel();
+		Assert.Equal(iWorkers, ACharManager.instance.GetWorkerCount());
+		Assert.Equal("B 1", GameBoot.Label("/Earth/Ruins1/B 1/UI_Floor(Clone)/UI_Info/Lbl_Depth"));
+		Assert.Equal("1,000", GameBoot.Label("/UI/Top_Controls/Lbl_GameMoney_Amount"));
+		Assert.Equal("30", GameBoot.Label("/UI/Top_Controls/Lbl_Cash_Amount"));
+		Assert.Equal("1", GameBoot.Label("/UI/Top_Controls/Spt_UserLevel/Lbl_UserLevel"));
+		Assert.Equal("0/50", GameBoot.Label("/UI/Top_Controls/Spt_UserLevel/Lbl_Exp"));
+		Assert.True(GameObject.Find("/Earth/Ruins1/Mine_tapecut(Clone)").activeSelf);
+	}
+
+	[Fact]
+	public void SpeechIsOfTheAskedTypeAndNoneForAnUnknownUnit()
+	{
+		for (int i = 0; i < 20; ++i)
+			Assert.Contains(AResManager.instance.GetSpeech(AResManager.eSpeechUnitType.eWorkerAll, AResManager.eSpeechType.eWHEN_ANYTIME),
+				new[] { "Dig, dig, dig!", "Shiny stones!" });
+		Assert.Equal("Crush them!", AResManager.instance.GetSpeech(AResManager.eSpeechUnitType.eMonsterAll, AResManager.eSpeechType.eWHEN_FIGHTTIME));
+		Assert.Equal("", AResManager.instance.GetSpeech((AResManager.eSpeechUnitType)0, AResManager.eSpeechType.eWHEN_ANYTIME));
+		Assert.Equal("", AResManager.instance.GetSpeech((AResManager.eSpeechUnitType)14, AResManager.eSpeechType.eWHEN_ANYTIME));
+	}
+
+	[Fact]
+	public void OptionsShowThePrefsAndAToggleSavesThem()
+	{
+		GameBoot.Click("/UI/Bottom_Controls/Btn_Option");
+		UnityHost.Run(0.2f);
+		Assert.True(GameObject.Find("/UI/Popup_Option/Ckb_SoundEffect").GetComponent<UIToggle>().value);
+		Assert.Equal("English", GameObject.Find("/UI/Popup_Option/Lbl_SelectL/Spt_Flag_Case/Spt_Flag").GetComponent<UISprite>().spriteName);
+		GameBoot.Click("/UI/Popup_Option/Ckb_SoundEffect");
+		Assert.Equal(0, AMainInstance.ms_iSoundOnOff);
+		PlayerPrefs.FilePath = m_kBoot.m_stPrefs;   // read the file again
+		Assert.Equal(0, PlayerPrefs.GetInt("SOUND", 1));
+		GameBoot.Click("/UI/Popup_Option/Ckb_SoundEffect");
+		GameBoot.Click("/UI/Popup_Option/BtnClose");
+		Assert.Null(GameObject.Find("/UI/Popup_Option"));
+
+		UnityHost.PressKey(KeyCode.Escape);
+		UnityHost.Step(0.1f);
+		Assert.NotNull(GameObject.Find("/UI/Popup_Quit"));
+		UnityHost.PressKey(KeyCode.Escape);
+		UnityHost.Step(0.1f);
+		Assert.Null(GameObject.Find("/UI/Popup_Quit"));
+	}
+
+	static void Press(GameObject go, int iID, Vector2 kPos, bool bDown)
+	{
+		UICamera.currentTouch = new UICamera.MouseOrTouch { pos = kPos, delta = Vector2.zero };
+		UICamera.currentTouchID = iID;
+		go.SendMessage("OnPress", bDown);
+	}
+
+	static void Drag(GameObject go, int iID, Vector2 kPos, Vector2 kDelta)
+	{
+		UICamera.currentTouch = new UICamera.MouseOrTouch { pos = kPos, delta = kDelta };
+		UICamera.currentTouchID = iID;
+		go.SendMessage("OnDrag", kDelta);
+	}
+
+	[Fact]
+	public void TouchesAreShortDraggedThrownOrStationary()
+	{
+		AInputManager k = AInputManager.instance;
+		GameObject go = k.gameObject;
+		Assert.Equal("Touches: \n\t\t(none)", k.GetString());
+
+		Press(go, 1, new Vector2(10, 20), true);
+		Assert.False(k.GetTouches()[0].IsStationary());
+		UnityHost.Run(0.3f);
+		Assert.True(k.GetTouches()[0].IsStationary());
+		Press(go, 1, new Vector2(10, 20), false);
+		Assert.True(k.GetTouches()[0].IsShortTouch());
+		Assert.Equal("Touches: \n\t\t1 : ( 10, 20 ) --> ( 10, 20 ) \n", k.GetString());
+		UnityHost.Step(0.05f);          // Update drops ended touches
+		Assert.False(k.IsTouched());
+
+		Press(go, 2, new Vector2(0, 0), true);
+		Drag(go, 2, new Vector2(30, 40), new Vector2(30, 40));
+		Assert.True(k.GetTouches()[0].IsDragging());
+		Assert.Equal(new Vector2(30, 40), k.GetTouches()[0].GetDeltaPosition());
+		Press(go, 2, new Vector2(30, 40), false);
+		Assert.False(k.GetTouches()[0].IsShortTouch());
+		Assert.True(k.GetTouches()[0].IsThrow());
+		UnityHost.Step(0.05f);
+
+		Press(go, 3, new Vector2(0, 0), true);
+		UnityHost.Run(0.3f);
+		Drag(go, 3, new Vector2(5, 5), new Vector2(5, 5));   // too late to count: still a short touch
+		UnityHost.Run(0.2f);
+		Assert.False(k.GetTouches()[0].IsDragging());
+		Press(go, 3, new Vector2(5, 5), false);
+		Assert.True(k.GetTouches()[0].IsShortTouch());
+		Assert.False(k.GetTouches()[0].IsThrow());
+		UnityHost.Step(0.05f);
+	}
+
+	[Fact]
+	public void ResourceRowShowsNameIconAndCount()
+	{
+		var go = new GameObject("row");
+		foreach (string st in new[] { "Lbl_Stg_List_Name", "Lbl_Stg_Amount", "Lbl_Stg_Sell_Money" }) new GameObject(st, typeof(UILabel)).transform.parent = go.transform;
+		new GameObject("Btn_Stg_List_Sell", typeof(UIButton)).transform.parent = go.transform;
+		new GameObject("Spr_Stg_List_Pic", typeof(UISprite)).transform.parent = go.transform;
+		var k = go.AddComponent<AUI_GameResItem>();
+		k.Init(1);
+		k.SetName("Iron");
+		k.SetCount(12345);
+		Assert.Equal("Iron", go.transform.Find("Lbl_Stg_List_Name").GetComponent<UILabel>().text);
+		Assert.Equal("resource_0", go.transform.Find("Spr_Stg_List_Pic").GetComponent<UISprite>().spriteName);
+		Assert.Equal(12345.ToString("N0"), go.transform.Find("Lbl_Stg_Amount").GetComponent<UILabel>().text);
+		Assert.Single(go.transform.Find("Btn_Stg_List_Sell").GetComponent<UIButton>().onClick);
+		UnityEngine.Object.Destroy(go);
+	}
+}
+
+/// <summary>A second top bar over the same labels: its own boot, so the labels it writes trouble no other test.</summary>
+public class TopBarTests : IClassFixture<GameBoot>
+{
+	[Fact]
+	public void TopBarCountsTowardItsTargetAndInfoLinesFade()
+	{
+		var kTop = new tagUI_Top();
+		kTop.Init(AUI_Game.kRootUI);
+		kTop.SetResLable(2, 10);        // the first value shows at once
+		Assert.Equal("10", GameBoot.Label("/UI/Top_Controls/Lbl_Gem1_Amount"));
+		kTop.SetResLable(2, 60);
+		kTop.Refresh();
+		Assert.Equal("11", GameBoot.Label("/UI/Top_Controls/Lbl_Gem1_Amount"));
+		kTop.SetResLable(2, 2560);      // a gap of 2,549 moves by 100
+		kTop.Refresh();
+		Assert.Equal("111", GameBoot.Label("/UI/Top_Controls/Lbl_Gem1_Amount"));
+		kTop.SetResLable(2, 0);         // and down again: a gap of 111 moves by 10
+		kTop.Refresh();
+		Assert.Equal("101", GameBoot.Label("/UI/Top_Controls/Lbl_Gem1_Amount"));
+
+		Transform kInfo = GameObject.Find("/UI/Top_Controls/Lbl_Info").transform;
+		int iBefore = kInfo.childCount;
+		kTop.TopInfoString("first");
+		kTop.TopInfoString("second");
+		Assert.Equal(iBefore + 2, kInfo.childCount);
+		Assert.Equal(85f, kInfo.GetChild(iBefore).localPosition.y, 3);    // pushed up by the second
+		UnityHost.Run(3.2f);
+		Assert.Equal(iBefore, kInfo.childCount);
+	}
+}
+
+public class RestartTests : IClassFixture<GameBoot>
+{
+	readonly GameBoot m_kBoot;
+	public RestartTests(GameBoot kBoot) { m_kBoot = kBoot; }
+
+	[Fact]
+	public void ARestartGoesOnFromTheSavedState()
+	{
+		ANativePlugIn.Action((int)Const.ACTION.eADD_RESOURCE, ANativePlugIn.eCASH, 7);
+		Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eLEVEL_UP_FLOOR, 1, 1));
+		UnityHost.Quit();
+		m_kBoot.Boot(null);
+		Assert.Equal("37", GameBoot.Label("/UI/Top_Controls/Lbl_Cash_Amount"));
+		Assert.Equal(2, AGameMain.instance.GetRuinsFloor(1, 1).GetLevel());
+		Assert.Equal(6, ACharManager.instance.GetWorkerCount());
+	}
+}
+
+public class TableTests
+{
+	static void Load(int iTable, string stCsv)
+	{
+		byte[] k = Encoding.UTF8.GetBytes(stCsv);
+		Assert.True(ANativePlugIn.LoadCSV(k, k.Length, iTable));
+	}
+
+	[Fact]
+	public void RowsKeyedByRuinsNumberAndMissingRows()
+	{
+		Load(7, "KEY,NOTE,RUINS,VALUE\nA,,1,10\nB,,2,20\nC,,1,\"1,5\"\nD,,1,30\n");
+		Assert.Equal(5, ANativePlugIn.CSVRowCount(7));
+		Assert.Equal(10, ANativePlugIn.CSVInt(7, 0, 3, 1));     // first row of ruins 1
+		Assert.Equal(30, ANativePlugIn.CSVInt(7, 2, 3, 1));     // third row of ruins 1
+		Assert.Equal(20, ANativePlugIn.CSVInt(7, 0, 3, 2));
+		Assert.Equal(0, ANativePlugIn.CSVInt(7, 3, 3, 1));      // ruins 1 has three rows
+		Assert.Equal(0, ANativePlugIn.CSVInt(7, 0, 3, 5));      // no such ruins
+		Assert.Equal("1,5", ANativePlugIn.CSVStr(7, 3, 3));     // a quoted field keeps its comma
+		Assert.Equal("B", ANativePlugIn.CSVStr(7, 2, 0));
+		Assert.Equal("", ANativePlugIn.CSVStr(7, 9, 0));
+		Assert.Equal(0, ANativePlugIn.CSVInt(7, 1, 9));
+		Assert.Equal(0, ANativePlugIn.CSVInt(7, 1, 0));         // not a number
+	}
+}
