@@ -10,7 +10,8 @@ public class GameBoot : IDisposable
 {
 	public readonly string m_stPrefs = Path.GetTempFileName();
 
-	public GameBoot() { Boot("TUTORIAL\ti\t1\n"); }
+	public GameBoot() : this("") { }
+	protected GameBoot(string stState) { Boot("TUTORIAL\ti\t1\nGAME_STATE\ts\t" + Uri.EscapeDataString(stState) + "\n"); }
 
 	public void Boot(string stPrefs)
 	{
@@ -62,9 +63,8 @@ public class GameTests : IClassFixture<GameBoot>
 	[Fact]
 	public void SpeechIsOfTheAskedTypeAndNoneForAnUnknownUnit()
 	{
-		for (int i = 0; i < 20; ++i)
-			Assert.Contains(AResManager.instance.GetSpeech(AResManager.eSpeechUnitType.eWorkerAll, AResManager.eSpeechType.eWHEN_ANYTIME),
-				new[] { "Dig, dig, dig!", "Shiny stones!" });
+		// two worker lines: the search starts at the first, which is said up to level 5
+		Assert.Equal("Shiny stones!", AResManager.instance.GetSpeech(AResManager.eSpeechUnitType.eWorkerAll, AResManager.eSpeechType.eWHEN_ANYTIME));
 		Assert.Equal("Crush them!", AResManager.instance.GetSpeech(AResManager.eSpeechUnitType.eMonsterAll, AResManager.eSpeechType.eWHEN_FIGHTTIME));
 		Assert.Equal("", AResManager.instance.GetSpeech((AResManager.eSpeechUnitType)0, AResManager.eSpeechType.eWHEN_ANYTIME));
 		Assert.Equal("", AResManager.instance.GetSpeech((AResManager.eSpeechUnitType)14, AResManager.eSpeechType.eWHEN_ANYTIME));
@@ -191,6 +191,24 @@ public class TopBarTests : IClassFixture<GameBoot>
 		Assert.Equal(85f, kInfo.GetChild(iBefore).localPosition.y, 3);    // pushed up by the second
 		UnityHost.Run(3.2f);
 		Assert.Equal(iBefore, kInfo.childCount);
+	}
+}
+
+/// <summary>A saved player at level 7.</summary>
+public class LevelSevenBoot : GameBoot
+{
+	public LevelSevenBoot() : base("user 7 0 0 " + DateTime.Now.Ticks) { }
+}
+
+public class SpeechLevelTests : IClassFixture<LevelSevenBoot>
+{
+	public SpeechLevelTests(LevelSevenBoot kBoot) { }
+
+	[Fact]
+	public void LinesAboveTheirLevelLimitAreNotSaid()
+	{
+		Assert.Equal(7, AGameMain.instance.GetUserLevel());
+		Assert.Equal("Dig, dig, dig!", AResManager.instance.GetSpeech(AResManager.eSpeechUnitType.eWorkerAll, AResManager.eSpeechType.eWHEN_ANYTIME));   // "Shiny stones!" stops at level 5
 	}
 }
 
