@@ -519,8 +519,9 @@ public class ANativePlugIn
 		}
 	}
 
-	static int UnitMaxHP( int iRuins ) { int h, a; EquipBonus( iRuins, out h, out a ); return Unit( GetTrainUnit( iRuins ), Const.tblUNIT.eI_HP_RAW ) + h; }
-	static int UnitAttack( int iRuins ) { int h, a; EquipBonus( iRuins, out h, out a ); return Unit( GetTrainUnit( iRuins ), Const.tblUNIT.eI_ATTACK_RAW ) + a; }
+	/// <summary>A camp's unit: its raw stats, a tenth more per level above 1, plus the items' bonus.</summary>
+	static int UnitMaxHP( int iRuins, int iLevel ) { int h, a; EquipBonus( iRuins, out h, out a ); return Unit( GetTrainUnit( iRuins ), Const.tblUNIT.eI_HP_RAW ) * ( 9 + Math.Max( 1, iLevel ) ) / 10 + h; }
+	static int UnitAttack( int iRuins, int iLevel ) { int h, a; EquipBonus( iRuins, out h, out a ); return Unit( GetTrainUnit( iRuins ), Const.tblUNIT.eI_ATTACK_RAW ) * ( 9 + Math.Max( 1, iLevel ) ) / 10 + a; }
 
 	public static int GetRuinsFloorNum( int iRuins, int iFloor ) { return iRuins * 1000 + iFloor; }
 	#endregion
@@ -712,8 +713,8 @@ public class ANativePlugIn
 			iValue3 = 0;
 			return iValue1;
 		}
-		iValue1 = UnitMaxHP( iRuins );
-		iValue2 = UnitAttack( iRuins );
+		iValue1 = UnitMaxHP( iRuins, iLevel );
+		iValue2 = UnitAttack( iRuins, iLevel );
 		if( iType < (int)Const.UNIT.eHERO )
 		{
 			iValue3 = TrainTime( iRuins );

@@ -70,16 +70,17 @@ public class ARuins : MonoBehaviour
 
 		if( IsHero() )
 		{
-			int iHP = AGameMain.GetRuinsFloorNum( m_iRuinsNum1Base, 0 ), iAttack = 1, iCur = (int)ERuinsType.HERO;
+			int iHP = AGameMain.GetRuinsFloorNum( m_iRuinsNum1Base, 0 ), iAttack = GetLevel(), iCur = (int)ERuinsType.HERO;
 			ANativePlugIn.GetValue( (int)Const.eValueType.eUNIT_INFO, ref iHP, ref iAttack, ref iCur );
 			m_iHeroMaxHP	= iHP;
 			m_iHeroCurHP	= iCur;
 		}
 	}
 
+	/// <summary>A camp grows with the depth its ruins has reached: level 1 until the second floor.</summary>
 	public int GetLevel()
 	{
-		return 1;
+		return Mathf.Max( 1, m_iCompletedKm );
 	}
 
 	public int GetMaxUnitCount()
