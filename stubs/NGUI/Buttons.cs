@@ -7,17 +7,13 @@ public class UIButtonColor : MonoBehaviour
 {
 	public enum State { Normal, Hover, Pressed, Disabled }
 	protected State mState = State.Normal;
-	public GameObject tweenTarget;
-	public Color defaultColor = Color.white;
 	public virtual State state { get { return mState; } set { mState = value; } }
-	public void SetState(State s, bool immediate) { state = s; }
 }
 
 public class UIButton : UIButtonColor
 {
 	public static UIButton current;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
-	public string normalSprite;
 	[SerializeField] bool mIsEnabled = true;
 
 	/// <summary>False turns the button's collider off and shows it disabled; a click then does nothing.</summary>
@@ -65,7 +61,6 @@ public class UIToggle : MonoBehaviour
 			current = kOld;
 		}
 	}
-	public bool isChecked { get { return value; } set { this.value = value; } }
 
 	void Start()
 	{

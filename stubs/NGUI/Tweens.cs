@@ -12,7 +12,6 @@ public abstract class UITweener : MonoBehaviour
 	public Style style = Style.Once;
 	public float duration = 1f;
 	public float delay;
-	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	float mStart = -1f;
 	bool mForward = true;
@@ -43,10 +42,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public void ResetToBeginning() { mStart = -1f; tweenFactor = mForward ? 0f : 1f; OnUpdate(tweenFactor); }
 	public void Play(bool forward = true) { mForward = forward; mStart = -1f; enabled = true; }
-	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
-	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{

@@ -20,7 +20,6 @@ public class UICamera : MonoBehaviour
 	public static MouseOrTouch currentTouch;
 	public static int currentTouchID = -100;
 	public static UICamera current;
-	public static GameObject hoveredObject;
 	public LayerMask eventReceiverMask = -1;
 
 	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
@@ -101,7 +100,6 @@ public static class NGUITools
 		else go.SetActive(false);
 	}
 	public static void SetActiveSelf(GameObject go, bool state) { if (go != null) go.SetActive(state); }
-	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 
 	/// <summary>The camera that draws this layer: the main camera if it does, else any other.</summary>
 	public static Camera FindCameraForLayer(int layer)
@@ -113,17 +111,4 @@ public static class NGUITools
 		return null;
 	}
 
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
-	{
-		GameObject go = (GameObject)Object.Instantiate(prefab);
-		if (parent != null)
-		{
-			go.transform.parent = parent.transform;
-			go.transform.localPosition = Vector3.zero;
-			go.transform.localRotation = Quaternion.identity;
-			go.transform.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
-		return go;
-	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's widgets and containers: UIWidget, UILabel, UISprite, UISlider, UIPanel,
-// UIScrollView, UIRoot, UIAnchor, UIGrid and UILocalize. Each holds its values (text, sprite name,
+// UIScrollView, UIRoot, UIAnchor and UILocalize. Each holds its values (text, sprite name,
 // size, colour, alpha, slider value...) so that the host can print the screen as text; nothing is
 // drawn.
 using System;
@@ -14,14 +14,12 @@ public class UIWidget : MonoBehaviour
 	public int depth;
 	public float alpha { get { return color.a; } set { color.a = value; } }
 	public virtual Vector2 localSize { get { return new Vector2(width, height); } }
-	public void MarkAsChanged() { }
 }
 
 public class UILabel : UIWidget
 {
 	[SerializeField] string mText = "";
 	public int fontSize = 20;
-	public Color effectColor = Color.black;
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 	/// <summary>The printed size: half the font size per character of the longest line, a font size per line.</summary>
 	public override Vector2 localSize
@@ -39,8 +37,6 @@ public class UILabel : UIWidget
 public class UISprite : UIWidget
 {
 	public string spriteName = "";
-	public float fillAmount = 1f;
-	public void MakePixelPerfect() { }
 }
 
 public class UISlider : MonoBehaviour
@@ -61,7 +57,6 @@ public class UISlider : MonoBehaviour
 			current = null;
 		}
 	}
-	public float sliderValue { get { return value; } set { this.value = value; } }
 }
 
 public class UIPanel : MonoBehaviour
@@ -80,23 +75,6 @@ public class UIScrollView : MonoBehaviour
 public class UIRoot : MonoBehaviour { }
 public class UIAnchor : MonoBehaviour { }
 
-public class UIGrid : MonoBehaviour
-{
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool vertical = true;
-	/// <summary>Lines up the active children, one cell apart.</summary>
-	public void Reposition()
-	{
-		int i = 0;
-		foreach (Transform t in transform)
-		{
-			if (!t.gameObject.activeSelf) continue;
-			t.localPosition = vertical ? new Vector3(0, -cellHeight * i, 0) : new Vector3(cellWidth * i, 0, 0);
-			++i;
-		}
-	}
-}
 
 public class UILocalize : MonoBehaviour
 {
@@ -155,7 +133,6 @@ public static class Localization
 		return k.ToArray();
 	}
 
-	public static string[] knownLanguages { get { Load(); string[] k = new string[Math.Max(0, ms_kLanguages.Length - 1)]; Array.Copy(ms_kLanguages, 1, k, 0, k.Length); return k; } }
 	public static string language
 	{
 		get { Load(); return ms_iLanguage + 1 < ms_kLanguages.Length ? ms_kLanguages[ms_iLanguage + 1] : ""; }

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	public class AnimationClip : Object
 	{
@@ -38,7 +37,6 @@ namespace UnityEngine
 	{
 		WrapMode m_eWrapMode;
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		List<AnimationState> m_kStates = new List<AnimationState>();
 		List<AnimationState> m_kQueue = new List<AnimationState>();
 		AnimationState m_kCurrent;
@@ -67,8 +65,6 @@ namespace UnityEngine
 			m_kStates.Add(new AnimationState { name = stName, clip = c, m_kOwner = this });
 			if (clip == null) clip = c;
 		}
-		public AnimationClip GetClip(string stName) { AnimationState s = this[stName]; return s == null ? null : s.clip; }
-		public int GetClipCount() { return m_kStates.Count; }
 		public AnimationState this[string stName] { get { return m_kStates.Find(s => s.name == stName); } }
 		public IEnumerator GetEnumerator() { return new List<AnimationState>(m_kStates).GetEnumerator(); }
 
@@ -105,7 +101,6 @@ namespace UnityEngine
 			s.m_fStart = Time.time;
 			return true;
 		}
-		public bool Play(string stName, PlayMode mode) { return Play(stName); }
 		public void CrossFade(string stName) { Play(stName); }
 		public void CrossFade(string stName, float fadeLength) { Play(stName); }
 
@@ -135,7 +130,6 @@ namespace UnityEngine
 		public void Stop(string stName) { if (IsPlaying(stName)) Stop(); }
 	}
 
-	public class RuntimeAnimatorController : Object { }
 
 	public struct AnimatorStateInfo
 	{
@@ -155,14 +149,6 @@ namespace UnityEngine
 			return new AnimatorStateInfo { normalizedTime = (Time.time - m_fStart) * speed / Mathf.Max(stateLength, 1e-4f) };
 		}
 		internal void Restart() { m_fStart = Time.time; }
-		public RuntimeAnimatorController runtimeAnimatorController;
-		readonly Dictionary<string, object> m_kParams = new Dictionary<string, object>();
-		public string m_stState = "";
-		public void Play(string stState) { m_stState = stState; Restart(); }
-		public void SetTrigger(string stName) { m_kParams[stName] = true; }
-		public void SetBool(string stName, bool b) { m_kParams[stName] = b; }
-		public bool GetBool(string stName) { object o; return m_kParams.TryGetValue(stName, out o) && (bool)o; }
-		public void SetInteger(string stName, int i) { m_kParams[stName] = i; }
-		public void SetFloat(string stName, float f) { m_kParams[stName] = f; }
+		public void Play(string stState) { Restart(); }
 	}
 }

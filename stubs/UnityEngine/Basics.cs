@@ -12,61 +12,35 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float deltaTime { get; internal set; }
 		public static float fixedDeltaTime = 0.02f;
-		public static float timeScale = 1f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get { return time; } }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
 	}
 
 	public static class Random
 	{
 		static System.Random ms_kRandom = new System.Random();
-		public static void InitState(int seed) { ms_kRandom = new System.Random(seed); }
-		public static int seed { set { InitState(value); } }
 		/// <summary>The upper bound is excluded; with max at or below min, min comes back.</summary>
 		public static int Range(int min, int max) { return max <= min ? min : ms_kRandom.Next(min, max); }
 		/// <summary>Both bounds are included.</summary>
 		public static float Range(float min, float max) { return min + (float)ms_kRandom.NextDouble() * (max - min); }
-		public static float value { get { return (float)ms_kRandom.NextDouble(); } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public enum KeyCode { None = 0, Escape = 27, Menu = 319 }
-
-	public struct Touch
-	{
-		public int fingerId;
-		public Vector2 position;
-		public Vector2 deltaPosition;
-		public TouchPhase phase;
-	}
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public static class Input
 	{
 		public static Vector3 mousePosition;
-		public static readonly List<Touch> Touches = new List<Touch>();
 		internal static readonly HashSet<KeyCode> ms_kKeysDown = new HashSet<KeyCode>();
-		internal static readonly HashSet<int> ms_kButtonsDown = new HashSet<int>();
-		internal static readonly HashSet<int> ms_kButtonsHeld = new HashSet<int>();
-		internal static readonly HashSet<int> ms_kButtonsUp = new HashSet<int>();
-		public static int touchCount { get { return Touches.Count; } }
-		public static Touch GetTouch(int i) { return Touches[i]; }
 		public static bool GetKeyDown(KeyCode k) { return ms_kKeysDown.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return ms_kKeysDown.Contains(k); }
-		public static bool GetMouseButtonDown(int b) { return ms_kButtonsDown.Contains(b); }
-		public static bool GetMouseButton(int b) { return ms_kButtonsHeld.Contains(b); }
-		public static bool GetMouseButtonUp(int b) { return ms_kButtonsUp.Contains(b); }
-		internal static void EndFrame() { ms_kKeysDown.Clear(); ms_kButtonsDown.Clear(); ms_kButtonsUp.Clear(); }
+		internal static void EndFrame() { ms_kKeysDown.Clear(); }
 	}
 
 	public static class Screen
 	{
 		public static int width = 1280;
 		public static int height = 720;
-		public static int sleepTimeout;
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; }
 
 	/// <summary>
 	/// Kept in a text file, one "key\ttype\tvalue" a line; FilePath chooses it.
@@ -95,7 +69,6 @@ namespace UnityEngine
 						string[] kParts = stLine.Split(new[] { '\t' }, 3);
 						if (kParts.Length < 3) continue;
 						if (kParts[1] == "i") ms_kValues[kParts[0]] = int.Parse(kParts[2], CultureInfo.InvariantCulture);
-						else if (kParts[1] == "f") ms_kValues[kParts[0]] = float.Parse(kParts[2], CultureInfo.InvariantCulture);
 						else ms_kValues[kParts[0]] = Uri.UnescapeDataString(kParts[2]);
 					}
 				}
@@ -104,21 +77,16 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Values[key] = value; }
-		public static void SetFloat(string key, float value) { Values[key] = value; }
 		public static void SetString(string key, string value) { Values[key] = value ?? ""; }
 		public static int GetInt(string key, int def = 0) { object o; return Values.TryGetValue(key, out o) && o is int ? (int)o : def; }
-		public static float GetFloat(string key, float def = 0) { object o; return Values.TryGetValue(key, out o) && o is float ? (float)o : def; }
 		public static string GetString(string key, string def = "") { object o; return Values.TryGetValue(key, out o) && o is string ? (string)o : def; }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
 		public static void Save()
 		{
 			var kLines = new List<string>();
 			foreach (var kPair in Values)
 			{
 				if (kPair.Value is int) kLines.Add(kPair.Key + "\ti\t" + ((int)kPair.Value).ToString(CultureInfo.InvariantCulture));
-				else if (kPair.Value is float) kLines.Add(kPair.Key + "\tf\t" + ((float)kPair.Value).ToString("R", CultureInfo.InvariantCulture));
 				else kLines.Add(kPair.Key + "\ts\t" + Uri.EscapeDataString((string)kPair.Value));
 			}
 			File.WriteAllLines(ms_stFile, kLines.ToArray());
@@ -128,6 +96,4 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 }

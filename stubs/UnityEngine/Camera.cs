@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public class Camera : Behaviour
 	{
@@ -14,11 +13,8 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public int cullingMask = -1;
 		public float depth;
-		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		public static Camera main
@@ -95,7 +91,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
-		public const int AllLayers = -1;
 
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) { return Raycast(ray, out hit, maxDistance, DefaultRaycastLayers); }
@@ -171,7 +166,6 @@ namespace UnityEngine
 		/// <summary>Names a user layer, as the project's tag manager does.</summary>
 		public static void SetName(int layer, string name) { ms_kNames[layer] = name; }
 		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? ms_kNames[layer] ?? "" : ""; }
-		public static int NameToLayer(string name) { return System.Array.IndexOf(ms_kNames, name); }
 		public static implicit operator int(LayerMask m) { return m.value; }
 		public static implicit operator LayerMask(int i) { return new LayerMask { value = i }; }
 	}

@@ -23,12 +23,6 @@ namespace UnityEngine
 		public Vector3 extents { get { return size * 0.5f; } set { size = value * 2f; } }
 		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = size; }
 	}
-	public class SphereCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		internal override void LocalBox(out Vector3 c, out Vector3 s) { c = center; s = Vector3.one * radius * 2; }
-	}
 	public class CapsuleCollider : Collider
 	{
 		public Vector3 center;
@@ -44,9 +38,6 @@ namespace UnityEngine
 	}
 	public class Rigidbody : Component
 	{
-		public bool isKinematic;
-		public bool useGravity = true;
-		public Vector3 velocity;
 	}
 
 	public class Material : Object
@@ -57,8 +48,6 @@ namespace UnityEngine
 		public Material(Material source) { color = source.color; name = source.name; mainTexture = source.mainTexture; }
 	}
 	public class Texture : Object { public int width, height; }
-	public class Texture2D : Texture { }
-	public class Mesh : Object { }
 
 	public class Renderer : Component
 	{
@@ -80,20 +69,16 @@ namespace UnityEngine
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
-	public class MeshFilter : Component { public Mesh mesh; }
 
-	public enum LightType { Spot, Directional, Point }
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
 		public float intensity = 1f;
 		public float range = 10f;
 		public int cullingMask = -1;
-		public LightType type = LightType.Point;
 	}
 
 	public class AudioClip : Object { public float length = 1f; }
-	public class AudioListener : Behaviour { public static float volume = 1f; }
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
@@ -104,15 +89,12 @@ namespace UnityEngine
 		public bool isPlaying { get { return clip != null && (loop ? m_fStart > float.NegativeInfinity : Time.time < m_fStart + clip.length); } }
 		public void Play() { m_fStart = Time.time; }
 		public void Stop() { m_fStart = float.NegativeInfinity; }
-		public void PlayOneShot(AudioClip c) { }
-		public void PlayOneShot(AudioClip c, float v) { }
 	}
 
 	public class ParticleSystem : Component
 	{
 		public float duration = 1f;
 		public bool loop;
-		public float startLifetime = 1f;
 		float m_fStart = float.NegativeInfinity;
 		public bool isPlaying { get { return loop ? m_fStart > float.NegativeInfinity : Time.time < m_fStart + duration; } }
 		public void Play() { m_fStart = Time.time; }

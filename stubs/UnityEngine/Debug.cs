@@ -56,7 +56,6 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static bool isPlaying = true;
-		public static string persistentDataPath { get { return Environment.CurrentDirectory; } }
 		/// <summary>Set once Quit is called; the host then ends.</summary>
 		public static bool isQuitting { get; internal set; }
 

@@ -58,7 +58,6 @@ namespace UnityEngine
 			foreach (Transform t in GetComponentsInChildren<Transform>(true)) t.gameObject.m_bActiveSelf = state;
 			Scene.Activate(this);
 		}
-		public bool CompareTag(string stTag) { return tag == stTag; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type t)
@@ -162,19 +161,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string stTag) { return FindGameObjectWithTag(stTag); }
-		public static GameObject FindGameObjectWithTag(string stTag)
-		{
-			GameObject[] k = FindGameObjectsWithTag(stTag);
-			return k.Length > 0 ? k[0] : null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string stTag)
-		{
-			var k = new List<GameObject>();
-			foreach (GameObject go in Scene.AllObjects())
-				if (go.tag == stTag && go.activeInHierarchy) k.Add(go);
-			return k.ToArray();
-		}
 	}
 
 	public class Component : Object
@@ -184,7 +170,6 @@ namespace UnityEngine
 		public Transform transform { get { return m_kGameObject.transform; } }
 		public override string name { get { return m_kGameObject.name; } set { m_kGameObject.name = value; } }
 		public string tag { get { return m_kGameObject.tag; } set { m_kGameObject.tag = value; } }
-		public bool CompareTag(string stTag) { return m_kGameObject.tag == stTag; }
 		public T GetComponent<T>() { return m_kGameObject.GetComponent<T>(); }
 		public Component GetComponent(Type t) { return m_kGameObject.GetComponent(t); }
 		public Component GetComponent(string t) { return m_kGameObject.GetComponent(t); }
@@ -213,6 +198,5 @@ namespace UnityEngine
 				if (this is MonoBehaviour) Scene.UpdateState((MonoBehaviour)this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_bEnabled && m_kGameObject.activeInHierarchy; } }
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_fSeconds = seconds; }
 	}
 	public class WaitForFixedUpdate : YieldInstruction { }
-	public class WaitForEndOfFrame : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -31,7 +30,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> m_kCoroutines = new List<Coroutine>();
 		internal class Invocation { public string m_stMethod; public float m_fTime, m_fRepeat; }
 		internal readonly List<Invocation> m_kInvokes = new List<Invocation>();
-		public bool useGUILayout = true;
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -42,8 +40,6 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { m_kInvokes.Clear(); }
 		public void CancelInvoke(string methodName) { m_kInvokes.RemoveAll(k => k.m_stMethod == methodName); }
-		public bool IsInvoking() { return m_kInvokes.Count > 0; }
-		public bool IsInvoking(string methodName) { return m_kInvokes.Exists(k => k.m_stMethod == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -68,6 +64,5 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { foreach (Coroutine k in m_kCoroutines) if (k.m_stName == methodName) k.m_bDone = true; }
 		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_bDone = true; }
 		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine k in m_kCoroutines) if (k.m_kStack.Contains(routine)) k.m_bDone = true; }
-		public void StopAllCoroutines() { foreach (Coroutine k in m_kCoroutines) k.m_bDone = true; }
 	}
 }

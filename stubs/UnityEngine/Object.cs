@@ -16,7 +16,6 @@ namespace UnityEngine
 		string m_stName = "";
 
 		public virtual string name { get { return m_stName; } set { m_stName = value; } }
-		public int GetInstanceID() { return m_iInstanceID; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_bDestroyed; }
@@ -37,25 +36,7 @@ namespace UnityEngine
 			Scene.QueueDestroy(obj, Time.time + t);
 		}
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Scene.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj) { }
 
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			foreach (GameObject go in Scene.AllObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (go is T) return go as T;
-				T c = go.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return null;
-		}
-		public static Object FindObjectOfType(Type t)
-		{
-			foreach (GameObject go in Scene.AllObjects())
-				if (go.activeInHierarchy && go.GetComponent(t) != null) return go.GetComponent(t);
-			return null;
-		}
 
 		public static Object Instantiate(Object original) { return Clone(original, null, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
@@ -172,5 +153,4 @@ namespace UnityEngine
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-	public enum HideFlags { None = 0, HideAndDontSave = 61 }
 }

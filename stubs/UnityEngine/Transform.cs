@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component, IEnumerable
 	{
 		internal readonly List<Transform> m_kChildren = new List<Transform>();
@@ -38,10 +36,6 @@ namespace UnityEngine
 		public int childCount { get { return m_kChildren.Count; } }
 		public Transform GetChild(int i) { return m_kChildren[i]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(m_kChildren).GetEnumerator(); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_kParent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (Transform t in m_kChildren.ToArray()) t.SetParent(null); }
-		public int GetSiblingIndex() { return m_kParent == null ? 0 : m_kParent.m_kChildren.IndexOf(this); }
-		public void SetAsLastSibling() { if (m_kParent != null) { m_kParent.m_kChildren.Remove(this); m_kParent.m_kChildren.Add(this); } }
 
 		/// <summary>Finds a descendant by a path of names, "a/b/c"; inactive ones are found too.</summary>
 		public Transform Find(string stPath)
@@ -87,12 +81,9 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse(localRotation) * (p - localPosition);
 			return new Vector3(Div(v.x, localScale.x), Div(v.y, localScale.y), Div(v.z, localScale.z));
 		}
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Translate(Vector3 d) { Translate(d, Space.Self); }
-		public void Translate(Vector3 d, Space s) { position += s == Space.Self ? rotation * d : d; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		/// <summary>Moves along the object's own axes.</summary>
+		public void Translate(Vector3 d) { position += rotation * d; }
 		public void Rotate(Vector3 e) { localRotation = localRotation * Quaternion.Euler(e); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
