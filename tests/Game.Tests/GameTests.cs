@@ -58,6 +58,8 @@ public class GameTests : IClassFixture<GameBoot>
 		Assert.Equal("1", GameBoot.Label("/UI/Top_Controls/Spt_UserLevel/Lbl_UserLevel"));
 		Assert.Equal("0/50", GameBoot.Label("/UI/Top_Controls/Spt_UserLevel/Lbl_Exp"));
 		Assert.True(GameObject.Find("/Earth/Ruins1/Mine_tapecut(Clone)").activeSelf);
+		Assert.Equal(3, AGameMain.instance.GetRuinsFloor(1, 1).GetComponentsInChildren<Light>().Length);   // its lamps
+		Assert.Empty(AGameMain.instance.GetRuinsFloor(1, 7).GetComponentsInChildren<Light>());
 	}
 
 	[Fact]
