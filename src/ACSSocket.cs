@@ -63,8 +63,6 @@ public class ACSSocket
 
 	private void Register( Packet.eType eType, IPacketProc kProc ) { m_kProcs[ (short)eType ] = kProc; }
 
-	public bool IsConnected() { return null != m_kClient && m_kClient.Connected; }
-
 	/// <summary>
 	/// Connects to the server; the status (connect or disconnect) is queued as a local packet.
 	/// </summary>

@@ -15,7 +15,7 @@ namespace TapjoyUnity
 		static int ms_iBalance, ms_iReported;
 
 		public static event Action OnConnectSuccess;
-		public static event Action OnConnectFailure;
+		public static event Action OnConnectFailure;	// never raised: the stand-in always connects
 		public static event Action<int> OnViewWillOpen;
 		public static event Action<int> OnViewDidClose;
 		public static event Action<string, int> OnSpendCurrencyResponse;
@@ -24,14 +24,11 @@ namespace TapjoyUnity
 		public static event Action<string> OnGetCurrencyBalanceResponseFailure;
 		public static event Action<string, int> OnEarnedCurrency;
 
-		/// <summary>False makes the next Connect fail, as without a network.</summary>
-		public static bool Reachable = true;
-		public static bool IsConnected { get { return ms_bConnected; } }
 
 		public static void Connect()
 		{
-			ms_bConnected = Reachable;
-			Action k = ms_bConnected ? OnConnectSuccess : OnConnectFailure;
+			ms_bConnected = true;
+			Action k = OnConnectSuccess;
 			if (k != null) k();
 		}
 
