@@ -326,7 +326,6 @@ public class ANativePlugIn
 	const int eACHIEVE_COLLECT	= 1;	// resources collected
 	const int eACHIEVE_HIRE		= 2;	// workers hired
 	const int eACHIEVE_TRAIN	= 3;	// units trained
-	const int eACHIEVE_KILL		= 4;	// monsters beaten
 	const int eACHIEVE_FLOOR	= 5;	// floors opened
 
 	static void AddAchieve( int iKind, int iAmount )
