@@ -176,10 +176,6 @@ namespace Const
         eS_GEN_MONSTER1    = 18
     };
 
-}
-
-namespace Const
-{
     /// <summary>
     /// Table ids: the position of each table in AResManager's load list.
     /// </summary>
