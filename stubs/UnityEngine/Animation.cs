@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine's Animation, AnimationState, AnimationClip and Animator. Clips have only
-// a name and a length; Play, CrossFade and PlayQueued keep a timeline on Time.time, so isPlaying is
-// true until a non-looping clip's time has passed and a queued clip starts when the one before it
-// ends.
+// Stand-in for UnityEngine's Animation, AnimationState, AnimationClip and Animator. Clips have a
+// name, a length and events; Play, CrossFade and PlayQueued keep a timeline on Time.time, so
+// isPlaying is true until a non-looping clip's time has passed and a queued clip starts when the one
+// before it ends. Each frame the clip playing sends the events its time passed to its object.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -14,6 +14,8 @@ namespace UnityEngine
 	{
 		public float length = 1f;
 		public WrapMode wrapMode;
+		/// <summary>Animation events: a time in the clip and the message sent then.</summary>
+		public List<KeyValuePair<float, string>> events = new List<KeyValuePair<float, string>>();
 	}
 
 	[System.Serializable]
@@ -41,17 +43,47 @@ namespace UnityEngine
 		List<AnimationState> m_kQueue = new List<AnimationState>();
 		AnimationState m_kCurrent;
 
-		/// <summary>Layout setting: "Idle:1.5,Attack1:0.8" adds clips with their lengths; the first is the default clip.</summary>
+		/// <summary>
+		/// Layout setting: "Idle:1.5,Work1:1.2@0.6>OnMotionWorkEvent" adds clips with their lengths and
+		/// events (time>message); the first is the default clip.
+		/// </summary>
 		public string clips
 		{
 			set
 			{
 				foreach (string stClip in value.Split(','))
 				{
-					string[] k = stClip.Split(':');
-					AddClip(new AnimationClip { name = k[0], length = k.Length > 1 ? float.Parse(k[1], System.Globalization.CultureInfo.InvariantCulture) : 1f }, k[0]);
+					string[] k = stClip.Split('@');
+					string[] kName = k[0].Split(':');
+					var c = new AnimationClip { name = kName[0], length = kName.Length > 1 ? F(kName[1]) : 1f };
+					for (int i = 1; i < k.Length; ++i)
+					{
+						string[] e = k[i].Split('>');
+						c.events.Add(new KeyValuePair<float, string>(F(e[0]), e[1]));
+					}
+					AddClip(c, kName[0]);
 				}
 			}
+		}
+		static float F(string st) { return float.Parse(st, System.Globalization.CultureInfo.InvariantCulture); }
+
+		/// <summary>Sends the events of the clip playing whose times fall in (fFrom, fTo] of game time.</summary>
+		internal void Tick(float fFrom, float fTo)
+		{
+			AnimationState s = m_kCurrent;
+			if (s == null || s.clip.events.Count == 0) { Advance(); return; }
+			float fLength = s.clip.length;
+			bool bLoop = s.EndTime == float.PositiveInfinity && s.Mode != WrapMode.ClampForever;
+			float t1 = Mathf.Max(0f, fFrom - s.m_fStart) * s.speed, t2 = (fTo - s.m_fStart) * s.speed;
+			foreach (var e in s.clip.events.ToArray())
+			{
+				for (float t = e.Key; t <= t2 && fLength > 0; t += fLength)
+				{
+					if (t > t1 || (t == 0 && fFrom <= s.m_fStart)) gameObject.SendMessage(e.Value, SendMessageOptions.DontRequireReceiver);
+					if (!bLoop) break;
+				}
+			}
+			Advance();
 		}
 
 		public WrapMode wrapMode

@@ -176,6 +176,9 @@ namespace UnityEngine
 				ResumeCoroutines(true);
 			}
 			Each("Update");
+			foreach (GameObject go in AllObjects())
+				foreach (Animation a in go.GetComponents<Animation>())
+					if (a.enabled && go.activeInHierarchy) a.Tick(Time.time - dt, Time.time);
 			RunInvokes();
 			ResumeCoroutines(false);
 			Each("LateUpdate");

@@ -63,6 +63,15 @@ public class GameTests : IClassFixture<GameBoot>
 	}
 
 	[Fact]
+	public void WorkersDigAndTheirWorkMotionThrowsSparks()
+	{
+		ACharGoblin kWorker = GameObject.Find("/Earth/g1_1_1").GetComponent<ACharGoblin>();
+		Assert.True(kWorker.m_kScrModel.GetComponent<Animation>().IsPlaying("Work1"));
+		UnityHost.Run(1.6f);      // a dig cycle at level 1 takes 1.5 s
+		Assert.NotNull(GameObject.Find("/Effect_miningSparks(Clone)"));
+	}
+
+	[Fact]
 	public void SpeechIsOfTheAskedTypeAndNoneForAnUnknownUnit()
 	{
 		// two worker lines: the search starts at the first, which is said up to level 5
