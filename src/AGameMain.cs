@@ -45,6 +45,7 @@ public class AGameMain : MonoBehaviour
 	int						m_iCurRuins		= 1;
 	int						m_iUserLevel	= -1;
 	int						m_iUserExp		= -1;
+	Dictionary< int, ACharBase >	m_kUnits	= new Dictionary< int, ACharBase >();	// the core's unit ids
 
 	public static int GetRuinsFloorNum( int iRuinsNum, int iFloorNum ) { return ANativePlugIn.GetRuinsFloorNum( iRuinsNum, iFloorNum ); }
 	public static int GetRuinsNum( int iRuinsFloorNum ) { return iRuinsFloorNum / 1000; }
@@ -193,6 +194,7 @@ public class AGameMain : MonoBehaviour
 			m_fNextTick = Time.time + eTICK_TIME;
 			Tick();
 		}
+		DispatchBattle();
 		if( Time.time >= m_fNextSave )
 		{
 			m_fNextSave = Time.time + eSAVE_TIME;
@@ -303,11 +305,74 @@ public class AGameMain : MonoBehaviour
 		ANativePlugIn.GetValue( (int)Const.eValueType.eSTORED_RES, ref iCur, ref iMax, ref iType );
 		kFloor.UpdateStoredResBundle( iCur, iMax );
 
-		// a monster the core has put on the floor comes up there
+		// a monster the core has put on the floor comes up there, and a won fight leaves its box
 		if( 0 != piFloor[ 2 ] && null == ACharManager.instance.GetMonster( iRuinsNum, iDepth ) )
 		{
 			ACharManager.instance.CreateUnit( iRuinsNum, iDepth, piFloor[ 2 ], iDepth, piFloor[ 3 ], 0, false );
 		}
+		if( 0 != piFloor[ 4 ] )
+		{
+			kFloor.CreateItemBox();
+		}
+	}
+
+	/// <summary>
+	/// Shows the fights the core runs: units it sent come up on their floors, each blow plays out
+	/// between the two units, and a finished fight clears its floor.
+	/// </summary>
+	void DispatchBattle()
+	{
+		int iId = 0, iPacked = 0, iUnitNum = 0;
+		int[] piUnit = new int[ 4 ];
+		while( 1 == ANativePlugIn.GetValue( (int)Const.eValueType.eUNIT_CREATED, ref iId, ref iPacked, ref iUnitNum, piUnit ) )
+		{
+			m_kUnits[ iId ] = ACharManager.instance.CreateUnit( GetRuinsNum( iPacked ), GetFloorNum( iPacked ), iUnitNum, piUnit[ 0 ], piUnit[ 1 ], piUnit[ 2 ], 1 == piUnit[ 3 ] );
+		}
+
+		int iAttacker = 0, iTarget = 0, iHP = 0;
+		int[] piAI = new int[ 2 ];
+		while( 1 == ANativePlugIn.GetValue( (int)Const.eValueType.eUNIT_AI, ref iAttacker, ref iTarget, ref iHP, piAI ) )
+		{
+			ACharBase kAttacker = GetUnit( iAttacker ), kTarget = GetUnit( iTarget );
+			if( null == kAttacker || null == kTarget )
+			{
+				continue;
+			}
+			kAttacker.VAttack( kAttacker.transform, kTarget.transform, (ACharBase.eSKILL)piAI[ 1 ] );
+			kAttacker.UpdateAI( piAI[ 0 ], iHP, kTarget.GetIndex(), IntPtr.Zero );
+		}
+
+		int iWon = 0, iUnused = 0;
+		while( 1 == ANativePlugIn.GetValue( (int)Const.eValueType.eUNIT_MONSTER_DIE, ref iPacked, ref iWon, ref iUnused ) )
+		{
+			if( 1 == iWon )
+			{
+				StartCoroutine( ClearFloor( GetRuinsNum( iPacked ), GetFloorNum( iPacked ) ) );
+			}
+			else
+			{
+				AUI_Game.instance.m_kUI_Bottom.PopBattleAlaram( GetRuinsNum( iPacked ), GetFloorNum( iPacked ) );
+			}
+		}
+	}
+
+	/// <summary>A unit by the core's id; a negative id is the monster of that packed floor.</summary>
+	ACharBase GetUnit( int iId )
+	{
+		if( iId < 0 )
+		{
+			return ACharManager.instance.GetMonster( GetRuinsNum( -iId ), GetFloorNum( -iId ) );
+		}
+		ACharBase kChar;
+		return m_kUnits.TryGetValue( iId, out kChar ) && null != kChar ? kChar : null;
+	}
+
+	/// <summary>After the cheering, the beaten monster and the floor's units leave.</summary>
+	IEnumerator ClearFloor( int iRuinsNum, int iFloorNum )
+	{
+		AMainInstance.Play2DSound( AResManager.eAudioClip.eSND_VICTORY );
+		yield return new WaitForSeconds( 3.0f );
+		ACharManager.instance.DeleteUnits( iRuinsNum, iFloorNum );
 	}
 
 	void SaveGame()

@@ -170,7 +170,7 @@ public class ANativePlugIn
 		public int		m_iTrained;
 		public int		m_iTraining;
 		public long		m_lTrainEnd;		// ticks at which the unit in training is done
-		public int		m_iHeroHP = -1;		// -1: full
+		public double	m_dHeroHP = -1;		// -1: full; heals at the base over eHERO_HEAL_SECONDS
 		public int[]	m_iGrades = new int[ eEQUIP_SLOTS ];
 		public tagFloor[]	m_kFloors;
 	}
@@ -225,6 +225,9 @@ public class ANativePlugIn
 		ms_iAchiveFlags	= new int[ ms_iAchiveAcc.Length ];
 		ms_lLastUpdate	= DateTime.Now.Ticks;
 		ms_lNextMonster	= 0;
+		ms_kUnits		= new List< tagUnit >();
+		ms_kEvents		= new List< int[] >();
+		ms_iNextUnitId	= 1;
 	}
 
 	static void OpenFloor( int iRuins, int iFloor )
@@ -244,11 +247,16 @@ public class ANativePlugIn
 		sb.AppendLine( "inven " + Join( ms_iInven ) );
 		sb.AppendLine( "achieve " + Join( ms_iAchiveAcc ) );
 		sb.AppendLine( "flags " + Join( ms_iAchiveFlags ) );
+		foreach( tagUnit u in ms_kUnits )
+		{
+			sb.AppendLine( string.Format( "unit {0} {1} {2} {3} {4} {5} {6} {7} {8} {9}", u.m_iId, u.m_iUnitNum, u.m_iBaseRuins, u.m_iRuins, u.m_iFloor,
+				u.m_iSlot, u.m_iLevel, u.m_iHP, u.m_iAttack, u.m_bHero ? 1 : 0 ) );
+		}
 		for( int r = 0; r < eRUINS_COUNT; ++r )
 		{
 			tagRuins k = ms_kRuins[ r ];
 			sb.AppendLine( string.Format( "ruins {0} {1} {2} {3} {4} {5} {6} {7} {8}", r, k.m_bLocked ? 1 : 0, k.m_lUnlockEnd, k.m_iCompletedKm,
-				k.m_iTrained, k.m_iTraining, k.m_lTrainEnd, k.m_iHeroHP, Join( k.m_iGrades ) ) );
+				k.m_iTrained, k.m_iTraining, k.m_lTrainEnd, (int)k.m_dHeroHP, Join( k.m_iGrades ) ) );
 			for( int f = 0; f < k.m_kFloors.Length; ++f )
 			{
 				tagFloor kF = k.m_kFloors[ f ];
@@ -303,7 +311,17 @@ public class ANativePlugIn
 				if( null == k ) break;
 				k.m_bLocked = w[ 2 ] == "1"; k.m_lUnlockEnd = long.Parse( w[ 3 ] ); k.m_iCompletedKm = int.Parse( w[ 4 ] );
 				k.m_iTrained = int.Parse( w[ 5 ] ); k.m_iTraining = int.Parse( w[ 6 ] ); k.m_lTrainEnd = long.Parse( w[ 7 ] );
-				k.m_iHeroHP = int.Parse( w[ 8 ] ); k.m_iGrades = Ints( w, 9, eEQUIP_SLOTS );
+				k.m_dHeroHP = int.Parse( w[ 8 ] ); k.m_iGrades = Ints( w, 9, eEQUIP_SLOTS );
+				break;
+			}
+			case "unit":
+			{
+				var u = new tagUnit { m_iId = int.Parse( w[ 1 ] ), m_iUnitNum = int.Parse( w[ 2 ] ), m_iBaseRuins = int.Parse( w[ 3 ] ), m_iRuins = int.Parse( w[ 4 ] ),
+					m_iFloor = int.Parse( w[ 5 ] ), m_iSlot = int.Parse( w[ 6 ] ), m_iLevel = int.Parse( w[ 7 ] ), m_iHP = int.Parse( w[ 8 ] ),
+					m_iAttack = int.Parse( w[ 9 ] ), m_bHero = w[ 10 ] == "1" };
+				ms_kUnits.Add( u );
+				ms_iNextUnitId = Math.Max( ms_iNextUnitId, u.m_iId + 1 );
+				UnitCreated( u, true );
 				break;
 			}
 			case "floor":
@@ -326,6 +344,7 @@ public class ANativePlugIn
 	const int eACHIEVE_COLLECT	= 1;	// resources collected
 	const int eACHIEVE_HIRE		= 2;	// workers hired
 	const int eACHIEVE_TRAIN	= 3;	// units trained
+	const int eACHIEVE_KILL		= 4;	// monsters beaten
 	const int eACHIEVE_FLOOR	= 5;	// floors opened
 
 	static void AddAchieve( int iKind, int iAmount )
@@ -451,6 +470,12 @@ public class ANativePlugIn
 				}
 			}
 		}
+		HealHeroes( dSeconds );
+		if( lNow >= ms_lNextRound )
+		{
+			ms_lNextRound = lNow + eROUND_TICKS;
+			BattleRound();
+		}
 		if( 0 == ms_lNextMonster )
 		{
 			ms_lNextMonster = lNow + Building( 1, eBUILD_MONSTER_INTERVAL ) * TimeSpan.TicksPerSecond;
@@ -526,6 +551,271 @@ public class ANativePlugIn
 	#endregion
 
 	//------------------------------------------------------------------------------------------
+	#region Battle
+	const int	eMAX_FLOOR_UNITS	= 5;
+	const int	eHERO_HEAL_SECONDS	= 60;
+	const int	eROUND_TICKS		= (int)TimeSpan.TicksPerSecond;		// one round of blows a second
+	const int	eAI_ATTACK			= 10;								// ACharBase.eAI.eAI_ATTACK
+
+	/// <summary>A unit sent from its camp to fight on a floor.</summary>
+	class tagUnit
+	{
+		public int	m_iId, m_iUnitNum, m_iBaseRuins, m_iRuins, m_iFloor, m_iSlot, m_iLevel, m_iHP, m_iAttack;
+		public bool	m_bHero;
+	}
+
+	static List< tagUnit >	ms_kUnits		= new List< tagUnit >();
+	static List< int[] >	ms_kEvents		= new List< int[] >();	// [value type, values...]
+	static int				ms_iNextUnitId	= 1;
+	static long				ms_lNextRound;
+
+	/// <summary>A floor's monster goes by its packed floor number, negated.</summary>
+	public static int MonsterId( int iRuins, int iFloor ) { return -GetRuinsFloorNum( iRuins, iFloor ); }
+
+	static void Event( params int[] k ) { ms_kEvents.Add( k ); }
+
+	/// <summary>Takes the first waiting event of a value type into the refs and piExtra; false when none waits.</summary>
+	static bool PopEvent( Const.eValueType eType, ref int iValue1, ref int iValue2, ref int iValue3, int[] piExtra )
+	{
+		int i = ms_kEvents.FindIndex( k => k[ 0 ] == (int)eType );
+		if( i < 0 )
+		{
+			return false;
+		}
+		int[] k = ms_kEvents[ i ];
+		ms_kEvents.RemoveAt( i );
+		iValue1 = k[ 1 ]; iValue2 = k[ 2 ]; iValue3 = k[ 3 ];
+		for( int j = 4; null != piExtra && j < k.Length && j - 4 < piExtra.Length; ++j ) piExtra[ j - 4 ] = k[ j ];
+		return true;
+	}
+
+	static int HeroMaxHP( int iRuins ) { return UnitMaxHP( iRuins, Math.Max( 1, Ruins( iRuins ).m_iCompletedKm ) ); }
+
+	/// <summary>Unix seconds at which the hero at the base is healed; 0 while it is whole or away.</summary>
+	static int HeroHealEnd( int iRuins )
+	{
+		tagRuins k = Ruins( iRuins );
+		if( null == k || k.m_dHeroHP < 0 || ms_kUnits.Exists( u => u.m_bHero && u.m_iBaseRuins == iRuins ) )
+		{
+			return 0;
+		}
+		int iMax = Math.Max( 1, HeroMaxHP( iRuins ) );
+		double dSeconds = ( iMax - k.m_dHeroHP ) * eHERO_HEAL_SECONDS / iMax;
+		return ToUnix( DateTime.Now.Ticks + (long)( dSeconds * TimeSpan.TicksPerSecond ) );
+	}
+
+	static void HealHeroes( double dSeconds )
+	{
+		for( int r = 1; r < eRUINS_COUNT; ++r )
+		{
+			tagRuins k = ms_kRuins[ r ];
+			if( k.m_dHeroHP < 0 || ms_kUnits.Exists( u => u.m_bHero && u.m_iBaseRuins == r ) )
+			{
+				continue;
+			}
+			int iMax = HeroMaxHP( r );
+			k.m_dHeroHP += iMax * dSeconds / eHERO_HEAL_SECONDS;
+			if( k.m_dHeroHP >= iMax )
+			{
+				k.m_dHeroHP = -1;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Sends a unit of camp iBaseRuins to fight the monster on a floor. 1 when sent; 0 when the floor
+	/// has no live monster or no room; -1 when the camp has no unit ready (a hero healing); minus the
+	/// packed floor where the camp's hero already fights.
+	/// </summary>
+	static int SendUnit( int iRuins, int iFloor, int iBaseRuins )
+	{
+		tagFloor kFloor	= Floor( iRuins, iFloor );
+		tagRuins kCamp	= Ruins( iBaseRuins );
+		if( null == kFloor || 0 == kFloor.m_iMonster || kFloor.m_iMonsterHP <= 0 || null == kCamp || kCamp.m_bLocked )
+		{
+			return 0;
+		}
+		int iUnit	= GetTrainUnit( iBaseRuins );
+		bool bHero	= (int)Const.UNIT.eHERO == Unit( iUnit, Const.tblUNIT.eI_UNIT_TYPE );
+		if( bHero )
+		{
+			tagUnit kAway = ms_kUnits.Find( u => u.m_bHero && u.m_iBaseRuins == iBaseRuins );
+			if( null != kAway )
+			{
+				return -GetRuinsFloorNum( kAway.m_iRuins, kAway.m_iFloor );
+			}
+			if( kCamp.m_dHeroHP >= 0 )
+			{
+				return -1;
+			}
+		}
+		else if( kCamp.m_iTrained <= 0 )
+		{
+			return -1;
+		}
+		int iSlot = 1;
+		while( ms_kUnits.Exists( u => u.m_iRuins == iRuins && u.m_iFloor == iFloor && u.m_iSlot == iSlot ) ) ++iSlot;
+		if( iSlot > eMAX_FLOOR_UNITS )
+		{
+			return 0;
+		}
+		if( !bHero )
+		{
+			kCamp.m_iTrained--;
+		}
+		int iLevel = Math.Max( 1, kCamp.m_iCompletedKm );
+		var kUnit = new tagUnit { m_iId = ms_iNextUnitId++, m_iUnitNum = iUnit, m_iBaseRuins = iBaseRuins, m_iRuins = iRuins, m_iFloor = iFloor,
+			m_iSlot = iSlot, m_iLevel = iLevel, m_iHP = UnitMaxHP( iBaseRuins, iLevel ), m_iAttack = UnitAttack( iBaseRuins, iLevel ), m_bHero = bHero };
+		ms_kUnits.Add( kUnit );
+		UnitCreated( kUnit, false );
+		return 1;
+	}
+
+	static void UnitCreated( tagUnit k, bool bInitGame )
+	{
+		Event( (int)Const.eValueType.eUNIT_CREATED, k.m_iId, GetRuinsFloorNum( k.m_iRuins, k.m_iFloor ), k.m_iUnitNum, k.m_iLevel, k.m_iHP, k.m_iSlot, bInitGame ? 1 : 0 );
+	}
+
+	/// <summary>
+	/// One round on every floor where units face a live monster: each unit strikes the monster, a
+	/// hero now and then with a skill, then the monster strikes the first unit in line. A beaten
+	/// monster leaves a reward box and sends the survivors home; a floor whose units all fall is lost.
+	/// </summary>
+	static void BattleRound()
+	{
+		for( int r = 1; r < eRUINS_COUNT; ++r )
+		{
+			for( int f = 1; f <= ms_kRuins[ r ].m_kFloors.Length; ++f )
+			{
+				tagFloor kFloor = Floor( r, f );
+				List< tagUnit > kUnits = ms_kUnits.FindAll( u => u.m_iRuins == r && u.m_iFloor == f );
+				if( 0 == kFloor.m_iMonster || kUnits.Count == 0 )
+				{
+					continue;
+				}
+				kUnits.Sort( ( a, b ) => a.m_iSlot.CompareTo( b.m_iSlot ) );
+				foreach( tagUnit kUnit in kUnits )
+				{
+					kFloor.m_iMonsterHP = Math.Max( 0, kFloor.m_iMonsterHP - Blow( kUnit.m_iAttack ) );
+					int iSkill = kUnit.m_bHero && ms_kRandom.Next( 5 ) == 0 ? 1 + ms_kRandom.Next( 3 ) : 0;
+					Event( (int)Const.eValueType.eUNIT_AI, kUnit.m_iId, MonsterId( r, f ), kFloor.m_iMonsterHP, eAI_ATTACK, iSkill );
+					if( 0 == kFloor.m_iMonsterHP ) break;
+				}
+				if( 0 == kFloor.m_iMonsterHP )
+				{
+					FloorWon( r, f, kUnits );
+					continue;
+				}
+				tagUnit kTarget = kUnits[ 0 ];
+				kTarget.m_iHP = Math.Max( 0, kTarget.m_iHP - Blow( MonsterAttack( kFloor.m_iMonster, f ) ) );
+				bool bBoss = (int)Const.UNIT.eBOSS == Unit( kFloor.m_iMonster, Const.tblUNIT.eI_UNIT_TYPE );
+				Event( (int)Const.eValueType.eUNIT_AI, MonsterId( r, f ), kTarget.m_iId, kTarget.m_iHP, eAI_ATTACK, bBoss && ms_kRandom.Next( 4 ) == 0 ? 1 + ms_kRandom.Next( 3 ) : 0 );
+				if( 0 == kTarget.m_iHP )
+				{
+					ms_kUnits.Remove( kTarget );
+					if( kTarget.m_bHero ) Ruins( kTarget.m_iBaseRuins ).m_dHeroHP = 0;
+					if( kUnits.Count == 1 ) Event( (int)Const.eValueType.eUNIT_MONSTER_DIE, GetRuinsFloorNum( r, f ), 0, 0 );
+				}
+			}
+		}
+	}
+
+	/// <summary>A blow: the attack, give or take a fifth.</summary>
+	static int Blow( int iAttack ) { return Math.Max( 1, iAttack * ( 80 + ms_kRandom.Next( 41 ) ) / 100 ); }
+
+	static void FloorWon( int iRuins, int iFloor, List< tagUnit > kUnits )
+	{
+		tagFloor kFloor	= Floor( iRuins, iFloor );
+		kFloor.m_iMonster	= 0;
+		kFloor.m_bItemBox	= true;
+		AddExp( 10 );
+		AddAchieve( eACHIEVE_KILL, 1 );
+		foreach( tagUnit kUnit in kUnits )
+		{
+			ms_kUnits.Remove( kUnit );
+			tagRuins kCamp = Ruins( kUnit.m_iBaseRuins );
+			if( kUnit.m_bHero ) kCamp.m_dHeroHP = kUnit.m_iHP >= HeroMaxHP( kUnit.m_iBaseRuins ) ? -1 : kUnit.m_iHP;
+			else kCamp.m_iTrained++;
+		}
+		Event( (int)Const.eValueType.eUNIT_MONSTER_DIE, GetRuinsFloorNum( iRuins, iFloor ), 1, 0 );
+	}
+
+	/// <summary>The reward box: one of the floor's camp's equipment items, 0 when the floor has no box.</summary>
+	static int TakeRewardBox( int iRuins, int iFloor )
+	{
+		tagFloor kFloor = Floor( iRuins, iFloor );
+		if( null == kFloor || !kFloor.m_bItemBox )
+		{
+			return 0;
+		}
+		kFloor.m_bItemBox = false;
+		int iItem = GetEquipItemNum( iRuins, ms_kRandom.Next( 6 ) );
+		if( iItem > 0 && iItem < ms_iInven.Length )
+		{
+			ms_iInven[ iItem ]++;
+		}
+		return iItem;
+	}
+
+	/// <summary>Which equipment slot of a ruins holds the item, or -1.</summary>
+	static int SlotOf( int iRuins, int iItem )
+	{
+		for( int s = 0; s < eEQUIP_SLOTS; ++s )
+		{
+			if( GetEquipItemNum( iRuins, s ) == iItem ) return s;
+		}
+		return -1;
+	}
+
+	/// <summary>
+	/// Equips (grade 0) or upgrades an item, using up as many copies as its grade (one to equip) and
+	/// the resources GetValue eITEM_UPGRADE_RES names. An upgrade may fail: one in six per grade,
+	/// at most half. bCash pays the cash price instead and never fails. 1 done, 2 failed, 0 short.
+	/// </summary>
+	static int UpgradeItem( int iRuins, int iItem, bool bCash )
+	{
+		tagRuins k = Ruins( iRuins );
+		int iSlot = SlotOf( iRuins, iItem );
+		if( null == k || iSlot < 0 || iItem >= ms_iInven.Length )
+		{
+			return 0;
+		}
+		int iGrade = k.m_iGrades[ iSlot ];
+		if( iSlot >= 6 )
+		{
+			// the hero's recovery items are bought with cash: 100 for HP, 200 for attack
+			if( iGrade >= 1 ) return 0;
+			if( !PayCash( Item( iItem, Const.tblITEM.eI_HP ) > 0 ? 100 : 200 ) ) return eRESULT_CASHLESS;
+			k.m_iGrades[ iSlot ] = 1;
+			return 1;
+		}
+		int iCopies = Math.Max( 1, iGrade );
+		if( ms_iInven[ iItem ] < iCopies )
+		{
+			return 0;
+		}
+		int iMoney = iItem, iRes0 = iGrade, iRes1 = iGrade + 1;
+		int iCashPrice = GetValue( (int)Const.eValueType.eITEM_UPGRADE_RES, ref iMoney, ref iRes0, ref iRes1 );
+		if( bCash )
+		{
+			if( !PayCash( iCashPrice ) ) return eRESULT_CASHLESS;
+		}
+		else
+		{
+			if( ms_iRes[ 0 ] < iMoney || ms_iRes[ 1 ] < iRes0 || ms_iRes[ 2 ] < iRes1 ) return 0;
+			ms_iRes[ 0 ] -= iMoney; ms_iRes[ 1 ] -= iRes0; ms_iRes[ 2 ] -= iRes1;
+		}
+		ms_iInven[ iItem ] -= iCopies;
+		if( !bCash && iGrade > 0 && ms_kRandom.Next( 6 ) < Math.Min( 3, iGrade ) )
+		{
+			return 2;
+		}
+		k.m_iGrades[ iSlot ]++;
+		return 1;
+	}
+	#endregion
+
+	//------------------------------------------------------------------------------------------
 	#region GetValue
 	public static int GetValue( int iType, ref int iValue1, ref int iValue2, ref int iValue3 )
 	{
@@ -555,7 +845,8 @@ public class ANativePlugIn
 
 		case Const.eValueType.eRUINS_INFO:				// ruins -> locked, completed depth, unlock end (unix seconds)
 		{
-			tagRuins k	= Ruins( iValue1 );
+			int iRuins	= iValue1;
+			tagRuins k	= Ruins( iRuins );
 			iValue1		= k.m_bLocked ? 1 : 0;
 			iValue2		= k.m_iCompletedKm;
 			iValue3		= 0 == k.m_lUnlockEnd ? 0 : ToUnix( k.m_lUnlockEnd );
@@ -563,7 +854,8 @@ public class ANativePlugIn
 			{
 				// the equipment grades, then the hero's HP (-1 for full)
 				Array.Copy( k.m_iGrades, piExtra, Math.Min( eEQUIP_SLOTS, piExtra.Length ) );
-				if( piExtra.Length > eEQUIP_SLOTS ) piExtra[ eEQUIP_SLOTS ] = k.m_iHeroHP;
+				if( piExtra.Length > eEQUIP_SLOTS ) piExtra[ eEQUIP_SLOTS ] = (int)k.m_dHeroHP;
+				if( piExtra.Length > eEQUIP_SLOTS + 1 ) piExtra[ eEQUIP_SLOTS + 1 ] = HeroHealEnd( iRuins );
 			}
 			return iValue1;
 		}
@@ -662,6 +954,11 @@ public class ANativePlugIn
 			return ms_iVipCash;
 		}
 
+		case Const.eValueType.eUNIT_CREATED:			// a unit sent to a floor -> id, packed floor, unit number; extra: level, HP, slot, on load
+		case Const.eValueType.eUNIT_AI:				// a blow -> attacker id, target id, target's HP left; extra: AI, skill
+		case Const.eValueType.eUNIT_MONSTER_DIE:		// a fight ended -> packed floor, 1 won or 0 lost
+			return PopEvent( (Const.eValueType)iType, ref iValue1, ref iValue2, ref iValue3, piExtra ) ? 1 : 0;
+
 		case Const.eValueType.eNEED_CASH_TO_EXCHANGE:	// money, resource_0, resource_1 -> cash price
 			return CashForResources( iValue1, iValue2, iValue3 );
 
@@ -721,7 +1018,8 @@ public class ANativePlugIn
 		else
 		{
 			tagRuins k = Ruins( iRuins );
-			iValue3 = null == k || k.m_iHeroHP < 0 ? iValue1 : k.m_iHeroHP;
+			tagUnit kOut = ms_kUnits.Find( u => u.m_bHero && u.m_iBaseRuins == iRuins );
+			iValue3 = null != kOut ? kOut.m_iHP : null == k || k.m_dHeroHP < 0 ? iValue1 : (int)k.m_dHeroHP;
 		}
 		return iValue1;
 	}
@@ -882,11 +1180,29 @@ public class ANativePlugIn
 		case Const.ACTION.eUSE_CASH_TO_RECOVER:		// ruins, seconds: heal its hero at once
 		{
 			tagRuins k = Ruins( iValue1 );
-			if( null == k || k.m_iHeroHP < 0 ) return 0;
+			if( null == k || k.m_dHeroHP < 0 ) return 0;
 			if( !PayCash( CashForSeconds( iValue2 ) ) ) return eRESULT_CASHLESS;
-			k.m_iHeroHP = -1;
+			k.m_dHeroHP = -1;
 			return 1;
 		}
+
+		case Const.ACTION.eUNIT_TO_FLOOR:			// ruins, floor, (camp): send a unit of the camp there
+			return SendUnit( iValue1, iValue2, pExtra.ToInt32() );
+
+		case Const.ACTION.eREWARD_FLOOR_BATTLE:		// ruins, floor: open the reward box -> item number
+			return TakeRewardBox( iValue1, iValue2 );
+
+		case Const.ACTION.eGET_HERO_POSITON:		// camp -> packed floor where its hero fights, 0 at the base
+		{
+			tagUnit kAway = ms_kUnits.Find( u => u.m_bHero && u.m_iBaseRuins == iValue1 );
+			return null == kAway ? 0 : GetRuinsFloorNum( kAway.m_iRuins, kAway.m_iFloor );
+		}
+
+		case Const.ACTION.eUPGRADE_ITEM:			// ruins, item: equip or upgrade -> 1 done, 2 failed, 0 short
+			return UpgradeItem( iValue1, iValue2, false );
+
+		case Const.ACTION.eUSE_CASH_TO_ITEM_UPGRADE:	// ruins, item: upgrade for cash, never failing
+			return UpgradeItem( iValue1, iValue2, true );
 
 		case Const.ACTION.eSUMMON_MONSTER:			// ruins, floor
 			return SummonMonster( iValue1, iValue2, false ) ? 1 : 0;

@@ -246,6 +246,9 @@ public class AUI_Game : MonoBehaviour
 		case 4:		// the cash upgrade
 			m_kWND_ItemManage.OnClickEquipOrUpgrade( 1 );
 			break;
+		case 5:		// a hero's item, bought for cash
+			m_kWND_ItemManage.OnClickEquipOrUpgrade( 2 );
+			break;
 		case 7:
 		case 8:		// to the refill window
 			m_kDialog.VSetActive( false );

@@ -266,3 +266,65 @@ public class TableTests
 		Assert.Equal(0, ANativePlugIn.CSVInt(7, 1, 0));         // not a number
 	}
 }
+
+public class BattleTests : IClassFixture<GameBoot>
+{
+	public BattleTests(GameBoot kBoot) { }
+
+	/// <summary>Runs frames in step with the wall clock, which the core's rounds follow, until done.</summary>
+	static void RunUntil(Func<bool> done, float fSeconds)
+	{
+		var kClock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && kClock.Elapsed.TotalSeconds < fSeconds)
+		{
+			UnityHost.Step(1f / 30f);
+			System.Threading.Thread.Sleep(30);
+		}
+		Assert.True(done());
+	}
+
+	[Fact]
+	public void UnitsSentFromTheCampsBeatTheMonsterAndLeaveABox()
+	{
+		// two trained units of camp 1, a monster summoned on floor 2
+		for (int i = 0; i < 2; ++i) Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eUNIT_TRAIN_ADD, 1, 0));
+		Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eUSE_CASH_TO_TRAIN, 1, 60));
+		Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eSUMMON_MONSTER, 1, 2));
+		UnityHost.Run(0.6f);
+		ACharMonster kMonster = ACharManager.instance.GetMonster(1, 2);
+		Assert.NotNull(kMonster);
+		Assert.Equal("1", GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
+
+		AGameMain.instance.ClickFloor(AGameMain.instance.GetRuinsFloor(1, 2), true);
+		UnityHost.Run(0.2f);
+		string stCamp = "/UI/Popup_Barracks/Spt_AchieveCase/ScrollView/UIGrid/Btn_Char0";
+		Assert.Equal("2/10", GameBoot.Label(stCamp + "/Lbl_CharAmount"));
+		GameBoot.Click(stCamp);
+		GameBoot.Click(stCamp);
+		GameBoot.Click(stCamp);        // none left: nothing more is sent
+		UnityHost.Run(0.6f);
+		Assert.Equal(2, AGameMain.instance.GetRuinsFloor(1, 2).GetHeroCount());
+		Assert.Equal(0, AGameMain.instance.GetRuins(1).m_iTrainedUnitCount);
+
+		int iMaxHP = kMonster.m_iMaxHP;
+		RunUntil(() => kMonster.m_iCurHP < iMaxHP, 5);               // the blows land
+		RunUntil(() => null == ACharManager.instance.GetMonster(1, 2), 40);
+		Assert.Equal("0", GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
+
+		// the reward box, tapped, gives one of the camp's items
+		Transform kBox = AGameMain.instance.GetRuinsFloor(1, 2).transform.Find("item_box1(Clone)");
+		Assert.NotNull(kBox);
+		Assert.Equal("1", GameBoot.Label("/UI/Bottom_Controls/Btn_FAlarm/Lbl_Alram_Count"));
+		int iItems = 0;
+		foreach (int i in AGameMain.instance.m_iInvenItemCounts) iItems += i;
+		Vector2 kPoint = Camera.main.WorldToScreenPoint(kBox.TransformPoint(kBox.GetComponent<BoxCollider>().center));
+		Input.mousePosition = kPoint;
+		UICamera.Touch(0, null, kPoint);
+		UnityHost.Run(0.6f);
+		Assert.Null(AGameMain.instance.GetRuinsFloor(1, 2).transform.Find("item_box1(Clone)"));
+		Assert.Equal("0", GameBoot.Label("/UI/Bottom_Controls/Btn_FAlarm/Lbl_Alram_Count"));
+		int iAfter = 0;
+		foreach (int i in AGameMain.instance.m_iInvenItemCounts) iAfter += i;
+		Assert.Equal(iItems + 1, iAfter);
+	}
+}
