@@ -244,7 +244,13 @@ public class AGameMain : MonoBehaviour
 		{
 			int iKm = m_kListRuins[ r ].m_iCompletedKm;
 			bool bLocked = m_kListRuins[ r ].IsLocked();
+			int iTraining = m_kListRuins[ r ].m_iTrainingUnitCount;
 			m_kListRuins[ r ].Refresh();
+			// a unit done training, not one back from a fight
+			if( m_kListRuins[ r ].m_iTrainingUnitCount < iTraining && null != ATutorial.instance )
+			{
+				ATutorial.instance.WhenTrainUnitDone( r );
+			}
 			if( iKm != m_kListRuins[ r ].m_iCompletedKm || bLocked != m_kListRuins[ r ].IsLocked() )
 			{
 				ResetRuinsUI( r, false );

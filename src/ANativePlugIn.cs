@@ -195,8 +195,9 @@ public class ANativePlugIn
 	}
 
 	/// <summary>
-	/// A new player: some money and cash, the first camp open with its first five floors dug and
-	/// one worker on each; every other camp locked.
+	/// A new player: some money and cash, the first camp open with three trained units and its first
+	/// five floors dug, one worker on each and a monster on the first, as the tutorial starts; every
+	/// other camp locked.
 	/// </summary>
 	public static void NewGame()
 	{
@@ -216,6 +217,7 @@ public class ANativePlugIn
 		{
 			OpenFloor( 1, f );
 		}
+		ms_kRuins[ 1 ].m_iTrained = 3;
 		ms_iRes = new int[] { 1000, 500, 200, 30 };
 		ms_iUserLevel	= 1;
 		ms_iUserExp		= 0;
@@ -228,6 +230,7 @@ public class ANativePlugIn
 		ms_kUnits		= new List< tagUnit >();
 		ms_kEvents		= new List< int[] >();
 		ms_iNextUnitId	= 1;
+		SummonMonster( 1, 1, false );
 	}
 
 	static void OpenFloor( int iRuins, int iFloor )

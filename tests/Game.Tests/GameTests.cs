@@ -65,7 +65,7 @@ public class GameTests : IClassFixture<GameBoot>
 	[Fact]
 	public void WorkersDigAndTheirWorkMotionThrowsSparks()
 	{
-		ACharGoblin kWorker = GameObject.Find("/Earth/g1_1_1").GetComponent<ACharGoblin>();
+		ACharGoblin kWorker = GameObject.Find("/Earth/g1_2_1").GetComponent<ACharGoblin>();   // floor 1 has a monster
 		Assert.True(kWorker.m_kScrModel.GetComponent<Animation>().IsPlaying("Work1"));
 		UnityHost.Run(1.6f);      // a dig cycle at level 1 takes 1.5 s
 		Assert.NotNull(GameObject.Find("/Effect_miningSparks(Clone)"));
@@ -286,30 +286,29 @@ public class BattleTests : IClassFixture<GameBoot>
 	[Fact]
 	public void UnitsSentFromTheCampsBeatTheMonsterAndLeaveABox()
 	{
-		// two trained units of camp 1, a monster summoned on floor 2
+		// a new player's camp 1 has three trained units; two more, and a monster summoned on floor 2
+		int iAlarms = int.Parse(GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
 		for (int i = 0; i < 2; ++i) Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eUNIT_TRAIN_ADD, 1, 0));
 		Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eUSE_CASH_TO_TRAIN, 1, 60));
 		Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eSUMMON_MONSTER, 1, 2));
 		UnityHost.Run(0.6f);
 		ACharMonster kMonster = ACharManager.instance.GetMonster(1, 2);
 		Assert.NotNull(kMonster);
-		Assert.Equal("1", GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
+		Assert.Equal((iAlarms + 1).ToString(), GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
 
 		AGameMain.instance.ClickFloor(AGameMain.instance.GetRuinsFloor(1, 2), true);
 		UnityHost.Run(0.2f);
 		string stCamp = "/UI/Popup_Barracks/Spt_AchieveCase/ScrollView/UIGrid/Btn_Char0";
-		Assert.Equal("2/10", GameBoot.Label(stCamp + "/Lbl_CharAmount"));
-		GameBoot.Click(stCamp);
-		GameBoot.Click(stCamp);
-		GameBoot.Click(stCamp);        // none left: nothing more is sent
+		Assert.Equal("5/10", GameBoot.Label(stCamp + "/Lbl_CharAmount"));
+		for (int i = 0; i < 6; ++i) GameBoot.Click(stCamp);      // the sixth finds none left
 		UnityHost.Run(0.6f);
-		Assert.Equal(2, AGameMain.instance.GetRuinsFloor(1, 2).GetHeroCount());
+		Assert.Equal(5, AGameMain.instance.GetRuinsFloor(1, 2).GetHeroCount());
 		Assert.Equal(0, AGameMain.instance.GetRuins(1).m_iTrainedUnitCount);
 
 		int iMaxHP = kMonster.m_iMaxHP;
 		RunUntil(() => kMonster.m_iCurHP < iMaxHP, 5);               // the blows land
 		RunUntil(() => null == ACharManager.instance.GetMonster(1, 2), 40);
-		Assert.Equal("0", GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
+		Assert.Equal(iAlarms.ToString(), GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
 
 		// the reward box, tapped, gives one of the camp's items
 		Transform kBox = AGameMain.instance.GetRuinsFloor(1, 2).transform.Find("item_box1(Clone)");
