@@ -195,6 +195,7 @@ public class AGameMain : MonoBehaviour
 			Tick();
 		}
 		DispatchBattle();
+		ShowExpeditionResults();
 		if( Time.time >= m_fNextSave )
 		{
 			m_fNextSave = Time.time + eSAVE_TIME;
@@ -275,6 +276,9 @@ public class AGameMain : MonoBehaviour
 			}
 		}
 		AUI_Game.instance.m_kUI_Bottom.SetGetAllResRer();
+		int iAway = 0;
+		AUI_Game.instance.m_kUI_Bottom.m_kCurExpeditionCount = ANativePlugIn.GetValue( (int)Const.eValueType.eEXPEDITION_INFO, ref iAway, ref iAway, ref iAway );
+		AUI_Game.instance.m_kUI_Bottom.SetExpeditionAlarm();
 
 		int iAchieves = ANativePlugIn.CSVRowCount( Const.CConst.eTABLE_ACHIEVEMENT );
 		if( m_iAchiveAccValues.Length != iAchieves )
@@ -359,6 +363,21 @@ public class AGameMain : MonoBehaviour
 			{
 				AUI_Game.instance.m_kUI_Bottom.PopBattleAlaram( GetRuinsNum( iPacked ), GetFloorNum( iPacked ) );
 			}
+		}
+	}
+
+	/// <summary>A returned expedition opens its result: the skill before and after, and what it won.</summary>
+	void ShowExpeditionResults()
+	{
+		int iNum = 0, iResult = 0, iItem = 0;
+		int[] piExtra = new int[ 5 ];
+		while( 1 == ANativePlugIn.GetValue( (int)Const.eValueType.eEXPEDITION_RESULT, ref iNum, ref iResult, ref iItem, piExtra ) )
+		{
+			tagWND_ExpeditionResult kWnd = AUI_Game.instance.m_kWND_ExpeditionResult;
+			kWnd.m_iCurrentExpdNum		= iNum;
+			kWnd.m_iCurrentSkillLevel	= piExtra[ 3 ];
+			kWnd.m_iCurrentSkillExp		= piExtra[ 4 ];
+			kWnd.RewardShow( iResult, piExtra[ 0 ], piExtra[ 1 ], iItem, piExtra[ 2 ] );
 		}
 	}
 

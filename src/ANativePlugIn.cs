@@ -230,6 +230,10 @@ public class ANativePlugIn
 		ms_kUnits		= new List< tagUnit >();
 		ms_kEvents		= new List< int[] >();
 		ms_iNextUnitId	= 1;
+		ms_kExpeditions	= new List< tagExpedition >();
+		ms_iExpedCounts	= new int[ eRUINS_COUNT ];
+		ms_iSkillLevels	= new int[ Math.Max( 1, CSVRowCount( Const.CConst.eTABLE_MAP ) ) ];
+		ms_iSkillExps	= new int[ ms_iSkillLevels.Length ];
 		SummonMonster( 1, 1, false );
 	}
 
@@ -250,6 +254,12 @@ public class ANativePlugIn
 		sb.AppendLine( "inven " + Join( ms_iInven ) );
 		sb.AppendLine( "achieve " + Join( ms_iAchiveAcc ) );
 		sb.AppendLine( "flags " + Join( ms_iAchiveFlags ) );
+		sb.AppendLine( "skills " + Join( ms_iSkillLevels ) );
+		sb.AppendLine( "skillexp " + Join( ms_iSkillExps ) );
+		foreach( tagExpedition e in ms_kExpeditions )
+		{
+			sb.AppendLine( "exped " + e.m_iNum + " " + e.m_lEnd + " " + Join( e.m_iCounts ) );
+		}
 		foreach( tagUnit u in ms_kUnits )
 		{
 			sb.AppendLine( string.Format( "unit {0} {1} {2} {3} {4} {5} {6} {7} {8} {9}", u.m_iId, u.m_iUnitNum, u.m_iBaseRuins, u.m_iRuins, u.m_iFloor,
@@ -317,6 +327,11 @@ public class ANativePlugIn
 				k.m_dHeroHP = int.Parse( w[ 8 ] ); k.m_iGrades = Ints( w, 9, eEQUIP_SLOTS );
 				break;
 			}
+			case "skills":	ms_iSkillLevels = Ints( w, 1, ms_iSkillLevels.Length ); break;
+			case "skillexp":	ms_iSkillExps = Ints( w, 1, ms_iSkillExps.Length ); break;
+			case "exped":
+				ms_kExpeditions.Add( new tagExpedition { m_iNum = int.Parse( w[ 1 ] ), m_lEnd = long.Parse( w[ 2 ] ), m_iCounts = Ints( w, 3, eRUINS_COUNT ) } );
+				break;
 			case "unit":
 			{
 				var u = new tagUnit { m_iId = int.Parse( w[ 1 ] ), m_iUnitNum = int.Parse( w[ 2 ] ), m_iBaseRuins = int.Parse( w[ 3 ] ), m_iRuins = int.Parse( w[ 4 ] ),
@@ -474,6 +489,7 @@ public class ANativePlugIn
 			}
 		}
 		HealHeroes( dSeconds );
+		FinishExpeditions( lNow );
 		if( lNow >= ms_lNextRound )
 		{
 			ms_lNextRound = lNow + eROUND_TICKS;
@@ -819,6 +835,84 @@ public class ANativePlugIn
 	#endregion
 
 	//------------------------------------------------------------------------------------------
+	#region Expedition
+	const int	eEXPEDITION_SECONDS	= 5;	// per unit sent, at least two units' worth
+
+	/// <summary>Units of each camp away on an expedition, and when it comes back.</summary>
+	class tagExpedition
+	{
+		public int		m_iNum;
+		public long		m_lEnd;
+		public int[]	m_iCounts = new int[ eRUINS_COUNT ];
+	}
+
+	static List< tagExpedition >	ms_kExpeditions	= new List< tagExpedition >();
+	static int[]					ms_iExpedCounts	= new int[ eRUINS_COUNT ];	// what the next expedition takes, per camp
+	static int[]					ms_iSkillLevels	= new int[ 1 ];					// per expedition (Map row)
+	static int[]					ms_iSkillExps	= new int[ 1 ];
+
+	/// <summary>Exp a skill needs at a level before the next: (1 + level)² × 15.</summary>
+	static int SkillMaxExp( int iLevel ) { return ( 1 + iLevel ) * ( 1 + iLevel ) * 15; }
+
+	/// <summary>
+	/// Sends what eEXPEDITION_INIT set out on expedition iNum (a Map row): 100 money a unit, back after
+	/// eEXPEDITION_SECONDS a unit. 1 when it left; 0 with no unit or too little money.
+	/// </summary>
+	static int StartExpedition( int iNum )
+	{
+		int iTotal = 0;
+		foreach( int i in ms_iExpedCounts ) iTotal += i;
+		if( iTotal <= 0 || iNum < 1 || iNum >= ms_iSkillLevels.Length || !Pay( 0, 100 * iTotal ) )
+		{
+			return 0;
+		}
+		var k = new tagExpedition { m_iNum = iNum, m_lEnd = DateTime.Now.Ticks + Math.Max( 2, iTotal ) * eEXPEDITION_SECONDS * TimeSpan.TicksPerSecond };
+		for( int r = 1; r < eRUINS_COUNT; ++r )
+		{
+			k.m_iCounts[ r ] = ms_iExpedCounts[ r ];
+			ms_kRuins[ r ].m_iTrained -= ms_iExpedCounts[ r ];
+			ms_iExpedCounts[ r ] = 0;
+		}
+		ms_kExpeditions.Add( k );
+		return 1;
+	}
+
+	/// <summary>
+	/// A returning expedition succeeds with ten in a hundred chances a unit and then brings an item of
+	/// one of its camps; its skill gains three exp a unit on success, one on failure; the units come
+	/// home either way.
+	/// </summary>
+	static void FinishExpeditions( long lNow )
+	{
+		foreach( tagExpedition k in ms_kExpeditions.FindAll( e => lNow >= e.m_lEnd ) )
+		{
+			ms_kExpeditions.Remove( k );
+			int iTotal = 0, iCamp = 0;
+			for( int r = 1; r < eRUINS_COUNT; ++r )
+			{
+				iTotal += k.m_iCounts[ r ];
+				ms_kRuins[ r ].m_iTrained += k.m_iCounts[ r ];
+				if( k.m_iCounts[ r ] > 0 && ( 0 == iCamp || ms_kRandom.Next( 2 ) == 0 ) ) iCamp = r;
+			}
+			bool bWon = ms_kRandom.Next( 100 ) < Math.Min( 100, 10 * iTotal );
+			int iItem = bWon ? GetEquipItemNum( iCamp, ms_kRandom.Next( 6 ) ) : 0;
+			if( iItem > 0 && iItem < ms_iInven.Length ) ms_iInven[ iItem ]++;
+			int iOldLevel = ms_iSkillLevels[ k.m_iNum ], iOldExp = ms_iSkillExps[ k.m_iNum ];
+			int iGain = ( bWon ? 3 : 1 ) * iTotal;
+			ms_iSkillExps[ k.m_iNum ] += iGain;
+			while( ms_iSkillExps[ k.m_iNum ] >= SkillMaxExp( ms_iSkillLevels[ k.m_iNum ] ) )
+			{
+				ms_iSkillExps[ k.m_iNum ] -= SkillMaxExp( ms_iSkillLevels[ k.m_iNum ] );
+				ms_iSkillLevels[ k.m_iNum ]++;
+			}
+			AddExp( 2 * iTotal );
+			Event( (int)Const.eValueType.eEXPEDITION_RESULT, k.m_iNum - 1, ( ms_iSkillLevels[ k.m_iNum ] << 8 ) | ( bWon ? 1 : 0 ), iItem,
+				iGain, 2 * iTotal, ms_iSkillExps[ k.m_iNum ], iOldLevel, iOldExp );
+		}
+	}
+	#endregion
+
+	//------------------------------------------------------------------------------------------
 	#region GetValue
 	public static int GetValue( int iType, ref int iValue1, ref int iValue2, ref int iValue3 )
 	{
@@ -957,6 +1051,10 @@ public class ANativePlugIn
 			return ms_iVipCash;
 		}
 
+		case Const.eValueType.eEXPEDITION_INFO:			// -> expeditions away
+			return ms_kExpeditions.Count;
+
+		case Const.eValueType.eEXPEDITION_RESULT:		// a returned expedition -> number (0 first), level << 8 | won, item; extra: its exp, user exp, skill exp, level and exp before
 		case Const.eValueType.eUNIT_CREATED:			// a unit sent to a floor -> id, packed floor, unit number; extra: level, HP, slot, on load
 		case Const.eValueType.eUNIT_AI:				// a blow -> attacker id, target id, target's HP left; extra: AI, skill
 		case Const.eValueType.eUNIT_MONSTER_DIE:		// a fight ended -> packed floor, 1 won or 0 lost
@@ -1206,6 +1304,17 @@ public class ANativePlugIn
 
 		case Const.ACTION.eUSE_CASH_TO_ITEM_UPGRADE:	// ruins, item: upgrade for cash, never failing
 			return UpgradeItem( iValue1, iValue2, true );
+
+		case Const.ACTION.eEXPEDITION_INIT:			// camp, units: what the next expedition takes from the camp
+		{
+			tagRuins k = Ruins( iValue1 );
+			if( null == k || iValue1 == 0 ) return 0;
+			ms_iExpedCounts[ iValue1 ] = Math.Max( 0, Math.Min( iValue2, k.m_iTrained ) );
+			return ms_iExpedCounts[ iValue1 ];
+		}
+
+		case Const.ACTION.eEXPEDITION_START:		// expedition (a Map row)
+			return StartExpedition( iValue1 );
 
 		case Const.ACTION.eSUMMON_MONSTER:			// ruins, floor
 			return SummonMonster( iValue1, iValue2, false ) ? 1 : 0;

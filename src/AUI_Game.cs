@@ -124,6 +124,9 @@ public class AUI_Game : MonoBehaviour
 		Button( "/UI/Popup_ArtefactInfo/Unit_Set/Btn_Remove", "OnClickCancelTrain" );
 		Button( "/UI/Popup_Unlock/BtnClose", "ClickCloseSelfOnly", m_kUI_RuinsLock );
 		Button( "/UI/Popup_Unlock/Btn_Unlock", "OnClickUnlock" );
+		Button( "/UI/Popup_ExpeditionInfo/Btn_Start", "OnClickExpeditionStart" );
+		Button( "/UI/Popup_ExpeditionInfo/Btn_Next", "OnClickExpeditionNext" );
+		Button( "/UI/Popup_ExpeditionInfo/BtnClose", "ClickCloseSelfOnly", m_kWND_ExpeditionInfo );
 		Button( "/UI/Popup_Quit/Btn_Yes", "OnClickQuit" );
 		Button( "/UI/Popup_Quit/Btn_No", "OnClickQuitCancel" );
 	}
@@ -248,6 +251,12 @@ public class AUI_Game : MonoBehaviour
 			break;
 		case 5:		// a hero's item, bought for cash
 			m_kWND_ItemManage.OnClickEquipOrUpgrade( 2 );
+			break;
+		case 10:	// send the expedition
+			if( !m_kWND_ExpeditionInfo.StartExpedition() )
+			{
+				m_kUI_Top.TopInfoString( AMainInstance.GetString( "UI_POP_RESLESS" ) );
+			}
 			break;
 		case 7:
 		case 8:		// to the refill window
@@ -491,6 +500,16 @@ public class AUI_Game : MonoBehaviour
 			return;
 		}
 		m_kWND_ExpeditionInfo.Show();
+	}
+
+	public void OnClickExpeditionStart()
+	{
+		m_kWND_ExpeditionInfo.OnClickStart();
+	}
+
+	public void OnClickExpeditionNext()
+	{
+		m_kWND_ExpeditionInfo.NextExpedition();
 	}
 
 	public void OnClickStore()

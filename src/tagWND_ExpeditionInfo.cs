@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Choosing what an expedition takes: one row per camp, whose +/- buttons set how many of the
-/// camp's trained units go; the success rate and the price follow the total.
+/// Choosing an expedition and what it takes: one row per camp, whose +/- buttons set how many of the
+/// camp's trained units go; the success rate and the price follow the total. Start asks first
+/// (notice 10), then sends them.
 /// </summary>
 public class tagWND_ExpeditionInfo : tagWND_BASE
 {
@@ -14,12 +15,15 @@ public class tagWND_ExpeditionInfo : tagWND_BASE
 	UILabel[]	m_kLabelCounts	= new UILabel[ eROWS ];
 	UILabel		m_kLabelRate;
 	UILabel		m_kLabelPrice;
+	UILabel		m_kLabelExpedition;
+	int			m_iExpedNum		= 1;	// a row of the Map table
 
 	public tagWND_BASE Init( GameObject kObjParent )
 	{
 		m_kObjRoot		= GameObject.Find( "UI/Popup_ExpeditionInfo" );
 		m_kLabelRate	= GameObject.Find( "UI/Popup_ExpeditionInfo/Lbl_Rate" ).GetComponent<UILabel>();
 		m_kLabelPrice	= GameObject.Find( "UI/Popup_ExpeditionInfo/Lbl_Price" ).GetComponent<UILabel>();
+		m_kLabelExpedition	= GameObject.Find( "UI/Popup_ExpeditionInfo/Lbl_Expedition" ).GetComponent<UILabel>();
 		for( int i = 0; i < eROWS; ++i )
 		{
 			GameObject kRow = GameObject.Find( "UI/Popup_ExpeditionInfo/Row" + i );
@@ -41,8 +45,51 @@ public class tagWND_ExpeditionInfo : tagWND_BASE
 		kRepeat.m_stCallBack	= stMethod;
 	}
 
+	/// <summary>The next expedition of the Map table, round to the first.</summary>
+	public void NextExpedition()
+	{
+		m_iExpedNum = m_iExpedNum % ( ANativePlugIn.CSVRowCount( Const.CConst.eTABLE_MAP ) - 1 ) + 1;
+		m_kLabelExpedition.text = AMainInstance.GetString( string.Format( "skill_{0:00}", m_iExpedNum ) );
+	}
+
+	/// <summary>Asks before sending (notice 10 with the price); nothing is asked with no unit chosen.</summary>
+	public void OnClickStart()
+	{
+		int iTotal = Total();
+		if( iTotal > 0 )
+		{
+			AUI_Game.instance.Notice_CashCheck( 10, iTotal * ePRICE_PER_UNIT );
+		}
+	}
+
+	/// <summary>Sends the units chosen; false when money is short.</summary>
+	public bool StartExpedition()
+	{
+		for( int i = 0; i < eROWS; ++i )
+		{
+			ANativePlugIn.Action( (int)Const.ACTION.eEXPEDITION_INIT, i + 1, m_iCounts[ i ] );
+		}
+		if( ANativePlugIn.Action( (int)Const.ACTION.eEXPEDITION_START, m_iExpedNum, 0 ) <= 0 )
+		{
+			return false;
+		}
+		VSetActive( false );
+		return true;
+	}
+
+	int Total()
+	{
+		int iTotal = 0;
+		foreach( int iCount in m_iCounts )
+		{
+			iTotal += iCount;
+		}
+		return iTotal;
+	}
+
 	public void Show()
 	{
+		m_kLabelExpedition.text = AMainInstance.GetString( string.Format( "skill_{0:00}", m_iExpedNum ) );
 		for( int i = 0; i < eROWS; ++i )
 		{
 			m_iCounts[ i ] = 0;
@@ -72,11 +119,7 @@ public class tagWND_ExpeditionInfo : tagWND_BASE
 
 	void UpdateTotals()
 	{
-		int iTotal = 0;
-		foreach( int iCount in m_iCounts )
-		{
-			iTotal += iCount;
-		}
+		int iTotal = Total();
 		m_kLabelRate.text	= Mathf.Min( 100, iTotal * eRATE_PER_UNIT ) + "%";
 		m_kLabelPrice.text	= AResManager.GetCommaNumber( iTotal * ePRICE_PER_UNIT );
 	}

@@ -223,6 +223,44 @@ public class SpeechLevelTests : IClassFixture<LevelSevenBoot>
 	}
 }
 
+/// <summary>A saved player at level 10, when expeditions open.</summary>
+public class LevelTenBoot : GameBoot
+{
+	public LevelTenBoot() : base("user 10 0 0 " + DateTime.Now.Ticks) { }
+}
+
+public class ExpeditionTests : IClassFixture<LevelTenBoot>
+{
+	public ExpeditionTests(LevelTenBoot kBoot) { }
+
+	[Fact]
+	public void AnExpeditionTakesTheUnitsChosenAndComesBackWithItsResult()
+	{
+		GameBoot.Click("/UI/Bottom_Controls/Btn_Expedition");
+		string stRow = "/UI/Popup_ExpeditionInfo/Row0/";
+		for (int i = 0; i < 4; ++i) GameBoot.Click(stRow + "Btn_Plus");     // camp 1 has three trained units
+		Assert.Equal("3", GameBoot.Label(stRow + "Lbl_Count"));
+		GameBoot.Click(stRow + "Btn_Minus");
+		Assert.Equal("20%", GameBoot.Label("/UI/Popup_ExpeditionInfo/Lbl_Rate"));
+		GameBoot.Click("/UI/Popup_ExpeditionInfo/Btn_Start");
+		Assert.Equal("Start the expedition?", GameBoot.Label("/UI/Popup_Notice/Lbl_Notice"));
+		GameBoot.Click("/UI/Popup_Notice/Bg_OkSet/Btn_Ok");
+		UnityHost.Run(0.6f);
+		Assert.Equal(1, AGameMain.instance.GetRuins(1).m_iTrainedUnitCount);
+		Assert.NotNull(GameObject.Find("/UI/Bottom_Controls/Btn_Expedition/Spt_Alarm"));
+
+		BattleTests.RunUntil(() => null != GameObject.Find("/UI/Popup_ExpeditionResult"), 15);
+		Assert.Null(GameObject.Find("/UI/Bottom_Controls/Btn_Expedition/Spt_Alarm"));
+		Assert.Equal(3, AGameMain.instance.GetRuins(1).m_iTrainedUnitCount);     // home again
+		GameObject kWon = GameObject.Find("/UI/Popup_ExpeditionResult/Suc_Set");   // the outcome's effect shows first
+		GameBoot.Click("/UI/Popup_ExpeditionResult/" + (null != kWon ? "Suc_Set" : "Fail_Set") + "/Btn_Close");
+		Assert.Equal("Skill: Might", GameBoot.Label("/UI/Popup_ExpeditionResult/Spt_Case/Lbl_SkillName"));
+		Assert.Equal(null != kWon ? "The expedition succeeded" : "The expedition failed", GameBoot.Label("/UI/Popup_ExpeditionResult/Spt_Case/Lbl_Name"));
+		GameBoot.Click("/UI/Popup_ExpeditionResult/Spt_Case/BtnClose");
+		Assert.Null(GameObject.Find("/UI/Popup_ExpeditionResult"));
+	}
+}
+
 public class RestartTests : IClassFixture<GameBoot>
 {
 	readonly GameBoot m_kBoot;
@@ -272,7 +310,7 @@ public class BattleTests : IClassFixture<GameBoot>
 	public BattleTests(GameBoot kBoot) { }
 
 	/// <summary>Runs frames in step with the wall clock, which the core's rounds follow, until done.</summary>
-	static void RunUntil(Func<bool> done, float fSeconds)
+	public static void RunUntil(Func<bool> done, float fSeconds)
 	{
 		var kClock = System.Diagnostics.Stopwatch.StartNew();
 		while (!done() && kClock.Elapsed.TotalSeconds < fSeconds)
