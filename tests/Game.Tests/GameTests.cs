@@ -67,8 +67,13 @@ public class GameTests : IClassFixture<GameBoot>
 	{
 		ACharGoblin kWorker = GameObject.Find("/Earth/g1_2_1").GetComponent<ACharGoblin>();   // floor 1 has a monster
 		Assert.True(kWorker.m_kScrModel.GetComponent<Animation>().IsPlaying("Work1"));
-		UnityHost.Run(1.6f);      // a dig cycle at level 1 takes 1.5 s
-		Assert.NotNull(GameObject.Find("/Effect_miningSparks(Clone)"));
+		bool bSparks = false;
+		for (int i = 0; i < 60 && !bSparks; ++i)      // a dig cycle at level 1 takes 1.5 s
+		{
+			UnityHost.Step(1f / 30f);
+			bSparks = null != GameObject.Find("/Effect_miningSparks(Clone)");
+		}
+		Assert.True(bSparks);
 	}
 
 	[Fact]
