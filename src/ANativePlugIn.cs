@@ -112,7 +112,7 @@ public class ANativePlugIn
 	static int Item( int iItemNum, Const.tblITEM eCol ) { return CSVInt( Const.CConst.eTABLE_ITEM, iItemNum, (int)eCol ); }
 
 	/// <summary>The row of the unit whose key (column 0) is stKey, or 0.</summary>
-	public static int FindUnit( string stKey )
+	static int FindUnit( string stKey )
 	{
 		for( int i = 1; i < CSVRowCount( Const.CConst.eTABLE_UNIT ); ++i )
 		{
@@ -416,13 +416,13 @@ public class ANativePlugIn
 	}
 
 	/// <summary>Cash asked for skipping the given seconds: one a minute, at least one.</summary>
-	public static int CashForSeconds( int iSeconds )
+	static int CashForSeconds( int iSeconds )
 	{
 		return iSeconds <= 0 ? 0 : Math.Max( 1, ( iSeconds + 59 ) / 60 );
 	}
 
 	/// <summary>Cash asked for resources: one per hundred money, fifty resource_0 or twenty resource_1.</summary>
-	public static int CashForResources( int iMoney, int iRes0, int iRes1 )
+	static int CashForResources( int iMoney, int iRes0, int iRes1 )
 	{
 		return ( Math.Max( 0, iMoney ) + 99 ) / 100 + ( Math.Max( 0, iRes0 ) + 49 ) / 50 + ( Math.Max( 0, iRes1 ) + 19 ) / 20;
 	}
@@ -589,7 +589,7 @@ public class ANativePlugIn
 	static long				ms_lNextRound;
 
 	/// <summary>A floor's monster goes by its packed floor number, negated.</summary>
-	public static int MonsterId( int iRuins, int iFloor ) { return -GetRuinsFloorNum( iRuins, iFloor ); }
+	static int MonsterId( int iRuins, int iFloor ) { return -GetRuinsFloorNum( iRuins, iFloor ); }
 
 	static void Event( params int[] k ) { ms_kEvents.Add( k ); }
 
