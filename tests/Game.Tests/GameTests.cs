@@ -11,11 +11,14 @@ public class GameBoot : IDisposable
 	public readonly string m_stPrefs = Path.GetTempFileName();
 
 	public GameBoot() : this("") { }
-	protected GameBoot(string stState) { Boot("TUTORIAL\ti\t1\nGAME_STATE\ts\t" + Uri.EscapeDataString(stState) + "\n"); }
+	protected GameBoot(string stState) : this("TUTORIAL\ti\t1\n", stState) { }
+	protected GameBoot(string stPrefs, string stState) { Boot(stPrefs + "GAME_STATE\ts\t" + Uri.EscapeDataString(stState) + "\n"); }
 
 	public void Boot(string stPrefs)
 	{
 		UnityHost.Reset();
+		// the camps list wires its buttons once an app session; each boot here is a new session
+		typeof(tagWND_Barracks).GetField("ms_bInit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 		if (null != stPrefs) File.WriteAllText(m_stPrefs, stPrefs);
 		PlayerPrefs.FilePath = m_stPrefs;
 		UnityHost.LoadScene(Path.Combine(Resources.ProjectPath, "Layout/Main.txt"));
@@ -263,6 +266,75 @@ public class ExpeditionTests : IClassFixture<LevelTenBoot>
 		Assert.Equal(null != kWon ? "The expedition succeeded" : "The expedition failed", GameBoot.Label("/UI/Popup_ExpeditionResult/Spt_Case/Lbl_Name"));
 		GameBoot.Click("/UI/Popup_ExpeditionResult/Spt_Case/BtnClose");
 		Assert.Null(GameObject.Find("/UI/Popup_ExpeditionResult"));
+	}
+}
+
+/// <summary>A new player: no TUTORIAL preference, so the tutorial runs.</summary>
+public class NewPlayerBoot : GameBoot
+{
+	public NewPlayerBoot() : base(null, "") { }
+}
+
+public class TutorialTests : IClassFixture<NewPlayerBoot>
+{
+	public TutorialTests(NewPlayerBoot kBoot) { }
+
+	static string Text() { return GameBoot.Label("/UI/UI_Tutorial_Text(Clone)/text"); }
+
+	static void Tap(Transform t, float fRight = 0)
+	{
+		BoxCollider kBox = t.GetComponent<BoxCollider>();
+		Vector3 kLocal = null == kBox ? Vector3.zero : kBox.center;
+		kLocal.x += fRight;
+		Vector2 kPoint = Camera.main.WorldToScreenPoint(t.TransformPoint(kLocal));
+		Input.mousePosition = kPoint;
+		UICamera.Touch(0, null, kPoint);
+		UnityHost.Run(0.5f);
+	}
+
+	[Fact]
+	public void ANewPlayerIsLedThroughTheGameUntilTheTutorialEnds()
+	{
+		Assert.NotNull(ATutorial.instance);
+		Assert.False(GameObject.Find("/UI/Bottom_Controls/Btn_Store").GetComponent<UIButton>().isEnabled);
+		Transform kRuins1 = GameObject.Find("/Earth/Ruins1").transform;
+		for (int i = 0; i < 4; ++i) Tap(kRuins1);                 // touches step through the first texts
+		Assert.Equal("Touch the floor.", Text());
+		Tap(kRuins1.Find("B 1/Collider"), 9);                   // the floor's right end, where no one walks
+		string stCamp = "/UI/Popup_Barracks/Spt_AchieveCase/ScrollView/UIGrid/Btn_Char0";
+		for (int i = 0; i < 3; ++i) GameBoot.Click(stCamp);     // the three trained units go to the monster
+		BattleTests.RunUntil(() => null != kRuins1.Find("B 1/item_box1(Clone)"), 40);
+		UnityHost.Run(3.5f);                                     // the cheering, then the floor clears
+		Assert.Equal("Well done! Touch the reward box.", Text());
+		Tap(kRuins1.Find("B 1/item_box1(Clone)"));
+		Assert.Equal("Touch the up button.", Text());
+		GameBoot.Click("/UI/Bottom_Controls/Btn_Totop");
+		Tap(kRuins1.Find("ruins(Clone)"));
+		GameBoot.Click("/UI/Popup_ArtefactInfo/Unit_Set/Btn_Creation");
+		GameBoot.Click("/UI/Popup_ArtefactInfo/Unit_Set/Btn_Creation");
+		UnityHost.Run(0.6f);                                     // the camp window shows its queue
+		Assert.Equal("Finish the training with cash.", Text());
+		GameBoot.Click("/UI/Popup_ArtefactInfo/Unit_Set/Btn_Finish");
+		GameBoot.Click("/UI/Popup_Notice/Bg_OkSet/Btn_Ok");
+		Assert.Equal("Touch the down button.", Text());
+		GameBoot.Click("/UI/Bottom_Controls/Btn_Tobottom");
+		Tap(kRuins1.Find("Mine_tapecut(Clone)"));
+		Tap(kRuins1.Find("Mine_tapecut(Clone)"));               // cut: the fanfare plays, floor 6 opens
+		UnityHost.Run(2.5f);
+		Assert.Equal("A new floor is open! Collect the resources.", Text());
+		Assert.True(AGameMain.instance.GetRuinsFloor(1, 6).IsOpenFloor());
+		foreach (Transform t in kRuins1.Find("B 1")) if (t.name.StartsWith("res0_")) { Tap(t); break; }
+		Assert.Equal("Touch the first floor.", Text());
+		Tap(kRuins1.Find("B 1/Collider"), 9);
+		GameBoot.Click("/UI/Popup_FloorInfo/BtnClose");
+		UnityHost.Run(0.6f);                                     // the monster it summoned comes up
+		Assert.Equal("A monster came up! Touch the monster alarm.", Text());
+		Assert.NotNull(ACharManager.instance.GetMonster(1, 2));
+		GameBoot.Click("/UI/Bottom_Controls/Btn_MAlarm");
+		UnityHost.Run(5.5f);
+		Assert.Null(ATutorial.instance);
+		Assert.True(GameObject.Find("/UI/Bottom_Controls/Btn_Store").GetComponent<UIButton>().isEnabled);
+		Assert.Equal(1, PlayerPrefs.GetInt("TUTORIAL"));
 	}
 }
 
