@@ -262,7 +262,7 @@ public class AGameMain : MonoBehaviour
 			}
 			ARuins kRuins = m_kListRuins[ r ];
 			long lEnd = 0;
-			if( kRuins.m_iTrainingUnitCount > 0 )
+			if( kRuins.m_iTrainingUnitCount > 0 || kRuins.IsHero() && kRuins.m_kEndTrainTime > DateTime.Now )
 			{
 				lEnd = (long)( kRuins.m_kEndTrainTime.ToUniversalTime() - new DateTime( 1970, 1, 1, 0, 0, 0, DateTimeKind.Utc ) ).TotalSeconds;
 			}

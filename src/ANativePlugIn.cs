@@ -408,7 +408,7 @@ public class ANativePlugIn
 	static int FloorLevelUpCost( int iRuins, int iFloor )
 	{
 		tagFloor k = Floor( iRuins, iFloor );
-		if( null == k || !k.m_bOpen || k.m_iLevel >= eMAX_FLOOR_LEVEL )
+		if( null == k || !k.m_bOpen )
 		{
 			return -1;
 		}
@@ -1192,7 +1192,7 @@ public class ANativePlugIn
 		case Const.ACTION.eLEVEL_UP_FLOOR:			// ruins, floor: hire a worker
 		{
 			int iCost = FloorLevelUpCost( iValue1, iValue2 );
-			if( iCost < 0 ) return 0;
+			if( iCost < 0 || Floor( iValue1, iValue2 ).m_iLevel >= eMAX_FLOOR_LEVEL ) return 0;
 			// a floor making money is paid for with resource_0, the others with money
 			int iPayType = 0 == FloorResType( iValue1, iValue2 ) ? 1 : 0;
 			if( !Pay( iPayType, iCost ) ) return 0;
@@ -1224,14 +1224,14 @@ public class ANativePlugIn
 			return iTotal;
 		}
 
-		case Const.ACTION.eUNIT_TRAIN_ADD:			// ruins: queue one more unit, paying its cost
+		case Const.ACTION.eUNIT_TRAIN_ADD:			// ruins: queue one more unit, paying its cost at the camp's level
 		{
 			tagRuins k = Ruins( iValue1 );
 			if( null == k || k.m_bLocked || k.m_iTrained + k.m_iTraining >= GetMaxUnitCount( iValue1 ) ) return 0;
 			int[] iTypes = new int[ 3 ], iCosts = new int[ 3 ];
 			for( int i = 0; i < 3; ++i )
 			{
-				iCosts[ i ] = TrainCost( iValue1, i, out iTypes[ i ] );
+				iCosts[ i ] = TrainCost( iValue1, i, out iTypes[ i ] ) * Math.Max( 1, k.m_iCompletedKm );
 				if( iCosts[ i ] > 0 && ms_iRes[ iTypes[ i ] ] < iCosts[ i ] ) return 0;
 			}
 			for( int i = 0; i < 3; ++i ) if( iCosts[ i ] > 0 ) ms_iRes[ iTypes[ i ] ] -= iCosts[ i ];
@@ -1246,7 +1246,7 @@ public class ANativePlugIn
 			if( null == k || k.m_iTraining <= 0 ) return 0;
 			for( int i = 0; i < 3; ++i )
 			{
-				int iType, iCost = TrainCost( iValue1, i, out iType );
+				int iType, iCost = TrainCost( iValue1, i, out iType ) * Math.Max( 1, k.m_iCompletedKm );
 				if( iCost > 0 ) ms_iRes[ iType ] += iCost;
 			}
 			k.m_iTraining--;

@@ -48,13 +48,13 @@ public class ARuins : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reads the camp's state from the core: lock and unlock time, depth reached, training,
-	/// equipment grades and the hero's HP.
+	/// Reads the camp's state from the core: lock and unlock time, depth reached, training (for a
+	/// hero, the end of its heal), equipment grades and the hero's HP.
 	/// </summary>
 	public void Refresh()
 	{
 		int iLocked = m_iRuinsNum1Base, iKm = 0, iUnlockEnd = 0;
-		int[] piExtra = new int[ ANativePlugIn.eEQUIP_SLOTS + 1 ];
+		int[] piExtra = new int[ ANativePlugIn.eEQUIP_SLOTS + 2 ];
 		ANativePlugIn.GetValue( (int)Const.eValueType.eRUINS_INFO, ref iLocked, ref iKm, ref iUnlockEnd, piExtra );
 		m_bLocked		= 0 != iLocked;
 		m_iCompletedKm	= m_bLocked ? 0 : iKm;
@@ -66,6 +66,7 @@ public class ARuins : MonoBehaviour
 		m_iTrainUnitTime		= ANativePlugIn.GetValue( (int)Const.eValueType.eUNIT_TRAIN_INFO, ref iTrained, ref iTraining, ref iEnd );
 		m_iTrainedUnitCount		= iTrained;
 		m_iTrainingUnitCount	= iTraining;
+		if( IsHero() ) iEnd = piExtra[ ANativePlugIn.eEQUIP_SLOTS + 1 ];		// a hero camp's timer is its heal
 		m_kEndTrainTime			= 0 == iEnd ? DateTime.Now : FromUnix( iEnd );
 
 		if( IsHero() )

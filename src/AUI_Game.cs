@@ -233,6 +233,10 @@ public class AUI_Game : MonoBehaviour
 				}
 			}
 			AResManager.instance.CreateScrollMessage( 0, "+" + iTotal, true );
+			if( m_kDialog.m_flagCloseWindow )
+			{
+				m_kDialog.VSetActive( false );		// its close sound first, so it does not cut the collect sound off
+			}
 			AMainInstance.Play2DSound( AResManager.eAudioClip.eSND_CALLECT_ALL );
 			break;
 		}
@@ -259,7 +263,12 @@ public class AUI_Game : MonoBehaviour
 			}
 			break;
 		case 7:
-		case 8:		// to the refill window
+		case 8:		// to the refill window; the refill window's own OK collects every floor, as notice 0
+			if( m_kWND_ResManage.m_kObjRoot.activeSelf )
+			{
+				if( m_kWND_ResManage.m_flagCloseWindow ) m_kWND_ResManage.VSetActive( false );
+				goto case 0;
+			}
 			m_kDialog.VSetActive( false );
 			m_kWND_ResManage.Show( iType, iValue );
 			return;
@@ -396,7 +405,7 @@ public class AUI_Game : MonoBehaviour
 		switch( iType )
 		{
 		case (int)ANoticeManager.eUnit.Money:
-			m_kUI_RuinsLock.UnlockStart();
+			OnClickUnlock();
 			break;
 		case (int)Const.ACTION.eUNIT_TRAIN_ADD:
 			if( null != m_kUI_RuinsMenu.m_kScrRuins ) m_kUI_RuinsMenu.m_kScrRuins.TrainNewUnit();
@@ -562,9 +571,16 @@ public class AUI_Game : MonoBehaviour
 		}
 	}
 
+	/// <summary>Starts the unlock and redraws the window, which then shows its timer and the cash finish.</summary>
 	public void OnClickUnlock()
 	{
 		m_kUI_RuinsLock.UnlockStart();
+		ARuins kRuins = AGameMain.instance.GetRuins( m_kUI_RuinsLock.GetRuinsNum() );
+		kRuins.Refresh();
+		if( 0 != kRuins.m_lTimeToOpen )
+		{
+			m_kUI_RuinsLock.SetActive( true, kRuins.m_iRuinsNum1Base, false );
+		}
 	}
 
 	public void OnClickQuit()

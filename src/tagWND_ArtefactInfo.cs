@@ -816,12 +816,14 @@ public class tagWND_ArtefactInfo : tagWND_BASE
 
     TimeSpan tsQueTime;
 
-    // Both branches send the time left until m_kTotTrainTime, the end of the whole training queue.
+    // Troops send the time left until m_kTotTrainTime, the end of the whole training queue.
     tsQueTime = m_kTotTrainTime - System.DateTime.Now;
 
     //영웅.
     if (m_kScrRuins.IsHero())
     {
+      // A hero sends the heal time left.
+      tsQueTime = m_kEndTrainTime - System.DateTime.Now;
       int iRet =
       ANativePlugIn.Action(13, m_kScrRuins.m_iRuinsNum1Base,
                            (int)tsQueTime.TotalSeconds/*남은시간*/, (IntPtr)0);

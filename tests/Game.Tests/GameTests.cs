@@ -27,12 +27,41 @@ public class GameBoot : IDisposable
 		UnityHost.Run(0.6f);
 	}
 
-	public static string Label(string stPath) { return GameObject.Find(stPath).GetComponent<UILabel>().text; }
+	public static string Label(string stPath)
+	{
+		GameObject go = GameObject.Find(stPath);
+		Assert.True(null != go, "no active " + stPath);
+		return go.GetComponent<UILabel>().text;
+	}
 
 	public static void Click(string stPath)
 	{
 		UICamera.Touch(0, GameObject.Find(stPath), Vector2.zero);
 		UnityHost.Step(1f / 30f);
+	}
+
+	/// <summary>Touches a world object at its collider's centre, fRight further right, as the host's tap does.</summary>
+	public static void Tap(Transform t, float fRight = 0)
+	{
+		BoxCollider kBox = t.GetComponent<BoxCollider>();
+		Vector3 kLocal = null == kBox ? Vector3.zero : kBox.center;
+		kLocal.x += fRight;
+		Vector2 kPoint = Camera.main.WorldToScreenPoint(t.TransformPoint(kLocal));
+		Input.mousePosition = kPoint;
+		UICamera.Touch(0, null, kPoint);
+		UnityHost.Run(0.5f);
+	}
+
+	/// <summary>Runs frames in step with the wall clock, which the core's rounds follow, until done.</summary>
+	internal static void RunUntil(Func<bool> done, float fSeconds)
+	{
+		var kClock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done() && kClock.Elapsed.TotalSeconds < fSeconds)
+		{
+			UnityHost.Step(1f / 30f);
+			System.Threading.Thread.Sleep(30);
+		}
+		Assert.True(done());
 	}
 
 	public void Dispose() { UnityHost.Reset(); }
@@ -257,7 +286,7 @@ public class ExpeditionTests : IClassFixture<LevelTenBoot>
 		Assert.Equal(1, AGameMain.instance.GetRuins(1).m_iTrainedUnitCount);
 		Assert.NotNull(GameObject.Find("/UI/Bottom_Controls/Btn_Expedition/Spt_Alarm"));
 
-		BattleTests.RunUntil(() => null != GameObject.Find("/UI/Popup_ExpeditionResult"), 15);
+		GameBoot.RunUntil(() => null != GameObject.Find("/UI/Popup_ExpeditionResult"), 15);
 		Assert.Null(GameObject.Find("/UI/Bottom_Controls/Btn_Expedition/Spt_Alarm"));
 		Assert.Equal(3, AGameMain.instance.GetRuins(1).m_iTrainedUnitCount);     // home again
 		GameObject kWon = GameObject.Find("/UI/Popup_ExpeditionResult/Suc_Set");   // the outcome's effect shows first
@@ -281,16 +310,7 @@ public class TutorialTests : IClassFixture<NewPlayerBoot>
 
 	static string Text() { return GameBoot.Label("/UI/UI_Tutorial_Text(Clone)/text"); }
 
-	static void Tap(Transform t, float fRight = 0)
-	{
-		BoxCollider kBox = t.GetComponent<BoxCollider>();
-		Vector3 kLocal = null == kBox ? Vector3.zero : kBox.center;
-		kLocal.x += fRight;
-		Vector2 kPoint = Camera.main.WorldToScreenPoint(t.TransformPoint(kLocal));
-		Input.mousePosition = kPoint;
-		UICamera.Touch(0, null, kPoint);
-		UnityHost.Run(0.5f);
-	}
+	static void Tap(Transform t, float fRight = 0) { GameBoot.Tap(t, fRight); }
 
 	[Fact]
 	public void ANewPlayerIsLedThroughTheGameUntilTheTutorialEnds()
@@ -303,7 +323,7 @@ public class TutorialTests : IClassFixture<NewPlayerBoot>
 		Tap(kRuins1.Find("B 1/Collider"), 9);                   // the floor's right end, where no one walks
 		string stCamp = "/UI/Popup_Barracks/Spt_AchieveCase/ScrollView/UIGrid/Btn_Char0";
 		for (int i = 0; i < 3; ++i) GameBoot.Click(stCamp);     // the three trained units go to the monster
-		BattleTests.RunUntil(() => null != kRuins1.Find("B 1/item_box1(Clone)"), 40);
+		GameBoot.RunUntil(() => null != kRuins1.Find("B 1/item_box1(Clone)"), 40);
 		UnityHost.Run(3.5f);                                     // the cheering, then the floor clears
 		Assert.Equal("Well done! Touch the reward box.", Text());
 		Tap(kRuins1.Find("B 1/item_box1(Clone)"));
@@ -347,11 +367,12 @@ public class RestartTests : IClassFixture<GameBoot>
 	public void ARestartGoesOnFromTheSavedState()
 	{
 		ANativePlugIn.Action((int)Const.ACTION.eADD_RESOURCE, ANativePlugIn.eCASH, 7);
-		Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eLEVEL_UP_FLOOR, 1, 1));
+		GameBoot.Tap(GameObject.Find("/Earth/Ruins1/B 2/Collider").transform, 9);
+		GameBoot.Click("/UI/Popup_FloorInfo/Spt_InfoCase/Btn_HireWorker");
 		UnityHost.Quit();
 		m_kBoot.Boot(null);
 		Assert.Equal("37", GameBoot.Label("/UI/Top_Controls/Lbl_Cash_Amount"));
-		Assert.Equal(2, AGameMain.instance.GetRuinsFloor(1, 1).GetLevel());
+		Assert.Equal(2, AGameMain.instance.GetRuinsFloor(1, 2).GetLevel());
 		Assert.Equal(6, ACharManager.instance.GetWorkerCount());
 	}
 }
@@ -386,18 +407,6 @@ public class BattleTests : IClassFixture<GameBoot>
 {
 	public BattleTests(GameBoot kBoot) { }
 
-	/// <summary>Runs frames in step with the wall clock, which the core's rounds follow, until done.</summary>
-	public static void RunUntil(Func<bool> done, float fSeconds)
-	{
-		var kClock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done() && kClock.Elapsed.TotalSeconds < fSeconds)
-		{
-			UnityHost.Step(1f / 30f);
-			System.Threading.Thread.Sleep(30);
-		}
-		Assert.True(done());
-	}
-
 	[Fact]
 	public void UnitsSentFromTheCampsBeatTheMonsterAndLeaveABox()
 	{
@@ -421,8 +430,8 @@ public class BattleTests : IClassFixture<GameBoot>
 		Assert.Equal(0, AGameMain.instance.GetRuins(1).m_iTrainedUnitCount);
 
 		int iMaxHP = kMonster.m_iMaxHP;
-		RunUntil(() => kMonster.m_iCurHP < iMaxHP, 5);               // the blows land
-		RunUntil(() => null == ACharManager.instance.GetMonster(1, 2), 40);
+		GameBoot.RunUntil(() => kMonster.m_iCurHP < iMaxHP, 5);               // the blows land
+		GameBoot.RunUntil(() => null == ACharManager.instance.GetMonster(1, 2), 40);
 		Assert.Equal(iAlarms.ToString(), GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
 
 		// the reward box, tapped, gives one of the camp's items
