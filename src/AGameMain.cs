@@ -72,8 +72,10 @@ public class AGameMain : MonoBehaviour
 	IEnumerator LoadGame()
 	{
 		yield return AResManager.instance.LoadResources();
+		AMainInstance.instance.SetMusicOn( 0 != AMainInstance.ms_iMusicOnOff );
 
-		ANativePlugIn.LoadState( PlayerPrefs.GetString( eSAVE_KEY ) );
+		// until the tutorial has completed, a start is the new game it expects
+		ANativePlugIn.LoadState( 1 == PlayerPrefs.GetInt( "TUTORIAL" ) ? PlayerPrefs.GetString( eSAVE_KEY ) : "" );
 		ANativePlugIn.Update( DateTime.Now );
 		BuildRuins();
 		m_bLoaded = true;
@@ -280,19 +282,6 @@ public class AGameMain : MonoBehaviour
 		AUI_Game.instance.m_kUI_Bottom.m_kCurExpeditionCount = ANativePlugIn.GetValue( (int)Const.eValueType.eEXPEDITION_INFO, ref iAway, ref iAway, ref iAway );
 		AUI_Game.instance.m_kUI_Bottom.SetExpeditionAlarm();
 
-		int iAchieves = ANativePlugIn.CSVRowCount( Const.CConst.eTABLE_ACHIEVEMENT );
-		if( m_iAchiveAccValues.Length != iAchieves )
-		{
-			m_iAchiveAccValues		= new int[ Math.Max( 1, iAchieves ) ];
-			m_iAchiveCompltedFlags	= new int[ m_iAchiveAccValues.Length ];
-		}
-		for( int i = 1; i < iAchieves; ++i )
-		{
-			int iAcc = i, iFlags = 0, iUnused = 0;
-			ANativePlugIn.GetValue( (int)Const.eValueType.eACHIVEMENT_DATA, ref iAcc, ref iFlags, ref iUnused );
-			m_iAchiveAccValues[ i ]		= iAcc;
-			m_iAchiveCompltedFlags[ i ]	= iFlags;
-		}
 		UpdateAchivementRewardReady();
 	}
 
@@ -641,9 +630,29 @@ public class AGameMain : MonoBehaviour
 
 	//------------------------------------------------------------------------------------------
 	#region Achievements
-	/// <summary>The bottom bar's badge counts the achievement tiers reached but not claimed.</summary>
+	/// <summary>
+	/// Reads the achievements from the core, redraws the open achievement window's rows, and sets
+	/// the bottom bar's badge to the tiers reached but not claimed.
+	/// </summary>
 	public void UpdateAchivementRewardReady()
 	{
+		int iAchieves = ANativePlugIn.CSVRowCount( Const.CConst.eTABLE_ACHIEVEMENT );
+		if( m_iAchiveAccValues.Length != iAchieves )
+		{
+			m_iAchiveAccValues		= new int[ Math.Max( 1, iAchieves ) ];
+			m_iAchiveCompltedFlags	= new int[ m_iAchiveAccValues.Length ];
+		}
+		for( int i = 1; i < iAchieves; ++i )
+		{
+			int iAcc = i, iFlags = 0, iUnused = 0;
+			ANativePlugIn.GetValue( (int)Const.eValueType.eACHIVEMENT_DATA, ref iAcc, ref iFlags, ref iUnused );
+			m_iAchiveAccValues[ i ]		= iAcc;
+			m_iAchiveCompltedFlags[ i ]	= iFlags;
+			if( AUI_Game.instance.m_kWND_Achieve.VIsVisible() )
+			{
+				AUI_Game.instance.m_kWND_Achieve.Refresh( i );
+			}
+		}
 		int iCount = 0;
 		for( int i = 1; i < m_iAchiveAccValues.Length; ++i )
 		{

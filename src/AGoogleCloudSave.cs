@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps a copy of the game's saved state with the game service once the player has connected; the
-/// copy is taken on exit when the exit-save option is on.
+/// Started once the player has connected to the game service: on exit, when the exit-save option is
+/// on, it keeps a backup copy of the game's saved state under the PlayerPrefs key CLOUD_SAVE.
 /// </summary>
 public class AGoogleCloudSave
 {

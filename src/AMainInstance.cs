@@ -53,9 +53,9 @@ public class AMainInstance : MonoBehaviour
 	{
 		m_kCharManager.Start();
 		m_kAds.Start();
+		m_kAds.LoadGoogleAds();
 		m_kBilling.Start();
 		m_kGameService.Start();
-		SetMusicOn( 0 != ms_iMusicOnOff );
 	}
 
 	void OnDestroy()

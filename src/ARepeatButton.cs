@@ -34,6 +34,7 @@ public class ARepeatButton : MonoBehaviour
 		m_bPressed	= bPressed;
 		if( bPressed )
 		{
+			m_fInterval	= eDEFAULT_INTERVAL;		// each press starts slow
 			m_fNextTime	= Time.time + m_fInterval;
 		}
 		else

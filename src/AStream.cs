@@ -30,6 +30,8 @@ public class AStream
 			m_kStream.Close();
 		if ( null != m_kReader )
 			m_kReader.Close();
+		m_kStream	= null;
+		m_kReader	= null;
 	}
 	
 	public bool	IsOpen()

@@ -117,7 +117,7 @@ public class ATapeCutting : MonoBehaviour
 		
 		if(!bSkipADs)
 		{
-			long iPrev			= AMainInstance.ms_iADLastTime_2;
+			long iPrev			= (uint)AMainInstance.ms_iADLastTime_2;
 			// The last ad time is kept as two 32-bit halves, with _1 as the high word.
 			iPrev				|= ((long)AMainInstance.ms_iADLastTime_1 << 32);
 			
@@ -125,11 +125,11 @@ public class ATapeCutting : MonoBehaviour
 			long iTime			= iNow-iPrev;
 			System.TimeSpan span= new System.TimeSpan(iTime);
 			
-			Debug.Log("spanValue.Minutes : " + span.Minutes);
+			Debug.Log("spanValue.Minutes : " + (int)span.TotalMinutes);
 		
 			
 			//=====================================================
-			if(span.Minutes >= 4 &&
+			if(span.TotalMinutes >= 4 &&
 				null == ATutorial.instance&&
 				AUM_Ads.instance.IsAdvertismentReady()	)
 			{

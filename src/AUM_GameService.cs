@@ -56,6 +56,7 @@ public class AUM_GameService {
         if(m_iLoggedIn != 0) {
             m_eNextAction = eNext.none;
         }
+        AutoConnect();
     }
 
     public void OnDestroy() {
@@ -110,6 +111,7 @@ public class AUM_GameService {
         Debug.Log("Player Connected");
 
         m_iLoggedIn = 1;
+        UpdateRecord();
 
         switch(m_eNextAction) {
         case eNext.show_achievement:

@@ -5,7 +5,7 @@
 //   tap PATH      touch the world object at PATH at its screen point, through UICamera's fall-through
 //   tapxy X Y     the same at a screen point
 //   key NAME      press a key for a frame (Escape is Android's back key)
-//   show [PATH]   print every active widget under PATH (all by default)
+//   show [PATH]   print every active widget under PATH (all by default), and music playing there
 //   quit          end as an application quit does
 // Usage: Host.exe [--prefs FILE] [COMMAND_FILE]
 using System;
@@ -130,6 +130,7 @@ static class Program
 					else if (c is UISlider) sb.Append(" UISlider " + ((UISlider)c).value.ToString("0.00", CultureInfo.InvariantCulture));
 					else if (c is UIToggle) sb.Append(" UIToggle " + ((UIToggle)c).value);
 					else if (c is UIButton) sb.Append(" UIButton" + (((UIButton)c).isEnabled ? "" : " (disabled)") + (((UIButton)c).state == UIButtonColor.State.Disabled ? " (grey)" : ""));
+					else if (c is AudioSource && ((AudioSource)c).isPlaying && ((AudioSource)c).loop) sb.Append(" AudioSource playing " + ((AudioSource)c).clip.name);
 				}
 				if (sb.Length > 0) Console.WriteLine(PathOf(t) + sb);
 			}

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIButtonColor, UIButton and UIToggle: a button runs its onClick delegates when
-// clicked while enabled; a toggle flips its value on a click and runs its onChange delegates.
+// clicked while enabled; a toggle flips its value on a click and runs its onChange delegates, and
+// one turned on turns off the others of its group (a group's toggle that is on stays on when clicked).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -41,6 +42,7 @@ public class UIButton : UIButtonColor
 public class UIToggle : MonoBehaviour
 {
 	public static UIToggle current;
+	static List<UIToggle> ms_kAll = new List<UIToggle>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	public int group;
 	public bool startsActive;
@@ -55,12 +57,19 @@ public class UIToggle : MonoBehaviour
 			if (!mStarted) { startsActive = value; mIsActive = value; return; }
 			if (mIsActive == value) return;
 			mIsActive = value;
+			if (value && group != 0)
+			{
+				foreach (UIToggle k in ms_kAll.ToArray()) if (k != null && k != this && k.group == group) k.value = false;
+			}
 			UIToggle kOld = current;
 			current = this;
 			EventDelegate.Execute(onChange);
 			current = kOld;
 		}
 	}
+
+	void Awake() { ms_kAll.Add(this); }
+	void OnDestroy() { ms_kAll.Remove(this); }
 
 	void Start()
 	{
@@ -69,5 +78,5 @@ public class UIToggle : MonoBehaviour
 		value = startsActive;
 	}
 
-	void OnClick() { if (enabled) value = !value; }
+	void OnClick() { if (enabled && !(value && group != 0)) value = !value; }
 }

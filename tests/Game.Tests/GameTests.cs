@@ -92,6 +92,7 @@ public class GameTests : IClassFixture<GameBoot>
 		Assert.True(GameObject.Find("/Earth/Ruins1/Mine_tapecut(Clone)").activeSelf);
 		Assert.Equal(3, AGameMain.instance.GetRuinsFloor(1, 1).GetComponentsInChildren<Light>().Length);   // its lamps
 		Assert.Empty(AGameMain.instance.GetRuinsFloor(1, 7).GetComponentsInChildren<Light>());
+		Assert.Contains(GameObject.Find("/Main").GetComponents<AudioSource>(), k => k.loop && k.isPlaying);   // the music
 	}
 
 	[Fact]

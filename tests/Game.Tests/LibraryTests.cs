@@ -46,6 +46,7 @@ public class StreamTests
 		Assert.Equal(0, k.Read(new byte[4], 4));    // past the end
 		Assert.Throws<EndOfStreamException>(() => { int x; k.ReadInteger(out x); });
 		k.Close();
+		Assert.False(k.IsOpen());
 	}
 
 	[Fact]
