@@ -21,7 +21,7 @@ public class ANativePlugIn
 
 	public const int eRUINS_COUNT		= 8;
 	public const int eEQUIP_SLOTS		= 8;
-	public const int eMAX_FLOOR_LEVEL	= 5;
+	const int eMAX_FLOOR_LEVEL			= 5;
 	public const int eCASH				= 3;
 	public const int eRESULT_CASHLESS	= -88;
 
@@ -199,7 +199,7 @@ public class ANativePlugIn
 	/// five floors dug, one worker on each and a monster on the first, as the tutorial starts; every
 	/// other camp locked.
 	/// </summary>
-	public static void NewGame()
+	static void NewGame()
 	{
 		ms_kRuins = new tagRuins[ eRUINS_COUNT ];
 		for( int r = 0; r < eRUINS_COUNT; ++r )
@@ -851,18 +851,24 @@ public class ANativePlugIn
 	static int[]					ms_iSkillLevels	= new int[ 1 ];					// per expedition (Map row)
 	static int[]					ms_iSkillExps	= new int[ 1 ];
 
+	/// <summary>An expedition's chance of success in percent: ten a unit.</summary>
+	public static int ExpeditionRate( int iUnits ) { return Math.Min( 100, 10 * iUnits ); }
+
+	/// <summary>The money an expedition costs: 100 a unit.</summary>
+	public static int ExpeditionPrice( int iUnits ) { return 100 * iUnits; }
+
 	/// <summary>Exp a skill needs at a level before the next: (1 + level)² × 15.</summary>
 	static int SkillMaxExp( int iLevel ) { return ( 1 + iLevel ) * ( 1 + iLevel ) * 15; }
 
 	/// <summary>
-	/// Sends what eEXPEDITION_INIT set out on expedition iNum (a Map row): 100 money a unit, back after
+	/// Sends what eEXPEDITION_INIT set out on expedition iNum (a Map row) for ExpeditionPrice, back after
 	/// eEXPEDITION_SECONDS a unit. 1 when it left; 0 with no unit or too little money.
 	/// </summary>
 	static int StartExpedition( int iNum )
 	{
 		int iTotal = 0;
 		foreach( int i in ms_iExpedCounts ) iTotal += i;
-		if( iTotal <= 0 || iNum < 1 || iNum >= ms_iSkillLevels.Length || !Pay( 0, 100 * iTotal ) )
+		if( iTotal <= 0 || iNum < 1 || iNum >= ms_iSkillLevels.Length || !Pay( 0, ExpeditionPrice( iTotal ) ) )
 		{
 			return 0;
 		}
@@ -878,7 +884,7 @@ public class ANativePlugIn
 	}
 
 	/// <summary>
-	/// A returning expedition succeeds with ten in a hundred chances a unit and then brings an item of
+	/// A returning expedition succeeds with ExpeditionRate's chance and then brings an item of
 	/// one of its camps; its skill gains three exp a unit on success, one on failure; the units come
 	/// home either way.
 	/// </summary>
@@ -894,7 +900,7 @@ public class ANativePlugIn
 				ms_kRuins[ r ].m_iTrained += k.m_iCounts[ r ];
 				if( k.m_iCounts[ r ] > 0 && ( 0 == iCamp || ms_kRandom.Next( 2 ) == 0 ) ) iCamp = r;
 			}
-			bool bWon = ms_kRandom.Next( 100 ) < Math.Min( 100, 10 * iTotal );
+			bool bWon = ms_kRandom.Next( 100 ) < ExpeditionRate( iTotal );
 			int iItem = bWon ? GetEquipItemNum( iCamp, ms_kRandom.Next( 6 ) ) : 0;
 			if( iItem > 0 && iItem < ms_iInven.Length ) ms_iInven[ iItem ]++;
 			int iOldLevel = ms_iSkillLevels[ k.m_iNum ], iOldExp = ms_iSkillExps[ k.m_iNum ];
@@ -1174,10 +1180,6 @@ public class ANativePlugIn
 			if( iValue1 < 0 || iValue1 > eCASH ) return 0;
 			ms_iRes[ iValue1 ] += iValue2;
 			if( eCASH == iValue1 && iValue2 > 0 ) ms_iVipCash += iValue2;
-			return 1;
-
-		case Const.ACTION.eADD_CASH:				// amount
-			ms_iRes[ eCASH ] += iValue1;
 			return 1;
 
 		case Const.ACTION.eLEVEL_UP_RUINS:			// ruins: start its unlock

@@ -14,7 +14,6 @@ public class AUI_Game : MonoBehaviour
 
 	public tagUI_Top				m_kUI_Top;
 	public tagUI_Bottom				m_kUI_Bottom;
-	public tagUI_BotFloor			m_kUI_BotFloor;
 	public tagUI_FloorInfo			m_kUI_FloorMenu			= new tagUI_FloorInfo();
 	public tagWND_ArtefactInfo		m_kUI_RuinsMenu			= new tagWND_ArtefactInfo();
 	public tagWND_CharUnlock		m_kUI_RuinsLock			= new tagWND_CharUnlock();
@@ -28,7 +27,6 @@ public class AUI_Game : MonoBehaviour
 	public tagWND_Quit				m_kWND_Quit;
 	public tagWND_MonInfo			m_kWND_MonInfo			= new tagWND_MonInfo();
 	public tagWND_ItemManage		m_kWND_ItemManage		= new tagWND_ItemManage();
-	public tagWND_Storage			m_kWND_Storage			= new tagWND_Storage();
 	public tagWND_ExpeditionResult	m_kWND_ExpeditionResult	= new tagWND_ExpeditionResult();
 	public tagWND_Expedition		m_kWND_Expedition		= new tagWND_Expedition();
 	public tagWND_ExpeditionInfo	m_kWND_ExpeditionInfo	= new tagWND_ExpeditionInfo();
@@ -47,7 +45,6 @@ public class AUI_Game : MonoBehaviour
 		// The windows look their widgets up while everything is still active, then close.
 		m_kUI_Top.Init( gameObject );
 		m_kUI_Bottom.Init( gameObject );
-		m_kUI_BotFloor.Init();
 		m_kUI_FloorMenu.Init( gameObject );
 		m_kUI_RuinsMenu.Init( gameObject );
 		m_kUI_RuinsLock.Init( gameObject );
@@ -61,7 +58,6 @@ public class AUI_Game : MonoBehaviour
 		m_kWND_Quit.Init();
 		m_kWND_MonInfo.Init( gameObject );
 		m_kWND_ItemManage.Init( gameObject );
-		m_kWND_Storage.Init( gameObject );
 		m_kWND_ExpeditionResult.Init( gameObject );
 		m_kWND_Expedition.Init( gameObject );
 		m_kWND_ExpeditionInfo.Init( gameObject );

@@ -3,6 +3,5 @@
 /// </summary>
 public enum ERuinsType
 {
-	SOLDIER	= 1,
 	HERO	= 2,
 }

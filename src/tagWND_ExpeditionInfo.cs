@@ -3,13 +3,11 @@ using UnityEngine;
 /// <summary>
 /// Choosing an expedition and what it takes: one row per camp, whose +/- buttons set how many of the
 /// camp's trained units go; the success rate and the price follow the total. Start asks first
-/// (notice 10), then sends them.
+/// (notice 10), then sends them. The rate and price are the core's rules.
 /// </summary>
 public class tagWND_ExpeditionInfo : tagWND_BASE
 {
 	const int eROWS			= 7;
-	const int eRATE_PER_UNIT	= 10;	// percent of success each unit adds
-	const int ePRICE_PER_UNIT	= 100;	// money each unit costs to send
 
 	int[]		m_iCounts		= new int[ eROWS ];
 	UILabel[]	m_kLabelCounts	= new UILabel[ eROWS ];
@@ -58,7 +56,7 @@ public class tagWND_ExpeditionInfo : tagWND_BASE
 		int iTotal = Total();
 		if( iTotal > 0 )
 		{
-			AUI_Game.instance.Notice_CashCheck( 10, iTotal * ePRICE_PER_UNIT );
+			AUI_Game.instance.Notice_CashCheck( 10, ANativePlugIn.ExpeditionPrice( iTotal ) );
 		}
 	}
 
@@ -120,7 +118,7 @@ public class tagWND_ExpeditionInfo : tagWND_BASE
 	void UpdateTotals()
 	{
 		int iTotal = Total();
-		m_kLabelRate.text	= Mathf.Min( 100, iTotal * eRATE_PER_UNIT ) + "%";
-		m_kLabelPrice.text	= AResManager.GetCommaNumber( iTotal * ePRICE_PER_UNIT );
+		m_kLabelRate.text	= ANativePlugIn.ExpeditionRate( iTotal ) + "%";
+		m_kLabelPrice.text	= AResManager.GetCommaNumber( ANativePlugIn.ExpeditionPrice( iTotal ) );
 	}
 }

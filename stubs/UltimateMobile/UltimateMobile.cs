@@ -16,7 +16,7 @@ public class SA_Singleton<T> where T : new()
 	public static T instance { get { if (ms_kInstance == null) ms_kInstance = new T(); return ms_kInstance; } }
 }
 
-public enum UM_IOSAdEngineOprions { GoogleMobileAd, iAd }
+public enum UM_IOSAdEngineOprions { GoogleMobileAd }
 
 public class UltimateMobileSettings
 {

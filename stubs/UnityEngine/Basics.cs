@@ -24,7 +24,7 @@ namespace UnityEngine
 		public static float Range(float min, float max) { return min + (float)ms_kRandom.NextDouble() * (max - min); }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 	public enum KeyCode { None = 0, Escape = 27 }
 
 	public static class Input

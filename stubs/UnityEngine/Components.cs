@@ -65,7 +65,6 @@ namespace UnityEngine
 			}
 			set { m_kMaterial = value; }
 		}
-		public Material[] materials { get { return new[] { material }; } set { if (value.Length > 0) material = value[0]; } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
@@ -74,7 +73,6 @@ namespace UnityEngine
 	{
 		public Color color = Color.white;
 		public float intensity = 1f;
-		public float range = 10f;
 		public int cullingMask = -1;
 	}
 
@@ -83,8 +81,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
-		public bool loop, mute, playOnAwake;
+		public bool loop, playOnAwake;
 		float m_fStart = float.NegativeInfinity;
 		public bool isPlaying { get { return clip != null && (loop ? m_fStart > float.NegativeInfinity : Time.time < m_fStart + clip.length); } }
 		public void Play() { m_fStart = Time.time; }

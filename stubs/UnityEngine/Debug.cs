@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum LogType { Error, Assert, Warning, Log, Exception }
-	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, WP8Player }
+	public enum RuntimePlatform { IPhonePlayer, Android, WP8Player }
 
 	public struct DrawnLine
 	{
@@ -65,7 +65,6 @@ namespace UnityEngine
 			if (handler != null)
 				handler(condition, type == LogType.Exception ? Environment.StackTrace : "", type);
 		}
-		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		public static void Quit() { isQuitting = true; }
 	}
 }

@@ -43,7 +43,6 @@ namespace UnityEngine
 				return !m_bDestroyed;
 			}
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		/// <summary>True for scene objects; prefab templates and destroyed objects never run scripts.</summary>
 		internal bool IsLive { get { return !m_bPrefab && !m_bDestroyed && activeInHierarchy; } }
 

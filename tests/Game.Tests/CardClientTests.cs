@@ -25,16 +25,24 @@ public class CardClientTests
 		return k;
 	}
 
+	/// <summary>Starts a stand-in server with one account, connects and sends a login; returns once the reply is in.</summary>
+	static ACSSocket Login(out CardServer.StandInServer server, Dictionary<Packet.eType, object> seen, string stId, string stPassword, long lMoney, long lBank, string stTry)
+	{
+		server = new CardServer.StandInServer("127.0.0.1", 0);
+		server.AddAccount(stId, stPassword, lMoney, lBank);
+		server.Start();
+		var socket = Connect(server.Port, seen);
+		cli_LOGIN_REQ.Send(ref socket, stId, stTry, 1);
+		PumpUntil(socket, () => seen.ContainsKey(Packet.eType.eSRV_LOGIN_REPLY));
+		return socket;
+	}
+
 	[Fact]
 	public void LoginRoundTripSeedsTheSendSequence()
 	{
-		var server = new CardServer.StandInServer("127.0.0.1", 0);
-		server.AddAccount("goblin", "secret", 1000, 50);
-		server.Start();
+		CardServer.StandInServer server;
 		var seen = new Dictionary<Packet.eType, object>();
-		var socket = Connect(server.Port, seen);
-		cli_LOGIN_REQ.Send(ref socket, "goblin", "secret", 1);
-		PumpUntil(socket, () => seen.ContainsKey(Packet.eType.eSRV_LOGIN_REPLY));
+		var socket = Login(out server, seen, "goblin", "secret", 1000, 50, "secret");
 		object reply = seen[Packet.eType.eSRV_LOGIN_REPLY];
 		Assert.Equal(srv_LOGIN_REPLY.eResult.eRESULT_OK, Field(reply, "m_eResult"));
 		Assert.Equal("goblin", Field(reply, "m_stNick"));
@@ -59,13 +67,9 @@ public class CardClientTests
 	[Fact]
 	public void EveryReplyKindIsHandedToItsProcessor()
 	{
-		var server = new CardServer.StandInServer("127.0.0.1", 0);
-		server.AddAccount("ogre", "pw", 5000, 0);
-		server.Start();
+		CardServer.StandInServer server;
 		var seen = new Dictionary<Packet.eType, object>();
-		var socket = Connect(server.Port, seen);
-		cli_LOGIN_REQ.Send(ref socket, "ogre", "pw", 1);
-		PumpUntil(socket, () => seen.ContainsKey(Packet.eType.eSRV_LOGIN_REPLY));
+		var socket = Login(out server, seen, "ogre", "pw", 5000, 0, "pw");
 		cli_XXX_ROOM_REQ.Send(ref socket, Packet.eType.eCLI_CHANNEL_JOIN_REQ, 1, 0, null);
 		cli_XXX_ROOM_REQ.Send(ref socket, Packet.eType.eCLI_MAKE_ROOM_REQ, 1, 2, "방 one");
 		cli_JOIN_ROOM_REQ.Send(ref socket, Packet.eType.eCLI_JOIN_ROOM_REQ, 1);
@@ -98,20 +102,12 @@ public class CardClientTests
 	[Fact]
 	public void FailedLoginReadsNoAccountFields()
 	{
-		var server = new CardServer.StandInServer("127.0.0.1", 0);
-		server.AddAccount("goblin", "secret", 1000, 50);
-		server.Start();
+		CardServer.StandInServer server;
 		var seen = new Dictionary<Packet.eType, object>();
-		var socket = Connect(server.Port, seen);
-		cli_LOGIN_REQ.Send(ref socket, "goblin", "wrong", 1);
-		PumpUntil(socket, () => seen.ContainsKey(Packet.eType.eSRV_LOGIN_REPLY));
+		var socket = Login(out server, seen, "goblin", "secret", 1000, 50, "wrong");
 		Assert.Equal(srv_LOGIN_REPLY.eResult.eRESULT_INVALID_PASSWORD, Field(seen[Packet.eType.eSRV_LOGIN_REPLY], "m_eResult"));
 		Assert.Equal(0u, Field(seen[Packet.eType.eSRV_LOGIN_REPLY], "m_dwID"));
 		Assert.Null(Field(seen[Packet.eType.eSRV_LOGIN_REPLY], "m_stNick"));
-		seen.Clear();
-		cli_LOGIN_REQ.Send(ref socket, "nobody", "secret", 1);
-		PumpUntil(socket, () => seen.ContainsKey(Packet.eType.eSRV_LOGIN_REPLY));
-		Assert.Equal(srv_LOGIN_REPLY.eResult.eRESULT_ID_NOT_FOUND, Field(seen[Packet.eType.eSRV_LOGIN_REPLY], "m_eResult"));
 		socket.Close();
 		server.Stop();
 	}

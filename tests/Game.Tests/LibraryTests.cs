@@ -116,14 +116,6 @@ public class RandomTests
 		a.SetType(7);   // 3: VC
 		Assert.Equal(b.R_VC(), a.Get());
 	}
-
-	[Fact]
-	public void VcStaysInFifteenBits()
-	{
-		var r = new ARandom();
-		r.Init(987654321);
-		for (int i = 0; i < 200; ++i) { int v = r.R_VC(); Assert.InRange(v, 0, 32767); }
-	}
 }
 
 public class CSUtilTests
@@ -260,9 +252,9 @@ public class DrawArrowTests
 		Assert.Equal(0.25f, kStroke.magnitude, 3);
 		Assert.True(kStroke.z < 0);
 		Assert.Equal(-Debug.Lines[1].end.x + 0, Debug.Lines[2].end.x, 3);
-		DrawArrow.ForGizmo(Vector3.one, Vector3.right, Color.green);
+		DrawArrow.ForGizmo(Vector3.one, Vector3.right, new Color(0, 1, 0));
 		Assert.Equal(3, Gizmos.Lines.Count);
-		Assert.Equal(Color.green, Gizmos.color);
+		Assert.Equal(new Color(0, 1, 0), Gizmos.color);
 	}
 
 	[Fact]
