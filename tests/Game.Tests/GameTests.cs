@@ -19,6 +19,9 @@ public class GameBoot : IDisposable
 		UnityHost.Reset();
 		// the camps list wires its buttons once an app session; each boot here is a new session
 		typeof(tagWND_Barracks).GetField("ms_bInit", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		// and the billing and game service plug-ins are new, without the last session's listeners
+		foreach (Type t in new[] { typeof(SA_Singleton<UM_InAppPurchaseManager>), typeof(SA_Singleton<UM_GameServiceManager>) })
+			t.GetField("ms_kInstance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		if (null != stPrefs) File.WriteAllText(m_stPrefs, stPrefs);
 		PlayerPrefs.FilePath = m_stPrefs;
 		UnityHost.LoadScene(Path.Combine(Resources.ProjectPath, "Layout/Main.txt"));
@@ -44,7 +47,8 @@ public class GameBoot : IDisposable
 	public static void Tap(Transform t, float fRight = 0)
 	{
 		BoxCollider kBox = t.GetComponent<BoxCollider>();
-		Vector3 kLocal = null == kBox ? Vector3.zero : kBox.center;
+		CapsuleCollider kCapsule = t.GetComponent<CapsuleCollider>();
+		Vector3 kLocal = null != kBox ? kBox.center : null != kCapsule ? kCapsule.center : Vector3.zero;
 		kLocal.x += fRight;
 		Vector2 kPoint = Camera.main.WorldToScreenPoint(t.TransformPoint(kLocal));
 		Input.mousePosition = kPoint;

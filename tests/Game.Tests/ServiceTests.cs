@@ -98,14 +98,13 @@ public class GameServiceTests : IClassFixture<GameBoot>
 
 		// a relaunch: the service starts offline, GS_LOGIN is 1, and the exit-save option is on
 		UnityHost.Quit();
-		kService.ConnectionSate = UM_ConnectionState.DISCONNECTED;
 		PlayerPrefs.FilePath = m_kBoot.m_stPrefs;
 		Assert.Equal(1, PlayerPrefs.GetInt("GS_LOGIN"));
 		Assert.False(PlayerPrefs.HasKey("CLOUD_SAVE"));
 		PlayerPrefs.SetInt("EXIT_SAVE", 1);
 		PlayerPrefs.Save();
 		m_kBoot.Boot(null);
-		Assert.Equal(UM_ConnectionState.CONNECTED, kService.ConnectionSate);
+		Assert.Equal(UM_ConnectionState.CONNECTED, SA_Singleton<UM_GameServiceManager>.instance.ConnectionSate);
 		UnityHost.Quit();
 		PlayerPrefs.FilePath = m_kBoot.m_stPrefs;
 		Assert.True(PlayerPrefs.HasKey("CLOUD_SAVE"));
