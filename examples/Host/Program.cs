@@ -4,6 +4,7 @@
 //   click PATH    click the UI object at PATH as UICamera would (press, release, click)
 //   tap PATH      touch the world object at PATH at its screen point, through UICamera's fall-through
 //   tapxy X Y     the same at a screen point
+//   hold PATH S   press the UI object at PATH, keep it pressed for S seconds of game time, release
 //   key NAME      press a key for a frame (Escape is Android's back key)
 //   show [PATH]   print every active widget under PATH (all by default), and music playing there
 //   quit          end as an application quit does
@@ -50,6 +51,7 @@ static class Program
 				Touch(new Vector2(float.Parse(k[0], CultureInfo.InvariantCulture), float.Parse(k[1], CultureInfo.InvariantCulture)));
 				break;
 			}
+			case "hold": Hold(stArg); break;
 			case "key": UnityHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), stArg)); UnityHost.Step(eFRAME); break;
 			case "show": Show(stArg); break;
 			case "quit": UnityHost.Quit(); return 0;
@@ -85,6 +87,17 @@ static class Program
 		Camera kUICamera = UICamera.FindCameraForLayer(5) != null ? UICamera.FindCameraForLayer(5).cachedCamera : null;
 		Vector2 kPoint = null == kUICamera ? Vector2.zero : (Vector2)kUICamera.WorldToScreenPoint(go.transform.position);
 		UICamera.Touch(0, go, kPoint);
+		UnityHost.Step(eFRAME);
+	}
+
+	static void Hold(string stArg)
+	{
+		int iSpace = stArg.LastIndexOf(' ');
+		GameObject go = Find(stArg.Substring(0, iSpace));
+		if (null == go) return;
+		go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		Wait(float.Parse(stArg.Substring(iSpace + 1), CultureInfo.InvariantCulture));
+		go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		UnityHost.Step(eFRAME);
 	}
 

@@ -282,6 +282,10 @@ public class ExpeditionTests : IClassFixture<LevelTenBoot>
 		string stRow = "/UI/Popup_ExpeditionInfo/Row0/";
 		for (int i = 0; i < 4; ++i) GameBoot.Click(stRow + "Btn_Plus");     // camp 1 has three trained units
 		Assert.Equal("3", GameBoot.Label(stRow + "Lbl_Count"));
+		GameObject.Find(stRow + "Btn_Minus").SendMessage("OnPress", true);   // a new hold starts slow
+		UnityHost.Run(0.25f);
+		GameObject.Find(stRow + "Btn_Minus").SendMessage("OnPress", false);
+		Assert.Equal("3", GameBoot.Label(stRow + "Lbl_Count"));
 		GameBoot.Click(stRow + "Btn_Minus");
 		Assert.Equal("20%", GameBoot.Label("/UI/Popup_ExpeditionInfo/Lbl_Rate"));
 		GameBoot.Click("/UI/Popup_ExpeditionInfo/Btn_Start");
