@@ -153,7 +153,7 @@ public class HeroHealTests : IClassFixture<HurtHeroBoot>
 		CampTests.Tap("/Earth/Ruins3/ruins(Clone)");
 		UnityHost.Run(0.6f);
 		string stHeal = "/UI/Popup_ArtefactInfo/hero_Set/Btn_HealFinish";
-		Assert.StartsWith("HP 1", GameBoot.Label(stHeal + "/Lbl_CurHP"));
+		Assert.Matches("^HP [1-3][0-9][0-9]/400 ", GameBoot.Label(stHeal + "/Lbl_CurHP"));
 		Assert.NotEqual("", GameBoot.Label(stHeal + "/Bar_Creation/Lbl_Unlock"));
 		Assert.Equal("1", GameBoot.Label(stHeal + "/Lbl_FinishFee"));
 		Assert.Null(GameObject.Find("/UI/Popup_ArtefactInfo/hero_Set/Lbl_HPFull"));
