@@ -12,8 +12,7 @@ public class CampTests : IClassFixture<StoredBoot>
 {
 	public CampTests(StoredBoot kBoot)
 	{
-		AUI_Game.instance.ClickCloseWindow();
-		UnityHost.Run(0.3f);
+		GameBoot.CloseWindows();
 		SetRes(ANativePlugIn.eCASH, 100);
 	}
 

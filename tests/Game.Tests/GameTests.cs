@@ -43,6 +43,14 @@ public class GameBoot : IDisposable
 		UnityHost.Step(1f / 30f);
 	}
 
+	/// <summary>Closes the notice and every open window, as a touch on the world does, between tests on one boot.</summary>
+	public static void CloseWindows()
+	{
+		AUI_Game.instance.m_kDialog.VSetActive(false);
+		AUI_Game.instance.ClickCloseWindow();
+		UnityHost.Run(0.3f);
+	}
+
 	/// <summary>Touches a world object at its collider's centre, fRight further right, as the host's tap does.</summary>
 	public static void Tap(Transform t, float fRight = 0)
 	{

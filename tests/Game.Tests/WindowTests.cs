@@ -15,9 +15,7 @@ public class WindowTests : IClassFixture<WindowBoot>
 {
 	public WindowTests(WindowBoot kBoot)
 	{
-		AUI_Game.instance.m_kDialog.VSetActive(false);
-		AUI_Game.instance.ClickCloseWindow();
-		UnityHost.Run(0.3f);
+		GameBoot.CloseWindows();
 		CampTests.SetRes(ANativePlugIn.eCASH, 100);
 	}
 
@@ -153,9 +151,7 @@ public class StoreTests : IClassFixture<WindowBoot>
 {
 	public StoreTests(WindowBoot kBoot)
 	{
-		AUI_Game.instance.m_kDialog.VSetActive(false);
-		AUI_Game.instance.ClickCloseWindow();
-		UnityHost.Run(0.3f);
+		GameBoot.CloseWindows();
 	}
 
 	const string VIP = "/UI/Popup_Store/VIP_Set/Spt_VIP/";
@@ -187,9 +183,7 @@ public class PaidTests : IClassFixture<WindowBoot>
 {
 	public PaidTests(WindowBoot kBoot)
 	{
-		AUI_Game.instance.m_kDialog.VSetActive(false);
-		AUI_Game.instance.ClickCloseWindow();
-		UnityHost.Run(0.3f);
+		GameBoot.CloseWindows();
 	}
 
 	[Fact]
