@@ -191,6 +191,7 @@ public class AGameMain : MonoBehaviour
 		{
 			return;
 		}
+		ReadRes();
 		if( Time.time >= m_fNextTick )
 		{
 			m_fNextTick = Time.time + eTICK_TIME;
@@ -212,13 +213,10 @@ public class AGameMain : MonoBehaviour
 	void Tick()
 	{
 		ANativePlugIn.Update( DateTime.Now );
+		ReadRes();
 		for( int i = 0; i <= ANativePlugIn.eCASH; ++i )
 		{
-			int iValue = i;
-			ANativePlugIn.GetValue( (int)Const.eValueType.eSET_RES_COUNT, ref iValue, ref iValue, ref iValue );
-			if( i < m_iCurRes.Length ) m_iCurRes[ i ] = iValue;
-			else m_iCash = iValue;
-			AUI_Game.instance.m_kUI_Top.SetResLable( i, iValue );
+			AUI_Game.instance.m_kUI_Top.SetResLable( i, i < m_iCurRes.Length ? m_iCurRes[ i ] : m_iCash );
 		}
 
 		int iLevel = 0, iExp = 0, iMaxExp = 0;
@@ -283,6 +281,21 @@ public class AGameMain : MonoBehaviour
 		AUI_Game.instance.m_kUI_Bottom.SetExpeditionAlarm();
 
 		UpdateAchivementRewardReady();
+	}
+
+	/// <summary>
+	/// Reads the resources and cash from the core each frame, so the windows that check a cost
+	/// right after a spend see what is left.
+	/// </summary>
+	void ReadRes()
+	{
+		for( int i = 0; i <= ANativePlugIn.eCASH; ++i )
+		{
+			int iValue = i;
+			ANativePlugIn.GetValue( (int)Const.eValueType.eSET_RES_COUNT, ref iValue, ref iValue, ref iValue );
+			if( i < m_iCurRes.Length ) m_iCurRes[ i ] = iValue;
+			else m_iCash = iValue;
+		}
 	}
 
 	void TickFloor( int iRuinsNum, AFloor kFloor )

@@ -169,6 +169,7 @@ public class ANativePlugIn
 		public int		m_iCompletedKm;
 		public int		m_iTrained;
 		public int		m_iTraining;
+		public List<int>	m_kPaidKm = new List<int>();	// the camp level each queued unit paid at, oldest first
 		public long		m_lTrainEnd;		// ticks at which the unit in training is done
 		public double	m_dHeroHP = -1;		// -1: full; heals at the base over eHERO_HEAL_SECONDS
 		public int[]	m_iGrades = new int[ eEQUIP_SLOTS ];
@@ -268,8 +269,8 @@ public class ANativePlugIn
 		for( int r = 0; r < eRUINS_COUNT; ++r )
 		{
 			tagRuins k = ms_kRuins[ r ];
-			sb.AppendLine( string.Format( "ruins {0} {1} {2} {3} {4} {5} {6} {7} {8}", r, k.m_bLocked ? 1 : 0, k.m_lUnlockEnd, k.m_iCompletedKm,
-				k.m_iTrained, k.m_iTraining, k.m_lTrainEnd, (int)k.m_dHeroHP, Join( k.m_iGrades ) ) );
+			sb.AppendLine( string.Format( "ruins {0} {1} {2} {3} {4} {5} {6} {7} {8} {9}", r, k.m_bLocked ? 1 : 0, k.m_lUnlockEnd, k.m_iCompletedKm,
+				k.m_iTrained, k.m_iTraining, k.m_lTrainEnd, (int)k.m_dHeroHP, Join( k.m_iGrades ), Join( k.m_kPaidKm.ToArray() ) ) );
 			for( int f = 0; f < k.m_kFloors.Length; ++f )
 			{
 				tagFloor kF = k.m_kFloors[ f ];
@@ -325,6 +326,9 @@ public class ANativePlugIn
 				k.m_bLocked = w[ 2 ] == "1"; k.m_lUnlockEnd = long.Parse( w[ 3 ] ); k.m_iCompletedKm = int.Parse( w[ 4 ] );
 				k.m_iTrained = int.Parse( w[ 5 ] ); k.m_iTraining = int.Parse( w[ 6 ] ); k.m_lTrainEnd = long.Parse( w[ 7 ] );
 				k.m_dHeroHP = int.Parse( w[ 8 ] ); k.m_iGrades = Ints( w, 9, eEQUIP_SLOTS );
+				int iPaidAt = 10 + int.Parse( w[ 9 ] );
+				k.m_kPaidKm = new List<int>( w.Length > iPaidAt ? Ints( w, iPaidAt, 0 ) : new int[ 0 ] );
+				while( k.m_kPaidKm.Count < k.m_iTraining ) k.m_kPaidKm.Add( Math.Max( 1, k.m_iCompletedKm ) );
 				break;
 			}
 			case "skills":	ms_iSkillLevels = Ints( w, 1, ms_iSkillLevels.Length ); break;
@@ -474,6 +478,7 @@ public class ANativePlugIn
 			while( k.m_iTraining > 0 && lNow >= k.m_lTrainEnd )
 			{
 				k.m_iTraining--;
+				k.m_kPaidKm.RemoveAt( 0 );
 				k.m_iTrained++;
 				AddExp( 3 );
 				AddAchieve( eACHIEVE_TRAIN, 1 );
@@ -1239,18 +1244,21 @@ public class ANativePlugIn
 			for( int i = 0; i < 3; ++i ) if( iCosts[ i ] > 0 ) ms_iRes[ iTypes[ i ] ] -= iCosts[ i ];
 			if( 0 == k.m_iTraining ) k.m_lTrainEnd = DateTime.Now.Ticks + TrainTime( iValue1 ) * TimeSpan.TicksPerSecond;
 			k.m_iTraining++;
+			k.m_kPaidKm.Add( Math.Max( 1, k.m_iCompletedKm ) );
 			return 1;
 		}
 
-		case Const.ACTION.eUNIT_TRAIN_SUB:			// ruins: take the last queued unit back, refunding it
+		case Const.ACTION.eUNIT_TRAIN_SUB:			// ruins: take the last queued unit back, refunding what it paid
 		{
 			tagRuins k = Ruins( iValue1 );
 			if( null == k || k.m_iTraining <= 0 ) return 0;
+			int iPaidKm = k.m_kPaidKm[ k.m_kPaidKm.Count - 1 ];
 			for( int i = 0; i < 3; ++i )
 			{
-				int iType, iCost = TrainCost( iValue1, i, out iType ) * Math.Max( 1, k.m_iCompletedKm );
+				int iType, iCost = TrainCost( iValue1, i, out iType ) * iPaidKm;
 				if( iCost > 0 ) ms_iRes[ iType ] += iCost;
 			}
+			k.m_kPaidKm.RemoveAt( k.m_kPaidKm.Count - 1 );
 			k.m_iTraining--;
 			return 1;
 		}
@@ -1267,6 +1275,7 @@ public class ANativePlugIn
 			AddExp( 3 * k.m_iTraining );
 			AddAchieve( eACHIEVE_TRAIN, k.m_iTraining );
 			k.m_iTraining = 0;
+			k.m_kPaidKm.Clear();
 			return 1;
 		}
 

@@ -147,6 +147,7 @@ public class ARuins : MonoBehaviour
 				iNeed[ iType ] += Mathf.Max( 0, iAmount - AGameMain.instance.m_iCurRes[ iType ] );
 			}
 		}
+		AUI_Game.instance.m_kReslessRuins = this;
 		AUI_Game.instance.m_kWND_Resles.Show( kNames, iNeed, (int)Const.ACTION.eUNIT_TRAIN_ADD );
 	}
 

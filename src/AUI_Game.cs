@@ -33,6 +33,8 @@ public class AUI_Game : MonoBehaviour
 
 	/// <summary>Set while a notice opened from the camps list is up, so the list stays open once.</summary>
 	public bool		m_bDontCloseBarrackUI;
+	/// <summary>The camp whose training ran short, trained again after the shortfall window's OK.</summary>
+	public ARuins	m_kReslessRuins;
 
 	tagWND_BASE[]	m_kPopups;
 
@@ -277,11 +279,14 @@ public class AUI_Game : MonoBehaviour
 			m_kWND_Store.SetActive( true, true );
 			return;
 		case 101:	// watch an ad for cash
+		{
 			AUM_Ads.instance.ShowUnityAds( iValue );
-			AMainInstance.ms_iADLastTime_1 = (int)( DateTime.Now.Ticks >> 32 );
-			AMainInstance.ms_iADLastTime_2 = (int)DateTime.Now.Ticks;
+			long lNow = DateTime.Now.Ticks;
+			AMainInstance.ms_iADLastTime_1 = (int)( lNow >> 32 );
+			AMainInstance.ms_iADLastTime_2 = (int)lNow;
 			AMainInstance.instance.SaveOption();
 			break;
+		}
 		}
 		if( m_kDialog.m_flagCloseWindow )
 		{
@@ -404,7 +409,7 @@ public class AUI_Game : MonoBehaviour
 			OnClickUnlock();
 			break;
 		case (int)Const.ACTION.eUNIT_TRAIN_ADD:
-			if( null != m_kUI_RuinsMenu.m_kScrRuins ) m_kUI_RuinsMenu.m_kScrRuins.TrainNewUnit();
+			if( null != m_kReslessRuins ) m_kReslessRuins.TrainNewUnit();
 			break;
 		case (int)Const.ACTION.eLEVEL_UP_FLOOR:
 			OnClickUpgradeFloor();

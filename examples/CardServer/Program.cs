@@ -1,4 +1,4 @@
-// Runs the stand-in card-game server (stubs/CardServer) until standard input closes or Enter is hit.
+// Runs the stand-in card-game server (stubs/CardServer) until the process is stopped (kill, Ctrl+C).
 // Usage: CardServer.exe [host] [port] [id:password:gameMoney:bankMoney ...]
 using System;
 
@@ -16,7 +16,6 @@ static class Program
 		}
 		server.Start();
 		Console.WriteLine("stand-in card server on " + host + ":" + server.Port);
-		Console.ReadLine();
-		server.Stop();
+		System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
 	}
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
 {
-	public enum State { Normal, Hover, Pressed, Disabled }
+	public enum State { Normal, Disabled }
 	protected State mState = State.Normal;
 	public virtual State state { get { return mState; } set { mState = value; } }
 }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's tweens: UITweener moves a value from 'from' to 'to' over 'duration' seconds of
-// game time (after 'delay'), then runs its onFinished delegates and disables itself. TweenAlpha,
+// game time, then runs its onFinished delegates and disables itself. TweenAlpha,
 // TweenScale and TweenPosition drive a widget's or panel's alpha, the local scale and the local
 // position.
 using System.Collections.Generic;
@@ -7,11 +7,7 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Style { Once, Loop, PingPong }
-	public static UITweener current;
-	public Style style = Style.Once;
 	public float duration = 1f;
-	public float delay;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	float mStart = -1f;
 	bool mForward = true;
@@ -23,20 +19,14 @@ public abstract class UITweener : MonoBehaviour
 	void Update()
 	{
 		if (mStart < 0f) mStart = Time.time;
-		float t = Time.time - mStart - delay;
-		if (t < 0f) return;
-		float f = duration > 0f ? t / duration : 1f;
-		if (style == Style.Loop) f -= Mathf.Floor(f);
-		else if (style == Style.PingPong) { f = f % 2f; if (f > 1f) f = 2f - f; }
-		f = Mathf.Clamp01(f);
+		float t = Time.time - mStart;
+		float f = Mathf.Clamp01(duration > 0f ? t / duration : 1f);
 		tweenFactor = mForward ? f : 1f - f;
 		OnUpdate(tweenFactor);
-		if (style == Style.Once && t >= duration)
+		if (t >= duration)
 		{
 			enabled = false;
-			current = this;
 			EventDelegate.Execute(onFinished);
-			current = null;
 		}
 	}
 
@@ -47,7 +37,6 @@ public abstract class UITweener : MonoBehaviour
 	{
 		T t = go.GetComponent<T>() ?? go.AddComponent<T>();
 		t.duration = duration;
-		t.style = Style.Once;
 		t.mForward = true;
 		t.mStart = -1f;
 		t.enabled = true;

@@ -20,7 +20,6 @@ public class UICamera : MonoBehaviour
 	public static MouseOrTouch currentTouch;
 	public static int currentTouchID = -100;
 	public static UICamera current;
-	public LayerMask eventReceiverMask = -1;
 
 	public Camera cachedCamera { get { return GetComponent<Camera>(); } }
 
@@ -49,7 +48,7 @@ public class UICamera : MonoBehaviour
 		foreach (UICamera u in EventCameras())
 		{
 			RaycastHit kHit;
-			if (Physics.Raycast(u.cachedCamera.ScreenPointToRay(kScreenPos), out kHit, float.PositiveInfinity, u.cachedCamera.cullingMask & u.eventReceiverMask))
+			if (Physics.Raycast(u.cachedCamera.ScreenPointToRay(kScreenPos), out kHit, float.PositiveInfinity, u.cachedCamera.cullingMask))
 				return kHit.collider.gameObject;
 		}
 		return null;

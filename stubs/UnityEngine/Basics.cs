@@ -25,7 +25,7 @@ namespace UnityEngine
 	}
 
 	public enum TouchPhase { Began, Moved, Ended }
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{

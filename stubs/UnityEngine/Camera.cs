@@ -155,7 +155,6 @@ namespace UnityEngine
 
 	public struct LayerMask
 	{
-		public int value;
 		static readonly string[] ms_kNames = new string[32];
 		static LayerMask()
 		{
@@ -165,7 +164,5 @@ namespace UnityEngine
 		/// <summary>Names a user layer, as the project's tag manager does.</summary>
 		public static void SetName(int layer, string name) { ms_kNames[layer] = name; }
 		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? ms_kNames[layer] ?? "" : ""; }
-		public static implicit operator int(LayerMask m) { return m.value; }
-		public static implicit operator LayerMask(int i) { return new LayerMask { value = i }; }
 	}
 }

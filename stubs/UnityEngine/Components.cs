@@ -12,7 +12,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 		public PhysicMaterial material;
-		public PhysicMaterial sharedMaterial;
 		/// <summary>The collider's box in its object's local space: centre and size.</summary>
 		internal virtual void LocalBox(out Vector3 c, out Vector3 s) { c = Vector3.zero; s = Vector3.one; }
 	}
@@ -43,24 +42,19 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
-		public Material() { }
-		public Material(Material source) { color = source.color; name = source.name; mainTexture = source.mainTexture; }
 	}
-	public class Texture : Object { public int width, height; }
 
 	public class Renderer : Component
 	{
 		public bool enabled = true;
 		public bool isVisible = true;
 		Material m_kMaterial;
-		public Material sharedMaterial;
-		/// <summary>As in Unity, the first read gives this renderer its own copy of the shared material.</summary>
+		/// <summary>As in Unity, the first read gives this renderer its own material.</summary>
 		public Material material
 		{
 			get
 			{
-				if (m_kMaterial == null) m_kMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material { name = name };
+				if (m_kMaterial == null) m_kMaterial = new Material { name = name };
 				return m_kMaterial;
 			}
 			set { m_kMaterial = value; }
@@ -101,8 +95,6 @@ namespace UnityEngine
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Color color = Color.white;
-		public int fontSize;
 	}
 
 	public class TextAsset : Object

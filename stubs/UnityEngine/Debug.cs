@@ -1,11 +1,11 @@
-// Stand-in for UnityEngine's Debug, Gizmos and Application: log lines go to the console and to
-// Application.logMessageReceived; DrawLine/DrawRay and Gizmos keep the lines they draw.
+// Stand-in for UnityEngine's Debug, Gizmos and Application: log lines go to the console;
+// DrawLine/DrawRay and Gizmos keep the lines they draw.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 	public enum RuntimePlatform { IPhonePlayer, Android, WP8Player }
 
 	public struct DrawnLine
@@ -24,7 +24,6 @@ namespace UnityEngine
 		{
 			string st = message == null ? "Null" : message.ToString();
 			Console.WriteLine(eType == LogType.Log ? st : eType + ": " + st);
-			Application.Raise(st, eType);
 		}
 		public static void Log(object message) { Write(LogType.Log, message); }
 		public static void Log(object message, Object context) { Write(LogType.Log, message); }
@@ -52,19 +51,10 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public delegate void LogCallback(string condition, string stackTrace, LogType type);
-		public static event LogCallback logMessageReceived;
 		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static bool isPlaying = true;
 		/// <summary>Set once Quit is called; the host then ends.</summary>
 		public static bool isQuitting { get; internal set; }
-
-		internal static void Raise(string condition, LogType type)
-		{
-			var handler = logMessageReceived;
-			if (handler != null)
-				handler(condition, type == LogType.Exception ? Environment.StackTrace : "", type);
-		}
 		public static void Quit() { isQuitting = true; }
 	}
 }

@@ -132,11 +132,6 @@ namespace UnityEngine
 			if (!bFound && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (Transform t in GetComponentsInChildren<Transform>())
-				t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
 
 		/// <summary>
 		/// Finds an active object by name, or by path: "A/B" is a B whose parent is an A, and a
@@ -181,7 +176,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { m_kGameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_kGameObject.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_kGameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null) { m_kGameObject.BroadcastMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component

@@ -31,7 +31,6 @@ namespace UnityEngine
 		internal class Invocation { public string m_stMethod; public float m_fTime, m_fRepeat; }
 		internal readonly List<Invocation> m_kInvokes = new List<Invocation>();
 
-
 		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{

@@ -32,7 +32,6 @@ namespace UnityEngine
 		}
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-		public Transform root { get { Transform t = this; while (t.m_kParent != null) t = t.m_kParent; return t; } }
 		public int childCount { get { return m_kChildren.Count; } }
 		public Transform GetChild(int i) { return m_kChildren[i]; }
 		public IEnumerator GetEnumerator() { return new List<Transform>(m_kChildren).GetEnumerator(); }
@@ -64,7 +63,6 @@ namespace UnityEngine
 			set { localRotation = m_kParent == null ? value : Quaternion.Inverse(m_kParent.rotation) * value; }
 		}
 		public Vector3 lossyScale { get { return m_kParent == null ? localScale : Vector3.Scale(m_kParent.lossyScale, localScale); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
@@ -87,7 +85,5 @@ namespace UnityEngine
 		public void Rotate(Vector3 e) { localRotation = localRotation * Quaternion.Euler(e); }
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 		public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
-		public void LookAt(Vector3 target) { Vector3 d = target - position; if (d.sqrMagnitude > 1e-9f) rotation = Quaternion.LookRotation(d); }
-		public void LookAt(Transform target) { LookAt(target.position); }
 	}
 }

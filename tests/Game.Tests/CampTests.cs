@@ -76,14 +76,26 @@ public class CampTests : IClassFixture<StoredBoot>
 		Assert.Equal(1000, Res(0));
 		Assert.Equal(500, Res(1));
 
-		SetRes(0, 230);                                         // 20 short: the shortfall window sells it
-		GameBoot.Click(stSet + "Btn_Creation");
+		SetRes(0, 480);                                         // one unit, then 20 short: the shortfall window sells it
+		GameBoot.CloseWindows();
+		AGameMain.instance.ClickFloor(AGameMain.instance.GetRuinsFloor(1, 1), true);   // its monster: the camps list
+		GameBoot.Click("/UI/Popup_Barracks/Spt_AchieveCase/ScrollView/UIGrid/Btn_Char0/Btn_CharInfo");
+		GameBoot.Click("/UI/Popup_Barracks/Spt_AchieveCase/ScrollView/UIGrid/Btn_Char0/Btn_CharInfo");
 		Assert.Equal("20", GameBoot.Label("/UI/Popup_Resless/Spt_Resource0/Lbl_Resource"));
 		Assert.Equal("1", GameBoot.Label("/UI/Popup_Resless/Btn_Ok/Lbl_Resource"));
 		GameBoot.Click("/UI/Popup_Resless/Btn_Ok");
 		Assert.Equal(0, Res(0));
 		Assert.Equal(99, Res(ANativePlugIn.eCASH));
-		GameBoot.Click(stSet + "Btn_Remove");
+		Assert.Equal(2, AGameMain.instance.GetRuins(1).m_iTrainingUnitCount);   // the camp that asked trains
+
+		Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eCUT_TAPE, 1, 1));   // the camp grows to level 6
+		UnityHost.Run(0.6f);
+		GameBoot.CloseWindows();
+		Tap("/Earth/Ruins1/ruins(Clone)");
+		Assert.Equal("300", GameBoot.Label(stSet + "Spt_Resource0/Lbl_Resource"));
+		GameBoot.Click(stSet + "Btn_Remove");                   // the unit paid at level 5 gets that back
+		Assert.Equal(iMoney, Res(0));
+		Assert.Equal(500 - iRes0, Res(1));
 	}
 
 	[Fact]
@@ -146,9 +158,17 @@ public class HeroHealTests : IClassFixture<HurtHeroBoot>
 {
 	public HeroHealTests(HurtHeroBoot kBoot) { }
 
+	const string HERO = "/UI/Popup_Barracks/Spt_AchieveCase/ScrollView/UIGrid/Btn_Char2";
+
 	[Fact]
-	public void AHealingHeroShowsItsTimerAndNoticeThreeHealsItForTheTimeLeft()
+	public void AHealingHeroStaysHomeHealsForCashAndFightsOnOneFloorAtATime()
 	{
+		AGameMain.instance.ClickFloor(AGameMain.instance.GetRuinsFloor(1, 1), true);   // its monster: the camps list
+		GameBoot.Click(HERO);
+		Transform kInfo = GameObject.Find("/UI/Top_Controls/Lbl_Info").transform;
+		Assert.Equal("The hero is resting to heal.", kInfo.GetChild(kInfo.childCount - 1).GetComponent<UILabel>().text);
+		GameBoot.CloseWindows();
+
 		CampTests.Tap("/Earth/Ruins3/ruins(Clone)");
 		UnityHost.Run(0.6f);
 		string stHeal = "/UI/Popup_ArtefactInfo/hero_Set/Btn_HealFinish";
@@ -163,5 +183,16 @@ public class HeroHealTests : IClassFixture<HurtHeroBoot>
 		Assert.Equal(29, CampTests.Res(ANativePlugIn.eCASH));
 		Assert.Null(GameObject.Find(stHeal));
 		Assert.Equal("The hero is at full HP.", GameBoot.Label("/UI/Popup_ArtefactInfo/hero_Set/Lbl_HPFull"));
+
+		GameBoot.CloseWindows();
+		AGameMain.instance.ClickFloor(AGameMain.instance.GetRuinsFloor(1, 1), true);
+		GameBoot.Click(HERO);                                  // healed: it goes to fight
+		Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eSUMMON_MONSTER, 1, 2));
+		UnityHost.Run(0.6f);
+		AGameMain.instance.ClickFloor(AGameMain.instance.GetRuinsFloor(1, 2), true);
+		GameBoot.Click(HERO);
+		Assert.Equal("The hero fights at ruins 1, floor 1.", GameBoot.Label("/UI/Popup_Notice/Lbl_Content"));
+		GameBoot.Click("/UI/Popup_Notice/Bg_OkSet/Btn_Ok");
+		Assert.Equal(AGameMain.instance.GetRuinsFloor(1, 1), AGameMain.instance.GetSelectedFloor());
 	}
 }

@@ -224,26 +224,41 @@ public class GameTests : IClassFixture<GameBoot>
 	}
 }
 
-/// <summary>A second top bar over the same labels: its own boot, so the labels it writes trouble no other test.</summary>
+/// <summary>The top bar's counters, on their own boot, so what they buy and collect troubles no other test.</summary>
 public class TopBarTests : IClassFixture<GameBoot>
 {
 	[Fact]
+	public void TappingAPileCollectsItsStore()
+	{
+		AFloor kFloor = AGameMain.instance.GetRuinsFloor(1, 2);                // it yields resource_0
+		GameBoot.RunUntil(() => null != kFloor.m_kObjResBundle, 5);       // the store grows and its pile shows
+		GameObject kPile = kFloor.m_kObjResBundle;
+		int iRes = CampTests.Res(1);
+		GameBoot.Tap(kPile.transform);
+		int iGot = CampTests.Res(1) - iRes;
+		Assert.True(iGot >= 1, "collected " + iGot);
+		Assert.Equal("+" + iGot, GameBoot.Label("/UI/UI_Message(Clone)/Text"));
+		Assert.True(null == kFloor.m_kObjResBundle);
+		UnityHost.Run(2f);
+		Assert.Equal(CampTests.Res(1).ToString("N0"), GameBoot.Label("/UI/Top_Controls/Lbl_Gem0_Amount"));
+	}
+
+	[Fact]
 	public void TopBarCountsTowardItsTargetAndInfoLinesFade()
 	{
-		var kTop = new tagUI_Top();
-		kTop.Init(AUI_Game.kRootUI);
-		kTop.SetResLable(2, 10);        // the first value shows at once
-		Assert.Equal("10", GameBoot.Label("/UI/Top_Controls/Lbl_Gem1_Amount"));
-		kTop.SetResLable(2, 60);
-		kTop.Refresh();
-		Assert.Equal("11", GameBoot.Label("/UI/Top_Controls/Lbl_Gem1_Amount"));
-		kTop.SetResLable(2, 2560);      // a gap of 2,549 moves by 100
-		kTop.Refresh();
-		Assert.Equal("111", GameBoot.Label("/UI/Top_Controls/Lbl_Gem1_Amount"));
-		kTop.SetResLable(2, 0);         // and down again: a gap of 111 moves by 10
-		kTop.Refresh();
-		Assert.Equal("101", GameBoot.Label("/UI/Top_Controls/Lbl_Gem1_Amount"));
+		const string MONEY = "/UI/Top_Controls/Lbl_GameMoney_Amount";
+		int iMoney = CampTests.Res(0);
+		Assert.Equal(iMoney.ToString("N0"), GameBoot.Label(MONEY));      // the first value showed at once
+		Assert.Equal(1, AGameMain.instance.ExchangeCashToGameItems(2500, 0, 0));
+		UnityHost.Step(1f / 30f);                                          // a gap of 2,500 moves by 100 a frame
+		Assert.Equal((iMoney + 100).ToString("N0"), GameBoot.Label(MONEY));
+		UnityHost.Run(7f);
+		Assert.Equal((iMoney + 2500).ToString("N0"), GameBoot.Label(MONEY));
+		Assert.Equal(1, ANativePlugIn.Action((int)Const.ACTION.eUNIT_TRAIN_ADD, 1, 0));
+		UnityHost.Run(4f);                                                 // and down again: 250 by 10, then by 1
+		Assert.Equal(CampTests.Res(0).ToString("N0"), GameBoot.Label(MONEY));
 
+		tagUI_Top kTop = AUI_Game.instance.m_kUI_Top;
 		Transform kInfo = GameObject.Find("/UI/Top_Controls/Lbl_Info").transform;
 		int iBefore = kInfo.childCount;
 		kTop.TopInfoString("first");
@@ -252,24 +267,6 @@ public class TopBarTests : IClassFixture<GameBoot>
 		Assert.Equal(85f, kInfo.GetChild(iBefore).localPosition.y, 3);    // pushed up by the second
 		UnityHost.Run(3.2f);
 		Assert.Equal(iBefore, kInfo.childCount);
-	}
-}
-
-/// <summary>A saved player at level 7.</summary>
-public class LevelSevenBoot : GameBoot
-{
-	public LevelSevenBoot() : base("user 7 0 0 " + DateTime.Now.Ticks) { }
-}
-
-public class SpeechLevelTests : IClassFixture<LevelSevenBoot>
-{
-	public SpeechLevelTests(LevelSevenBoot kBoot) { }
-
-	[Fact]
-	public void LinesAboveTheirLevelLimitAreNotSaid()
-	{
-		Assert.Equal(7, AGameMain.instance.GetUserLevel());
-		Assert.Equal("Dig, dig, dig!", AResManager.instance.GetSpeech(AResManager.eSpeechUnitType.eWorkerAll, AResManager.eSpeechType.eWHEN_ANYTIME));   // "Shiny stones!" stops at level 5
 	}
 }
 
@@ -282,6 +279,12 @@ public class LevelTenBoot : GameBoot
 public class ExpeditionTests : IClassFixture<LevelTenBoot>
 {
 	public ExpeditionTests(LevelTenBoot kBoot) { }
+
+	[Fact]
+	public void LinesAboveTheirLevelLimitAreNotSaid()
+	{
+		Assert.Equal("Dig, dig, dig!", AResManager.instance.GetSpeech(AResManager.eSpeechUnitType.eWorkerAll, AResManager.eSpeechType.eWHEN_ANYTIME));   // "Shiny stones!" stops at level 5
+	}
 
 	[Fact]
 	public void AnExpeditionTakesTheUnitsChosenAndComesBackWithItsResult()
@@ -327,26 +330,24 @@ public class TutorialTests : IClassFixture<NewPlayerBoot>
 
 	static string Text() { return GameBoot.Label("/UI/UI_Tutorial_Text(Clone)/text"); }
 
-	static void Tap(Transform t, float fRight = 0) { GameBoot.Tap(t, fRight); }
-
 	[Fact]
 	public void ANewPlayerIsLedThroughTheGameUntilTheTutorialEnds()
 	{
 		Assert.NotNull(ATutorial.instance);
 		Assert.False(GameObject.Find("/UI/Bottom_Controls/Btn_Store").GetComponent<UIButton>().isEnabled);
 		Transform kRuins1 = GameObject.Find("/Earth/Ruins1").transform;
-		for (int i = 0; i < 4; ++i) Tap(kRuins1);                 // touches step through the first texts
+		for (int i = 0; i < 4; ++i) GameBoot.Tap(kRuins1);        // touches step through the first texts
 		Assert.Equal("Touch the floor.", Text());
-		Tap(kRuins1.Find("B 1/Collider"), 9);                   // the floor's right end, where no one walks
+		GameBoot.Tap(kRuins1.Find("B 1/Collider"), 9);          // the floor's right end, where no one walks
 		string stCamp = "/UI/Popup_Barracks/Spt_AchieveCase/ScrollView/UIGrid/Btn_Char0";
 		for (int i = 0; i < 3; ++i) GameBoot.Click(stCamp);     // the three trained units go to the monster
 		GameBoot.RunUntil(() => null != kRuins1.Find("B 1/item_box1(Clone)"), 40);
 		UnityHost.Run(3.5f);                                     // the cheering, then the floor clears
 		Assert.Equal("Well done! Touch the reward box.", Text());
-		Tap(kRuins1.Find("B 1/item_box1(Clone)"));
+		GameBoot.Tap(kRuins1.Find("B 1/item_box1(Clone)"));
 		Assert.Equal("Touch the up button.", Text());
 		GameBoot.Click("/UI/Bottom_Controls/Btn_Totop");
-		Tap(kRuins1.Find("ruins(Clone)"));
+		GameBoot.Tap(kRuins1.Find("ruins(Clone)"));
 		GameBoot.Click("/UI/Popup_ArtefactInfo/Unit_Set/Btn_Creation");
 		GameBoot.Click("/UI/Popup_ArtefactInfo/Unit_Set/Btn_Creation");
 		UnityHost.Run(0.6f);                                     // the camp window shows its queue
@@ -355,14 +356,14 @@ public class TutorialTests : IClassFixture<NewPlayerBoot>
 		GameBoot.Click("/UI/Popup_Notice/Bg_OkSet/Btn_Ok");
 		Assert.Equal("Touch the down button.", Text());
 		GameBoot.Click("/UI/Bottom_Controls/Btn_Tobottom");
-		Tap(kRuins1.Find("Mine_tapecut(Clone)"));
-		Tap(kRuins1.Find("Mine_tapecut(Clone)"));               // cut: the fanfare plays, floor 6 opens
+		GameBoot.Tap(kRuins1.Find("Mine_tapecut(Clone)"));
+		GameBoot.Tap(kRuins1.Find("Mine_tapecut(Clone)"));      // cut: the fanfare plays, floor 6 opens
 		UnityHost.Run(2.5f);
 		Assert.Equal("A new floor is open! Collect the resources.", Text());
 		Assert.True(AGameMain.instance.GetRuinsFloor(1, 6).IsOpenFloor());
-		foreach (Transform t in kRuins1.Find("B 1")) if (t.name.StartsWith("res0_")) { Tap(t); break; }
+		foreach (Transform t in kRuins1.Find("B 1")) if (t.name.StartsWith("res0_")) { GameBoot.Tap(t); break; }
 		Assert.Equal("Touch the first floor.", Text());
-		Tap(kRuins1.Find("B 1/Collider"), 9);
+		GameBoot.Tap(kRuins1.Find("B 1/Collider"), 9);
 		GameBoot.Click("/UI/Popup_FloorInfo/BtnClose");
 		UnityHost.Run(0.6f);                                     // the monster it summoned comes up
 		Assert.Equal("A monster came up! Touch the monster alarm.", Text());
@@ -448,6 +449,10 @@ public class BattleTests : IClassFixture<GameBoot>
 
 		int iMaxHP = kMonster.m_iMaxHP;
 		GameBoot.RunUntil(() => kMonster.m_iCurHP < iMaxHP, 5);               // the blows land
+		Transform kBar = kMonster.m_kScrModel.m_kObjUIRoot_HP.transform;       // its bar: HP, level and name, no crown
+		Assert.Equal(kMonster.m_iCurHP / (float)iMaxHP, kBar.Find("Bar_HP").GetComponent<UISlider>().value, 3);
+		Assert.Equal("[ff0000]Lv.2 [-]Ogre 1", kBar.Find("name").GetComponent<UILabel>().text);
+		Assert.False(kBar.Find("crown").gameObject.activeSelf);
 		GameBoot.RunUntil(() => null == ACharManager.instance.GetMonster(1, 2), 40);
 		Assert.Equal(iAlarms.ToString(), GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
 

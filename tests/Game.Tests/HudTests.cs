@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +7,17 @@ using Xunit;
 public class HudTests
 {
 	const int UI_LAYER = 5;
+
+	/// <summary>The console lines that kAct writes.</summary>
+	static string[] LogOf(System.Action kAct)
+	{
+		TextWriter kOut = System.Console.Out;
+		var kLog = new StringWriter();
+		System.Console.SetOut(kLog);
+		try { kAct(); }
+		finally { System.Console.SetOut(kOut); }
+		return kLog.ToString().Split(new[] { System.Environment.NewLine }, System.StringSplitOptions.RemoveEmptyEntries);
+	}
 
 	static Camera MakeCameras()
 	{
@@ -90,14 +101,13 @@ public class HudTests
 		Assert.Null(unit.GetComponent<AddUnitHUD>());
 
 		// No camera draws the prefab's layer: a warning, and nothing attached.
-		var logs = new List<string>();
-		Application.LogCallback cb = (m, s, t) => logs.Add(m);
-		Application.logMessageReceived += cb;
 		prefab.layer = 9;
-		new GameObject("unit2").AddComponent<AddUnitHUD>().m_kNGUIPrefab = prefab;
-		UnityHost.Step(0.1f);
-		Application.logMessageReceived -= cb;
-		Assert.Contains(logs, m => m.StartsWith("No camera found for layer"));
+		string[] logs = LogOf(() =>
+		{
+			new GameObject("unit2").AddComponent<AddUnitHUD>().m_kNGUIPrefab = prefab;
+			UnityHost.Step(0.1f);
+		});
+		Assert.Contains(logs, m => m.StartsWith("Warning: No camera found for layer"));
 		Assert.Equal(1, ui.transform.childCount);
 	}
 
@@ -146,11 +156,7 @@ public class HudTests
 		MakeCameras();
 		var catcher = new GameObject("catcher").AddComponent<NGUIFallThroughCatcher>();
 		Assert.Same(catcher.gameObject, UICamera.fallThrough);
-		var logs = new List<string>();
-		Application.LogCallback cb = (m, s, t) => logs.Add(m);
-		Application.logMessageReceived += cb;
-		UICamera.Touch(0, null, new Vector2(100, 100));
-		Application.logMessageReceived -= cb;
+		string[] logs = LogOf(() => UICamera.Touch(0, null, new Vector2(100, 100)));
 		Assert.Equal(new[] { "OnPress(0) : True", "OnPress(0) : False", "PullHover : catcher", "OnClick(0) : " }, logs);
 		catcher.enabled = false;
 		Assert.Null(UICamera.fallThrough);

@@ -3,10 +3,10 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>A saved player past the tutorial: the last ad over an hour ago, the first achievement's first tier reached and the third's all claimed.</summary>
+/// <summary>A saved player past the tutorial: the last ad over an hour ago, the first achievement's first tier reached, the third's all claimed and the fourth's three tiers reached.</summary>
 public class RewardBoot : GameBoot
 {
-	public RewardBoot() : base("TUTORIAL\ti\t1\n" + AdTime(), "achieve 6 0 150 0 0 0 0\nflags 6 0 0 0 7 0 0") { }
+	public RewardBoot() : base("TUTORIAL\ti\t1\n" + AdTime(), "achieve 6 0 150 0 0 60 0\nflags 6 0 0 0 7 0 0") { }
 
 	/// <summary>An ad time 62 to 68 minutes ago whose low half reads as a negative int.</summary>
 	static string AdTime()
@@ -35,11 +35,17 @@ public class RewardTests : IClassFixture<RewardBoot>
 	{
 		string stRow = "/UI/Popup_Achieve/Spt_AchieveCase/ScrollView/UIGrid/Btn_AchieveBtn";
 		GameBoot.Click("/UI/Bottom_Controls/Btn_Achieve");
+		GameBoot.Click("/UI/Popup_Achieve/BtnClose");
+		GameBoot.Click("/UI/Bottom_Controls/Btn_Achieve");              // opened twice, a click still claims one tier
+		int iCash = Cash();
+		GameBoot.Click(stRow + "4/Btn_RewardOk");
+		Assert.Equal(iCash + 1, Cash());
+		Assert.NotNull(GameObject.Find(stRow + "4/Btn_RewardOk"));      // the next tier is offered
 		int iBadge = Badge();
 		Assert.True(iBadge >= 1);
 		Assert.Equal("Collect 100 resources.", GameBoot.Label(stRow + "1/Lbl_AchieveDesc"));
 		Assert.Equal("All done!", GameBoot.Label(stRow + "3/Lbl_AchieveReward"));
-		int iCash = Cash();
+		iCash = Cash();
 		GameBoot.Click(stRow + "1/Btn_RewardOk");
 		Assert.Equal(iCash + 1, Cash());
 		Assert.Equal("Collect 1000 resources.", GameBoot.Label(stRow + "1/Lbl_AchieveDesc"));

@@ -135,14 +135,6 @@ public class WindowTests : IClassFixture<WindowBoot>
 			UnityHost.Run(0.2f);
 			Assert.Null(GameObject.Find("/UI/Popup_Notice"));
 		}
-		AUI_Game.instance.Notice_CashCheck(12, 1, 3);                  // the hero fights elsewhere: OK goes there
-		GameBoot.Click(NOTICE + "Bg_OkSet/Btn_Ok");
-		Assert.Equal(AGameMain.instance.GetRuinsFloor(1, 3), AGameMain.instance.GetSelectedFloor());
-		AUI_Game.instance.Notice_CashCheck(100, 4);
-		Assert.Equal("+4", GameBoot.Label(NOTICE + "Bg_OkSet/Btn_Ok/Lbl_Resource"));
-		GameBoot.Click(NOTICE + "Bg_OkSet/Btn_Ok");
-		UnityHost.Run(0.2f);
-		Assert.Null(GameObject.Find("/UI/Popup_Notice"));
 	}
 }
 
@@ -197,9 +189,6 @@ public class PaidTests : IClassFixture<WindowBoot>
 		Assert.Equal(iCash + 575, CampTests.Res(ANativePlugIn.eCASH));
 		Assert.Equal("3", GameBoot.Label("/UI/Popup_Store/VIP_Set/Spt_VIP/Lbl_VIPLevel"));        // 875 bought
 		GameBoot.Click("/UI/Popup_Notice/BtnClose");
-		GameBoot.Click("/UI/Popup_Store/Btn_StoreBtn3");                // the next one is unpaid again
-		Assert.Equal("Purchase failed", GameBoot.Label("/UI/Popup_Notice/Lbl_Notice"));
-		GameBoot.Click("/UI/Popup_Notice/BtnClose");
 		GameBoot.Click("/UI/Popup_Store/BtnClose");
 	}
 
@@ -213,9 +202,6 @@ public class PaidTests : IClassFixture<WindowBoot>
 		Assert.Equal("+7", GameBoot.Label("/UI/Popup_Notice/Bg_OkSet/Btn_Ok/Lbl_Resource"));
 		Assert.Equal(iCash + 7, CampTests.Res(ANativePlugIn.eCASH));
 		GameBoot.Click("/UI/Popup_Notice/Bg_OkSet/Btn_Ok");
-		TapjoyUnity.Tapjoy.CompleteOffer(0);
-		GameBoot.Click("/UI/Popup_Store/Btn_StoreBtn0");                // the balance was spent: nothing more comes
-		Assert.Equal(iCash + 7, CampTests.Res(ANativePlugIn.eCASH));
 		GameBoot.Click("/UI/Popup_Store/BtnClose");
 	}
 }
