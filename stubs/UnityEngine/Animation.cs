@@ -7,13 +7,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
 	public class AnimationClip : Object
 	{
 		public float length = 1f;
-		public WrapMode wrapMode;
 		/// <summary>Animation events: a time in the clip and the message sent then.</summary>
 		public List<KeyValuePair<float, string>> events = new List<KeyValuePair<float, string>>();
 	}
@@ -32,7 +31,7 @@ namespace UnityEngine
 		public float time { get { return enabled ? Time.time - m_fStart : 0f; } set { m_fStart = Time.time - value; } }
 		public float normalizedTime { get { return length > 0 ? time / length : 0f; } }
 		internal WrapMode Mode { get { return wrapMode != WrapMode.Default ? wrapMode : m_kOwner.wrapMode; } }
-		internal float EndTime { get { return Mode == WrapMode.Loop || Mode == WrapMode.PingPong || Mode == WrapMode.ClampForever ? float.PositiveInfinity : m_fStart + length / Mathf.Max(speed, 1e-4f); } }
+		internal float EndTime { get { return Mode == WrapMode.Loop ? float.PositiveInfinity : m_fStart + length / Mathf.Max(speed, 1e-4f); } }
 	}
 
 	public class Animation : Behaviour, IEnumerable
@@ -73,7 +72,7 @@ namespace UnityEngine
 			AnimationState s = m_kCurrent;
 			if (s == null || s.clip.events.Count == 0) { Advance(); return; }
 			float fLength = s.clip.length;
-			bool bLoop = s.EndTime == float.PositiveInfinity && s.Mode != WrapMode.ClampForever;
+			bool bLoop = s.EndTime == float.PositiveInfinity;
 			float t1 = Mathf.Max(0f, fFrom - s.m_fStart) * s.speed, t2 = (fTo - s.m_fStart) * s.speed;
 			foreach (var e in s.clip.events.ToArray())
 			{

@@ -161,8 +161,6 @@ namespace UnityEngine
 			ms_kNames[0] = "Default"; ms_kNames[1] = "TransparentFX"; ms_kNames[2] = "Ignore Raycast";
 			ms_kNames[4] = "Water"; ms_kNames[5] = "UI";
 		}
-		/// <summary>Names a user layer, as the project's tag manager does.</summary>
-		public static void SetName(int layer, string name) { ms_kNames[layer] = name; }
 		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? ms_kNames[layer] ?? "" : ""; }
 	}
 }

@@ -52,7 +52,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static bool isPlaying = true;
 		/// <summary>Set once Quit is called; the host then ends.</summary>
 		public static bool isQuitting { get; internal set; }
 		public static void Quit() { isQuitting = true; }

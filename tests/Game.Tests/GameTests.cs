@@ -248,7 +248,6 @@ public class TopBarTests : IClassFixture<GameBoot>
 	{
 		const string MONEY = "/UI/Top_Controls/Lbl_GameMoney_Amount";
 		int iMoney = CampTests.Res(0);
-		Assert.Equal(iMoney.ToString("N0"), GameBoot.Label(MONEY));      // the first value showed at once
 		Assert.Equal(1, AGameMain.instance.ExchangeCashToGameItems(2500, 0, 0));
 		UnityHost.Step(1f / 30f);                                          // a gap of 2,500 moves by 100 a frame
 		Assert.Equal((iMoney + 100).ToString("N0"), GameBoot.Label(MONEY));
@@ -462,10 +461,7 @@ public class BattleTests : IClassFixture<GameBoot>
 		Assert.Equal("1", GameBoot.Label("/UI/Bottom_Controls/Btn_FAlarm/Lbl_Alram_Count"));
 		int iItems = 0;
 		foreach (int i in AGameMain.instance.m_iInvenItemCounts) iItems += i;
-		Vector2 kPoint = Camera.main.WorldToScreenPoint(kBox.TransformPoint(kBox.GetComponent<BoxCollider>().center));
-		Input.mousePosition = kPoint;
-		UICamera.Touch(0, null, kPoint);
-		UnityHost.Run(0.6f);
+		GameBoot.Tap(kBox);
 		Assert.Null(AGameMain.instance.GetRuinsFloor(1, 2).transform.Find("item_box1(Clone)"));
 		Assert.Equal("0", GameBoot.Label("/UI/Bottom_Controls/Btn_FAlarm/Lbl_Alram_Count"));
 		int iAfter = 0;

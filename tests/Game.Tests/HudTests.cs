@@ -197,5 +197,10 @@ public class RowAndRockTests
 		k.Dig(100f, false);
 		UnityHost.Step(0.1f);
 		Assert.Equal(0, floor.transform.childCount);
+		var ten = new GameObject("ten");
+		for (int i = 0; i < 10; ++i) new GameObject("rock" + i).transform.parent = ten.transform;
+		ten.AddComponent<AFloorRocks>().Dig(60f, false);   // 10 rocks at 60% leave 4
+		UnityHost.Step(0.1f);
+		Assert.Equal(4, ten.transform.childCount);
 	}
 }
