@@ -11,7 +11,7 @@ public class ACSUtil
 
     public static void BytesToString(ref byte[] pbyBuffer, out string stOut)
     {
-        stOut = System.Text.Encoding.Default.GetString(pbyBuffer);
+        stOut = System.Text.Encoding.UTF8.GetString(pbyBuffer);
     }
     public static string BytesToString(ref byte[] pbyBuffer)
     {
@@ -79,7 +79,7 @@ public class ACSUtil
             case (byte)'+': ++ptr; break;
         }
 
-        while(isdigit(pbyBuffer[ptr]))
+        while(ptr < pbyBuffer.Length && isdigit(pbyBuffer[ptr]))
         {
             total = (10 * total) + (pbyBuffer[ptr++] - (byte)'0');
         }
@@ -118,12 +118,12 @@ public class ACSUtil
             case (byte)'+': ++ptr; break;
         }
 
-        while(isdigit(pbyBuffer[ptr]))
+        while(ptr < pbyBuffer.Length && isdigit(pbyBuffer[ptr]))
             value = (10.0f * value) + pbyBuffer[ptr++] - (byte)'0';
 
-        if(pbyBuffer[ptr] == (byte)'.') ++ptr;
+        if(ptr < pbyBuffer.Length && pbyBuffer[ptr] == (byte)'.') ++ptr;
 
-        while(isdigit(pbyBuffer[ptr]))
+        while(ptr < pbyBuffer.Length && isdigit(pbyBuffer[ptr]))
         {
             // fact runs 0.1, 0.01 and so on, so "2.35" adds 0.3 and then 0.05.
             value += (pbyBuffer[ptr++]- (byte)'0') * fact;
@@ -131,7 +131,7 @@ public class ACSUtil
         }
 
         //exponent
-        if(toupper(pbyBuffer[ptr]) == (byte)'E')
+        if(ptr < pbyBuffer.Length && toupper(pbyBuffer[ptr]) == (byte)'E')
         {
             ++ptr;
             switch(pbyBuffer[ptr])
@@ -140,7 +140,7 @@ public class ACSUtil
                 case (byte)'+': ++ptr; break;
             }
 
-            while(isdigit(pbyBuffer[ptr]))
+            while(ptr < pbyBuffer.Length && isdigit(pbyBuffer[ptr]))
                 ex_val = 10 * ex_val + pbyBuffer[ptr++] - (byte)'0';
 
             if(ex_sign == '-')

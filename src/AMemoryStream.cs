@@ -26,6 +26,7 @@ public class AMemoryStream : AStream
 		int size = (int)kInStream.Size();
 		byte[] pbyBuffer = new byte[ size ];
 		kInStream.Read( pbyBuffer, size );
+		m_pbyBuffer = pbyBuffer;
 		
 		m_kStream = new MemoryStream();
 		m_kStream.Write( pbyBuffer, 0, size );
@@ -52,6 +53,7 @@ public class AMemoryStream : AStream
 		int size = (int)pFStream.Length;
 		byte[] pbyReadBuffer = new byte[size];
 		pFStream.Read( pbyReadBuffer, 0, size );
+		pFStream.Close();
 
 		MemoryStream pStream = new MemoryStream(size);
 		// The capacity is preset to the file size, so the later Write fills this same array.

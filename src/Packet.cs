@@ -213,13 +213,16 @@ public class Packet
 	
 	/// <summary>
 	/// Reads an Int16 byte length, that many UTF-8 bytes, and one terminator byte. A length of zero
-	/// or less returns empty and consumes only the 2 length bytes.
+	/// or less returns empty and consumes the 2 length bytes and the terminator.
 	/// </summary>
 	public static string ReadString( ref BinaryReader kReader)
 	{
         Int16 size = kReader.ReadInt16();
 		if( 0 >= size )
+		{
+            kReader.ReadByte(); // skip NULL ;
             return string.Empty;
+		}
 
         byte[] btext = new byte[size];
         btext = kReader.ReadBytes(size);
@@ -241,7 +244,7 @@ public class Packet
 		{
             byte[] btext = System.Text.Encoding.UTF8.GetBytes(stValue);
             Int16 length = (Int16) btext.Length;
-            Debug.Log("AppendString  " + kWriter.BaseStream.Position + " : " + length + " =>" + stValue);
+            Debug.Log("AppendString  " + kWriter.BaseStream.Position + " : " + length);
 			kWriter.Write( length );
             kWriter.Write(btext);
 		}

@@ -125,7 +125,7 @@ namespace CardServer
 		static string ReadString(BinaryReader r)
 		{
 			short len = r.ReadInt16();
-			if (len <= 0) return "";
+			if (len <= 0) { r.ReadByte(); return ""; }
 			string st = Encoding.UTF8.GetString(r.ReadBytes(len));
 			r.ReadByte();
 			return st;

@@ -42,7 +42,13 @@ public class CardClientTests
 	{
 		CardServer.StandInServer server;
 		var seen = new Dictionary<Packet.eType, object>();
-		var socket = Login(out server, seen, "goblin", "secret", 1000, 50, "secret");
+		TextWriter kOut = Console.Out;
+		var kLog = new StringWriter();
+		Console.SetOut(kLog);
+		ACSSocket socket;
+		try { socket = Login(out server, seen, "goblin", "secret", 1000, 50, "secret"); }
+		finally { Console.SetOut(kOut); }
+		Assert.DoesNotContain("secret", kLog.ToString());              // the password is not logged
 		object reply = seen[Packet.eType.eSRV_LOGIN_REPLY];
 		Assert.Equal(srv_LOGIN_REPLY.eResult.eRESULT_OK, Field(reply, "m_eResult"));
 		Assert.Equal("goblin", Field(reply, "m_stNick"));
@@ -161,9 +167,7 @@ public class CardClientTests
 		Assert.Equal(3 + 2 + 9 + 1, ms.Length);   // empty: length + NUL; Korean: 9 UTF-8 bytes
 		ms.Position = 0;
 		var r = new BinaryReader(ms);
-		Assert.Equal("", Packet.ReadString(ref r));
-		// An empty string reads only its length, so the NUL written after it is still ahead.
-		Assert.Equal(0, r.ReadByte());
+		Assert.Equal("", Packet.ReadString(ref r));                  // its NUL is read with it
 		Assert.Equal(b, Packet.ReadString(ref r));
 		Assert.Equal(ms.Length, ms.Position);
 	}

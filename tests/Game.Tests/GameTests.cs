@@ -238,7 +238,7 @@ public class TopBarTests : IClassFixture<GameBoot>
 		int iGot = CampTests.Res(1) - iRes;
 		Assert.True(iGot >= 1, "collected " + iGot);
 		Assert.Equal("+" + iGot, GameBoot.Label("/UI/UI_Message(Clone)/Text"));
-		Assert.True(null == kFloor.m_kObjResBundle);
+		Assert.True(null == kPile);                                        // a new pile may start as the store grows again
 		UnityHost.Run(2f);
 		Assert.Equal(CampTests.Res(1).ToString("N0"), GameBoot.Label("/UI/Top_Controls/Lbl_Gem0_Amount"));
 	}

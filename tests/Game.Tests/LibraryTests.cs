@@ -61,8 +61,10 @@ public class StreamTests
 	public void MemoryStreamFromFileKeepsTheBytes()
 	{
 		byte[] kData = Sample();
-		var m = new AMemoryStream(MakeFile(kData));
+		string stFile = MakeFile(kData);
+		var m = new AMemoryStream(stFile);
 		Assert.Equal(kData, m.GetBuffer());
+		using (new FileStream(stFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }   // the file is let go
 		short n; m.ReadShort(out n);
 		Assert.Equal(-7, n);
 		Assert.Equal(kData.Length, m.Size());
@@ -80,6 +82,7 @@ public class StreamTests
 		Assert.Equal(4, m.Size());
 		Assert.Equal(4, m.Read(k, 4));
 		Assert.Equal(new byte[] { 2, 3, 4, 0 }, k);
+		Assert.Equal(new byte[] { 2, 3, 4, 0 }, m.GetBuffer());
 	}
 }
 
@@ -125,6 +128,7 @@ public class CSUtilTests
 	{
 		byte[] k = ACSUtil.StringToBytes(ref st);
 		Assert.Equal("héllo", Encoding.UTF8.GetString(k));
+		Assert.Equal("héllo", ACSUtil.BytesToString(ref k));
 		byte[] a = Encoding.ASCII.GetBytes("abc");
 		Assert.Equal("abc", ACSUtil.BytesToString(ref a));
 		Assert.True(ACSUtil.isspace('\t') && ACSUtil.isspace(' ') && !ACSUtil.isspace('a'));
@@ -152,6 +156,8 @@ public class CSUtilTests
 		Assert.Equal(17, Int("\t+17"));
 		Assert.Equal(0, Int("abc"));
 		Assert.Equal(0, Int("--5"));
+		byte[] b = Encoding.ASCII.GetBytes("42");                     // no terminator after the last digit
+		Assert.Equal(42, ACSUtil.BytesToInt(ref b));
 	}
 
 	[Fact]
@@ -161,6 +167,8 @@ public class CSUtilTests
 		Assert.Equal(2.35f, Flt(" 2.35"), 4);
 		Assert.Equal(-0.025f, Flt("-2.5E-2"), 5);
 		Assert.Equal(7f, Flt("+7."), 4);
+		byte[] b = Encoding.ASCII.GetBytes("1.5e2");
+		Assert.Equal(150f, ACSUtil.BytesToFloat(ref b), 3);
 	}
 }
 
