@@ -52,9 +52,10 @@ public abstract class ACharBase : MonoBehaviour
 	public  int	flagMonFight = 0; //현재 몬스터에서만 사용하는 거라...
 
 	/// <summary>
-	/// Integer overload of Random.Range, so the first speech comes after 10 to 29 whole seconds.
+	/// Set in Awake with the integer overload of Random.Range, so the first speech comes after 10
+	/// to 29 whole seconds.
 	/// </summary>
-	private float			m_fNextSpeechTime	= UnityEngine.Random.Range(10, 30);
+	private float			m_fNextSpeechTime	= 0.0f;
 	private float			m_fElapsedTime		= 0.0f;
 
 	//공격 애니메이션 갯수
@@ -105,6 +106,7 @@ public abstract class ACharBase : MonoBehaviour
 	// Use this for initialization
 	protected void Awake ()
 	{
+		m_fNextSpeechTime = UnityEngine.Random.Range(10, 30);
 	}
 
 	protected void Start()
@@ -358,7 +360,7 @@ public abstract class ACharBase : MonoBehaviour
 			if (m_iAttackAniCount > 1)
 			{
 				//공격 모션 재생
-				string szAni = "Attack" + UnityEngine.Random.Range(1, m_iAttackAniCount).ToString();	//랜덤 하게 suffix 만들어줌!
+				string szAni = "Attack" + UnityEngine.Random.Range(1, m_iAttackAniCount + 1).ToString();	//랜덤 하게 suffix 만들어줌!
 				m_kScrModel.PlayAni(szAni, WrapMode.Once);
 			}
 			else
@@ -479,7 +481,7 @@ public abstract class ACharBase : MonoBehaviour
 		if (m_iAttackAniCount > 1)
 		{
 			//공격 모션 재생
-			string szAni = "Attack" + UnityEngine.Random.Range(1, m_iAttackAniCount).ToString();	//랜덤 하게 suffix 만들어줌!
+			string szAni = "Attack" + UnityEngine.Random.Range(1, m_iAttackAniCount + 1).ToString();	//랜덤 하게 suffix 만들어줌!
 			m_kScrModel.PlayAni(szAni, WrapMode.Once, true);
 		}
 		else

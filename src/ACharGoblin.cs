@@ -66,7 +66,7 @@ public class ACharGoblin : ACharBase
         if (m_iMotionRepeat > 0)
             m_fTotalMotionPlayTime += m_fOnceMotionPlayTime * m_iMotionRepeat;
         if (bSwipe)
-            m_fTotalMotionPlayTime += m_kObjModel.GetComponent<Animation>().clip.length;
+            m_fTotalMotionPlayTime += m_kObjModel.GetComponent<Animation>()["Smash"].clip.length;
 
 		m_kAnimStat.speed = fSpeed;
 		m_kScrModel.SetSliderValue(m_iCurHP, m_iMaxHP, 0);

@@ -108,9 +108,9 @@ public class ACharManager
         for (int i=0; i<m_kListMon.Count; i++) {
             if (m_kListMon[i].m_iRuinsNum1Base == iRuinsNum && m_kListMon[i].m_iDepth1Base == iFloorNum) {
                 if (bAlive) {
-                    // Only the first monster found on the floor is checked. If a dead monster
-                    // comes before a live one, the answer is false.
-                    return 0 < m_kListMon[i].m_iCurHP;
+                    // A dead monster is passed over, so a live one later on the floor still counts.
+                    if (0 < m_kListMon[i].m_iCurHP) return true;
+                    continue;
                 }
                 return true;
             }
@@ -121,9 +121,8 @@ public class ACharManager
     public ACharMonster GetMonster(int iRuinsNum, int iFloorNum, bool bLive)
     {
         for (int i=0; i<m_kListMon.Count; i++) {
-            // With bLive false this never matches and always returns null. The overload without
-            // bLive returns the first monster whatever its HP.
-            if (m_kListMon[i].m_iRuinsNum1Base == iRuinsNum && m_kListMon[i].m_iDepth1Base == iFloorNum && bLive && 0 < m_kListMon[i].m_iCurHP) {
+            // With bLive false any monster on the floor matches, whatever its HP.
+            if (m_kListMon[i].m_iRuinsNum1Base == iRuinsNum && m_kListMon[i].m_iDepth1Base == iFloorNum && (!bLive || 0 < m_kListMon[i].m_iCurHP)) {
                 return m_kListMon[i];
             }
         }
@@ -568,7 +567,8 @@ public class ACharManager
             m_kListWorker.Remove((ACharGoblin)kScrChar);
             break;
         case Const.UNIT.eSOLDIER:
-            // Soldiers are kept in the hero list but are not removed from it here.
+            // Soldiers are kept in the hero list.
+            m_kListHero.Remove((ACharHero)kScrChar);
             break;
         case Const.UNIT.eHERO:
             m_kListHero.Remove((ACharHero)kScrChar);

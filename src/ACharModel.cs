@@ -59,9 +59,8 @@ public class ACharModel : MonoBehaviour {
 
 		if( m_kObjUIRoot_TB != null )
 		{
-			// collider is not null-checked on this path, so a missing CapsuleCollider under the
-			// parent throws here when a text box exists.
-			m_kObjUIRoot_TB.transform.localPosition = new Vector3( kPos.x, kPos.y + collider.height * 1.5f, 0.0f);
+			// Without a CapsuleCollider under the parent the text box sits at the bar's height.
+			m_kObjUIRoot_TB.transform.localPosition = new Vector3( kPos.x, kPos.y + ( null != collider ? collider.height * 1.5f : 0.0f ), 0.0f);
 		}
 	}
 

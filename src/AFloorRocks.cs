@@ -15,9 +15,8 @@ public class AFloorRocks : MonoBehaviour
 		int iDeleteCount	= m_kListChids.Count - iDestroy;
 		for( int i = 0; i < iDeleteCount; ++ i )
 		{
-			// The upper bound is exclusive, so the last rock in the list is never picked while
-			// others remain.
-			int iRandomSelect	= Random.Range( 0, m_kListChids.Count - 1 );
+			// The upper bound is exclusive, so every rock in the list can be picked.
+			int iRandomSelect	= Random.Range( 0, m_kListChids.Count );
 			GameObject kRock	= m_kListChids[ iRandomSelect ];
 			m_kListChids.RemoveAt( iRandomSelect );
 			Destroy( kRock );

@@ -106,13 +106,13 @@ public class AResManager
 			// source.
 			if (true == bCheckDup)
 			{	// if early played..
-				if (true == kSource.isPlaying 	&& kSource.clip == ms_kAudioClip [(int)eIndex])
+				if (true == kSource.isPlaying 	&& kSource.clip == GetAudioClip (eIndex))
 				{
 					return; 
 				}
 			}
 			
-			kSource.clip = ms_kAudioClip [(int)eIndex];
+			kSource.clip = GetAudioClip (eIndex);
 			kSource.Play();
 			
 			// The volume is set after Play, so only the defeat clip plays quieter.
@@ -242,7 +242,7 @@ public class AResManager
 		kObj.SetActive (true);
 		
 		AUI_TextMessage kTextIC = kObj.GetComponent <AUI_TextMessage>();
-		kTextIC.SetScrollMessage (iIconIndex, stMessage,true);
+		kTextIC.SetScrollMessage (iIconIndex, stMessage, flagAllRes);
 		
 		return kObj;
 	}	
@@ -696,7 +696,7 @@ public class AResManager
 			"Prefabs/Effect/HeroPlacement",
 			"Prefabs/Effect/fire",
 			"Prefabs/Effect/explosion 1",
-			"Prefabs/Effect/earthquake ",
+			"Prefabs/Effect/earthquake",
 			"Prefabs/Effect/lightning",
 			"Prefabs/Effect/faint", //super
 			"Prefabs/Effect/touch",

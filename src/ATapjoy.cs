@@ -176,13 +176,13 @@ public class ATapjoy : MonoBehaviour
     {
         Debug.Log("# TJ:: HandleEarnedCurrency: currencyName: " + currencyName + ", amount: " + iAmount);
 
-        // Amounts build up while AGameMain.instance is null and are shown in one notice once it
-        // exists.
+        // Amounts build up while AGameMain.instance is null and are credited and shown in one
+        // notice once it exists.
         m_iEarnedCurrency += iAmount;
 
         if (null != AGameMain.instance)
         {
-            ANativePlugIn.Action((int)eAction.addKingdomPoint, (int)eKingdomPoint.tapjoy, iAmount, IntPtr.Zero);
+            ANativePlugIn.Action((int)eAction.addKingdomPoint, (int)eKingdomPoint.tapjoy, m_iEarnedCurrency, IntPtr.Zero);
             Debug.Log(">>>>>>>>> # TJ:: HandleEarnedCurrency: currencyName: " + currencyName + ", amount: " + m_iEarnedCurrency);
             AUI_Game.instance.Notice_CashCheck(100, m_iEarnedCurrency, 0, 0);
             m_iEarnedCurrency = 0;

@@ -225,7 +225,8 @@ public struct tagUI_Top
 	public void Refresh() {
 		System.Text.StringBuilder sbTemp = AMainInstance.ms_sbTemp;
 		for (int i = 0 ; i < m_iMaxResCounts.Length ; ++i) {
-			if (m_iCurResCounts[i] == m_iMaxResCounts[i]) {
+			// A slot still at the -1 marker has no server value to count toward yet.
+			if (m_iCurResCounts[i] == m_iMaxResCounts[i] || m_iMaxResCounts[i] < 0) {
 				continue;
 			}
 
@@ -233,8 +234,7 @@ public struct tagUI_Top
 			// large changes settle in a few dozen frames: a gap of 2500 moves by 100.
 			int iDiff = m_iMaxResCounts[i] - m_iCurResCounts[i];
 
-			// Gaps of 100,000,000 or more match no branch, so the count never moves and the target
-			// is never reached.
+			// Gaps of 10,000,000 or more move by 1,000,000 a frame.
 			if (iDiff < 0) {
 				// 뺄 수치만 사용
 				if (iDiff > -100) {
@@ -255,7 +255,7 @@ public struct tagUI_Top
 				else if (iDiff > -10000000) {
 					m_iCurResCounts[i] -= 100000;					
 				}
-				else if (iDiff > -100000000) {
+				else {
 					m_iCurResCounts[i] -= 1000000;					
 				}
 			} else {
@@ -278,7 +278,7 @@ public struct tagUI_Top
 				else if (iDiff < 10000000) {
 					m_iCurResCounts[i] += 100000;					
 				}
-				else if (iDiff < 100000000) {
+				else {
 					m_iCurResCounts[i] += 1000000;					
 				}
 			}

@@ -16,7 +16,7 @@ public class AddUnitHUD : MonoBehaviour {
 			if(uiCamera != null){
 				// Find the attach point for the camera
 				GameObject UIRoot = uiCamera.gameObject;
-				UIAnchor UIAnchor = UIRoot.GetComponent<UIAnchor>();
+				UIAnchor UIAnchor = UIRoot.GetComponentInChildren<UIAnchor>();
 
 				if(UIAnchor != null){
 					UIRoot = UIAnchor.gameObject;

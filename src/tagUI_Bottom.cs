@@ -217,9 +217,8 @@ public struct tagUI_Bottom
                 {
                     m_kListMonster.RemoveAt(i);
                     // Keeps the cursor on the same next entry after the list shifts left. Removing
-                    // at or before the cursor moves it back one; it may reach -1, which
-                    // OnClickMonsterAlarm resets to 0.
-                    if (i <= m_iNextMonster)
+                    // before the cursor moves it back one.
+                    if (i < m_iNextMonster)
                         m_iNextMonster--;
                     m_kLabelMonsterAlarmCount.text = m_kListMonster.Count.ToString();
                     break;
@@ -247,7 +246,7 @@ public struct tagUI_Bottom
                 if (m_kListDungeon[i].m_iFloorNum == iFloorNum)
                 {
                     m_kListDungeon.RemoveAt(i);
-                    if (i <= m_iNextDungeon)
+                    if (i < m_iNextDungeon)
                         m_iNextDungeon--;
                     m_kLabelFloorAlarmCount.text = m_kListDungeon.Count.ToString();
                     break;

@@ -795,7 +795,7 @@ public class tagWND_ArtefactInfo : tagWND_BASE
           null);
 
       // A cost turns red when the matching current resource is below the amount needed.
-      if (AGameMain.instance.m_iCurRes[i] >= iLevel)
+      if (AGameMain.instance.m_iCurRes[iType] >= iLevel)
       {
         m_kLabelRes[i].color = Color.white;
       }

@@ -199,8 +199,8 @@ public class tagWND_CharUnlock : tagWND_BASE
 					}
 				}
 				
-				// This runs after the per-row setup above and forces every non-hero cost row
-				// visible, including rows the loop hid for a val of 0 or less.
+				// This runs after the per-row setup above: a hero hides every cost row, and a
+				// non-hero shows the labels again while each row keeps what the loop chose.
 				if( m_kScrRuins.IsHero() )
 				{
 					for( int i = 0; i < 3; i++)
@@ -213,7 +213,6 @@ public class tagWND_CharUnlock : tagWND_BASE
 				{
 					for( int i = 0; i < 3; i++)
 					{
-						NGUITools.SetActiveSelf( m_kSprCharResource[i].gameObject, true);
 						NGUITools.SetActiveSelf( m_kLabelCharResource[i].gameObject, true);
 					}
 				}

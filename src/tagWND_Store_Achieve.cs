@@ -293,6 +293,7 @@ public void Show()
 	
 	if (AUI_Game.instance)
 	{
+		m_iFirstCount = 0;
 		for(int i = 1; i < m_kAchieveItem.Length; i++)
 		{
 			if(m_kAchieveItem[i] == null)

@@ -131,6 +131,7 @@ public class CampTests : IClassFixture<StoredBoot>
 		SetRes(2, 200);
 		Tap("/Earth/Ruins2/ruins(Clone)");
 		Assert.Equal("500", GameBoot.Label("/UI/Popup_Unlock/Btn_Unlock/Spt_Resource0/Lbl_Resource"));
+		Assert.Null(GameObject.Find("/UI/Popup_Unlock/Spt_Resource2"));      // the camp's third training cost is 0
 		GameBoot.Click("/UI/Popup_Unlock/Btn_Unlock");
 		Assert.Equal("resource_1", GameObject.Find("/UI/Popup_Resless/Spt_Resource2").GetComponent<UISprite>().spriteName);
 		Assert.Equal("300", GameBoot.Label("/UI/Popup_Resless/Spt_Resource2/Lbl_Resource"));

@@ -266,6 +266,13 @@ public class TopBarTests : IClassFixture<GameBoot>
 		Assert.Equal(85f, kInfo.GetChild(iBefore).localPosition.y, 3);    // pushed up by the second
 		UnityHost.Run(3.2f);
 		Assert.Equal(iBefore, kInfo.childCount);
+
+		string stMoney = GameBoot.Label(MONEY);
+		var kFresh = new tagUI_Top();
+		kFresh.Init(AUI_Game.instance.gameObject);
+		kFresh.Refresh();                                                  // no value from the core yet
+		Assert.Equal("0", GameBoot.Label(MONEY));
+		GameObject.Find(MONEY).GetComponent<UILabel>().text = stMoney;
 	}
 }
 
@@ -452,7 +459,14 @@ public class BattleTests : IClassFixture<GameBoot>
 		Assert.Equal(kMonster.m_iCurHP / (float)iMaxHP, kBar.Find("Bar_HP").GetComponent<UISlider>().value, 3);
 		Assert.Equal("[ff0000]Lv.2 [-]Ogre 1", kBar.Find("name").GetComponent<UILabel>().text);
 		Assert.False(kBar.Find("crown").gameObject.activeSelf);
-		GameBoot.RunUntil(() => null == ACharManager.instance.GetMonster(1, 2), 40);
+		bool bAttack2 = false;                                                 // both of a unit's attack clips play
+		ACharHero[] kUnits = AGameMain.ms_kObjEarth.GetComponentsInChildren<ACharHero>();
+		GameBoot.RunUntil(() =>
+		{
+			foreach (ACharHero k in kUnits) bAttack2 |= null != k && k.m_kScrModel.GetComponent<Animation>().IsPlaying("Attack2");
+			return null == ACharManager.instance.GetMonster(1, 2);
+		}, 40);
+		Assert.True(bAttack2);
 		Assert.Equal(iAlarms.ToString(), GameBoot.Label("/UI/Bottom_Controls/Btn_MAlarm/Lbl_Alram_Count"));
 
 		// the reward box, tapped, gives one of the camp's items

@@ -137,6 +137,19 @@ public class HudTests
 	}
 
 	[Fact]
+	public void UnitBarsScaleWithoutACapsule()
+	{
+		UnityHost.Reset();
+		var model = new GameObject("model");
+		model.transform.parent = new GameObject("unit").transform;
+		var k = model.AddComponent<ACharModel>();
+		k.m_kObjUIRoot_HP = new GameObject("hp");
+		k.m_kObjUIRoot_TB = new GameObject("tb");
+		k.SetUIScale(2f);
+		Assert.Equal(new Vector3(0, 4, 0), k.m_kObjUIRoot_TB.transform.localPosition);   // the bubble at the bar's height
+	}
+
+	[Fact]
 	public void TextBoxIsSizedFromItsLabel()
 	{
 		UnityHost.Reset();
@@ -190,7 +203,6 @@ public class RowAndRockTests
 		k.Dig(25f, false);
 		UnityHost.Step(0.1f);
 		Assert.Equal(15, floor.transform.childCount);
-		Assert.Equal("rock19", floor.transform.GetChild(14).name);   // the last rock is never picked
 		k.Dig(10f, false);   // only removes: 18 wanted, 15 left
 		UnityHost.Step(0.1f);
 		Assert.Equal(15, floor.transform.childCount);

@@ -52,6 +52,9 @@ public class RewardTests : IClassFixture<RewardBoot>
 		Assert.Null(GameObject.Find(stRow + "1/Btn_RewardOk"));
 		Assert.Equal(iBadge - 1, Badge());
 		GameBoot.Click("/UI/Popup_Achieve/BtnClose");
+		GameBoot.Click("/UI/Bottom_Controls/Btn_Achieve");              // row 4 is now the first to claim: the list scrolls to it
+		Assert.Equal(3424 - 84 - 194, GameObject.Find("/UI/Popup_Achieve/Spt_AchieveCase/ScrollView").GetComponent<UIPanel>().clipOffset.y, 1);
+		GameBoot.Click("/UI/Popup_Achieve/BtnClose");
 	}
 
 	[Fact]

@@ -197,10 +197,14 @@ public class PaidTests : IClassFixture<WindowBoot>
 	{
 		GameBoot.Click("/UI/Bottom_Controls/Btn_Store");
 		int iCash = CampTests.Res(ANativePlugIn.eCASH);
+		AGameMain kGame = AGameMain.instance;
+		AGameMain.instance = null;
+		ATapjoy.instance.HandleEarnedCurrency(TapjoyUnity.Tapjoy.CurrencyName, 3);   // earned before the game is up
+		AGameMain.instance = kGame;
 		TapjoyUnity.Tapjoy.CompleteOffer(7);
 		GameBoot.Click("/UI/Popup_Store/Btn_StoreBtn0");                // the wall opens and closes
-		Assert.Equal("+7", GameBoot.Label("/UI/Popup_Notice/Bg_OkSet/Btn_Ok/Lbl_Resource"));
-		Assert.Equal(iCash + 7, CampTests.Res(ANativePlugIn.eCASH));
+		Assert.Equal("+10", GameBoot.Label("/UI/Popup_Notice/Bg_OkSet/Btn_Ok/Lbl_Resource"));
+		Assert.Equal(iCash + 10, CampTests.Res(ANativePlugIn.eCASH));
 		GameBoot.Click("/UI/Popup_Notice/Bg_OkSet/Btn_Ok");
 		GameBoot.Click("/UI/Popup_Store/BtnClose");
 	}
