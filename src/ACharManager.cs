@@ -107,12 +107,10 @@ public class ACharManager
     {
         for (int i=0; i<m_kListMon.Count; i++) {
             if (m_kListMon[i].m_iRuinsNum1Base == iRuinsNum && m_kListMon[i].m_iDepth1Base == iFloorNum) {
-                if (bAlive) {
-                    // A dead monster is passed over, so a live one later on the floor still counts.
-                    if (0 < m_kListMon[i].m_iCurHP) return true;
-                    continue;
+                // With bAlive a dead monster is passed over, so a live one later on the floor still counts.
+                if (!bAlive || 0 < m_kListMon[i].m_iCurHP) {
+                    return true;
                 }
-                return true;
             }
         }
         return false;
