@@ -224,8 +224,7 @@ public class Packet
             return string.Empty;
 		}
 
-        byte[] btext = new byte[size];
-        btext = kReader.ReadBytes(size);
+        byte[] btext = kReader.ReadBytes(size);
         string text = System.Text.Encoding.UTF8.GetString(btext);
 
         // Must stay in step with AppendString, which always writes this trailing zero byte.

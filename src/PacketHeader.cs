@@ -85,7 +85,7 @@ public struct cli_LOGIN_REQ
 
 	private static byte m_byAvatarIndex = 0x00;
 
-	private static uint	m_dwVersion = 10;
+	private static uint	m_dwVersion = __CLIENT_VERSION;
 	private static byte m_byGameClient	= __CLI_GB;	// 클라이언트의 게임 종류
 
 	//------------------------------------------------
@@ -105,7 +105,7 @@ public struct cli_LOGIN_REQ
 		kWriter.Write( m_byAvatarIndex );
 
 		kWriter.Write( byGameNum );		// 게임 넘버
-		// Written as a 4-byte uint. The value sent is this field, not __CLIENT_VERSION.
+		// Written as a 4-byte uint. The value sent is this field, which starts at __CLIENT_VERSION.
 		kWriter.Write( m_dwVersion );			// 비젼 정보
 		kWriter.Write( m_byGameClient );		// 게임 종류 정보
 
@@ -202,7 +202,7 @@ public struct srv_LOGIN_REPLY : IPacketProc
 			break;
 
 		default:
-			string stConnectFail = string.Format( "로그인 실패 입니다. - 오류 코드[ [ff0000]{0:}[-] ]", (int)(byte)m_eResult );
+			string stConnectFail = string.Format( "로그인 실패 입니다. - 오류 코드[ [ff0000]{0:}[-] ]", (int)m_eResult );
 			break;
 		}
 	}
@@ -237,7 +237,7 @@ public struct srv_BANK_TRADE_REPLY : IPacketProc
 	long m_biBankMoney;		// 입출금후 은행 머니
 
 	//------------------------------------------------
-	public void Proc( ref ACSSocket kScoet, ref BinaryReader kReader, short nPacketSize )
+	public void Proc( ref ACSSocket kSocket, ref BinaryReader kReader, short nPacketSize )
 	{
 		Packet.DebugString( "\nRecv srv_BANK_TRADE_REPLY...." );
 
@@ -254,7 +254,7 @@ public struct srv_BANK_TRADE_REPLY : IPacketProc
 public struct srv_BROADCAST_MESSAGE : IPacketProc
 {
 	//------------------------------------------------
-	public void Proc( ref ACSSocket kScoet, ref BinaryReader kReader, short nPacketSize )
+	public void Proc( ref ACSSocket kSocket, ref BinaryReader kReader, short nPacketSize )
 	{
 		Packet.DebugString( "\nRecv srv_BROADCAST_MESSAGE...." );
 
@@ -321,7 +321,7 @@ public struct srv_CHANNEL_ROOM_LIST : IPacketProc
 	short	m_nRoomCount;
 
 	//------------------------------------------------
-	public void Proc(ref ACSSocket kScoet, ref BinaryReader kReader, short nPacketSize) 
+	public void Proc(ref ACSSocket kSocket, ref BinaryReader kReader, short nPacketSize) 
 	{
 		Packet.DebugString( "\nRecv srv_CHANNEL_ROOM_LIST...." );
 
@@ -367,7 +367,7 @@ public struct srv_CHANNEL_USER_LIST : IPacketProc
 	short m_nUserCount;
 
 	//------------------------------------------------
-	public void Proc(ref ACSSocket kScoet, ref BinaryReader kReader, short nPacketSize) 
+	public void Proc(ref ACSSocket kSocket, ref BinaryReader kReader, short nPacketSize) 
 	{
 		Packet.DebugString( "\nRecv srv_CHANNEL_USER_LIST...." );
 

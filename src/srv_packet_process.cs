@@ -26,7 +26,7 @@ public struct srv_CHANNEL_UPDATE_ROOM : IPacketProc
     /// Every action reads the same 8-byte prefix: action (1), room number (2), user count (1), room
     /// money (4).
     /// </summary>
-    public void Proc(ref ACSSocket kScoet, ref BinaryReader kReader, 
+    public void Proc(ref ACSSocket kSocket, ref BinaryReader kReader, 
                      Int16 nPacketSize)
     {
         Packet.DebugString("\nRecv srv_CHANNEL_UPDATE_ROOM....");
@@ -83,7 +83,7 @@ public struct srv_CHANNEL_UPDATE_USER : IPacketProc
     /// The layout is mode (1), money (8), jackpot money (8), then a length-prefixed nick: 18 bytes
     /// before the string.
     /// </summary>
-    public void Proc(ref ACSSocket kScoet, ref BinaryReader kReader, 
+    public void Proc(ref ACSSocket kSocket, ref BinaryReader kReader, 
                      Int16 nPacketSize)
     {
         Packet.DebugString("\nRecv srv_CHANNEL_UPDATE_USER....");
@@ -327,20 +327,19 @@ public struct srv_CHOICE_CARD_REQ : IPacketProc
 public struct cli_CHOICE_CARD_REPLY
 {
     public static void Send(ref ACSSocket kSocket, 
-                            byte m_byDropCardSlot, byte m_byBossCardSlot)
+                            byte byDropCardSlot, byte byBossCardSlot)
     {
         Packet.DebugString("\nSend cli_CHOICE_CARD_REPLY....");
         MemoryStream stream	= new MemoryStream();
         BinaryWriter writer	= new BinaryWriter(stream);
 
         // Header layout is size, type, then a zero field. The size is written as 0 here and
-        // patched by SendStream once the body length is known. 532 equals 0x214, the choice reply
-        // type.
+        // patched by SendStream once the body length is known.
         writer.Write((short)0);
-        writer.Write((short)532);
+        writer.Write((short)Packet.eType.eCLI_CHOICE_CARD_REPLY);
         writer.Write((short)0);
-        writer.Write(m_byDropCardSlot);
-        writer.Write(m_byBossCardSlot);
+        writer.Write(byDropCardSlot);
+        writer.Write(byBossCardSlot);
 
         Packet.SendStream(ref kSocket, ref stream, ref writer);
     }
@@ -381,9 +380,9 @@ public struct srv_CHANGE_CARD_REQ : IPacketProc
         m_byChangeTurn = kReader.ReadByte();
         m_bySeatNum = kReader.ReadByte();
         m_wUserTime = kReader.ReadUInt16();
-        // Takes 1000 off the timer, the same amount as SERVER_DELAY_TIME, to allow for delay. An
-        // unsigned value below 1000 wraps around, so for example 500 becomes 65036.
-        m_wUserTime -= 1000;
+        // Takes SERVER_DELAY_TIME (1000) off the timer to allow for delay. An unsigned value below
+        // it wraps around, so for example 500 becomes 65036.
+        m_wUserTime -= Packet.SERVER_DELAY_TIME;
     }
 };
 
@@ -396,7 +395,7 @@ public struct cli_CHANGE_CARD_REPLY
         BinaryWriter writer	= new BinaryWriter(stream);
 
         writer.Write((short)0);
-        writer.Write((short)561);
+        writer.Write((short)Packet.eType.eCLI_CHANGE_CARD_REPLY);
         writer.Write((short)0);
         writer.Write(bySlotFlags);
 
@@ -430,9 +429,9 @@ public class srv_CHANGE_CARD : IPacketProc
             // If there are no bytes left, the preallocated 4-byte array is kept.
             m_byCardIndex = kReader.ReadBytes(nBytesLeft);
         }
-        // Same 1000 adjustment as in the change request, with the same wraparound when the value
-        // is under 1000.
-        m_wUserTime -= 1000;
+        // Same adjustment as in the change request, with the same wraparound when the value is
+        // under it.
+        m_wUserTime -= Packet.SERVER_DELAY_TIME;
     }
 };
 
@@ -466,9 +465,9 @@ public struct srv_USER_BETTING_END : IPacketProc
     {
         Packet.DebugString("\nRecv srv_USER_BETTING_END....");
         m_bySeatNum      = kReader.ReadByte();
-        m_byBettingIndex        = kReader.ReadByte();;
-        m_biTotalPandon	        = kReader.ReadInt64();;
-        m_biAccmulatedRaceMoney	= kReader.ReadInt64();;
+        m_byBettingIndex        = kReader.ReadByte();
+        m_biTotalPandon	        = kReader.ReadInt64();
+        m_biAccmulatedRaceMoney	= kReader.ReadInt64();
     }
 };
 
@@ -481,7 +480,7 @@ public struct cli_USER_BETTING
         BinaryWriter writer	= new BinaryWriter(stream);
 
         writer.Write((short)0);
-        writer.Write((short)642);
+        writer.Write((short)Packet.eType.eCLI_USER_BETTING);
         writer.Write((short)0);
         writer.Write(byBettingIndex);
 
@@ -620,7 +619,6 @@ public class srv_MG_PLAY_CARD_SUPPLY : IPacketProc
             int nBytesLeft = (int)(nPacketSize - kReader.BaseStream.Position);
             if (nBytesLeft > 0)
             {
-                byUserBerry = new byte[nBytesLeft];
                 byUserBerry = kReader.ReadBytes(nBytesLeft);
             }
         }
@@ -639,11 +637,11 @@ public struct cli_MG_SELECT_XXX_CARD
         writer.Write((short)0);
         if (bFromHand == true)
         {
-            writer.Write((short)675); // from hand
+            writer.Write((short)Packet.eType.eCLI_MG_SELECT_HAND_CARD);
         }
         else
         {
-            writer.Write((short)676); // from dong
+            writer.Write((short)Packet.eType.eCLI_MG_SELECT_PAN_CARD);
         }
         writer.Write((short)0);
         writer.Write(byCardIndex);
@@ -663,7 +661,7 @@ public struct cli_MG_CHOICE_DIALOG_REQ
         BinaryWriter writer = new BinaryWriter(stream);
 
         writer.Write((short)0);
-        writer.Write((short)677);
+        writer.Write((short)Packet.eType.eCLI_MG_CHOICE_DIALOG_REQ);
         writer.Write((short)0);
         writer.Write(byDlgType);
         writer.Write(byCardIndex);

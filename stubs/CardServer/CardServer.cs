@@ -90,7 +90,7 @@ namespace CardServer
 					byte[] head = ReadExactly(s.Stream, 2);
 					if (head == null) break;
 					short size = BitConverter.ToInt16(head, 0);
-					if (size < 6 || size > 4096) { Console.WriteLine("[server] bad packet size " + size); break; }
+					if (size < Packet.HEADER_SIZE || size > Packet.MAX_PACKET_SIZE) { Console.WriteLine("[server] bad packet size " + size); break; }
 					byte[] rest = ReadExactly(s.Stream, size - 2);
 					if (rest == null) break;
 					var r = new BinaryReader(new MemoryStream(rest));
