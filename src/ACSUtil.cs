@@ -104,9 +104,9 @@ public class ACSUtil
     {
         float value = 0.0f;
         float fact = 0.1f;
-        int ex_sign = (int)'+';
+        int ex_sign = '+';
         uint ex_val = 0;
-        int sign = (int)'+';
+        int sign = '+';
         int ptr = 0;
 
         while (isspace(pbyBuffer[ptr])) ++ptr;
@@ -144,12 +144,12 @@ public class ACSUtil
                 ex_val = 10 * ex_val + pbyBuffer[ptr++] - (byte)'0';
 
             if(ex_sign == '-')
-                value /= (float)powi(10, (int)ex_val);
+                value /= powi(10, (int)ex_val);
             else
-                value *= (float)powi(10, (int)ex_val);
+                value *= powi(10, (int)ex_val);
         }
         if(sign == '-') value = -value;
-        return (float)value;
+        return value;
     }
 
     public static void ClearArray<T>(ref T[] kArray)

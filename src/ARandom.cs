@@ -81,9 +81,9 @@ public class ARandom
 	//AC
 	public int 	    R_AC() { ++m_dwAcCallCnt; m_iAcSeed = _AND_2EXP31( 1103515245 * m_iAcSeed + 12345 ); return m_iAcSeed; }
 	//BC
-	public int 	    R_BC() { ++m_dwBcCallCnt; m_iBcSeed = _AND_2EXP32( 134775813 * m_iBcSeed + 1 ); return ( int )( m_iBcSeed / _2EXP16 );}
+	public int 	    R_BC() { ++m_dwBcCallCnt; m_iBcSeed = _AND_2EXP32( 134775813 * m_iBcSeed + 1 ); return m_iBcSeed / _2EXP16;}
     //VC
     public int      R_VC() { ++m_dwVcCallCnt; m_iVcSeed = _AND_2EXP31( 214013 * m_iVcSeed + 2531011 ); return m_iVcSeed / _2EXP16; } 
     //MY
-    public int      R_MY() { ++m_dwMyCallCnt; m_iMySeed = m_iMySeed * 1103515245 + 12345; return ( int )( m_iMySeed / _2EXP16 ); } 
+    public int      R_MY() { ++m_dwMyCallCnt; m_iMySeed = m_iMySeed * 1103515245 + 12345; return m_iMySeed / _2EXP16; } 
 } 
