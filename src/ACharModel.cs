@@ -29,7 +29,7 @@ public class ACharModel : MonoBehaviour {
 	private string m_stAniName;
 	private WrapMode m_eAniWrapMode;
 
-	private bool m_falgHideUnitUI		= false;
+	private bool m_bHideUnitUI		= false;
 
 	public void SetUIScale( float fScale ) {
 		Vector3 kScale = Vector3.one;
@@ -143,7 +143,7 @@ public class ACharModel : MonoBehaviour {
 		if( null != ATutorial.instance ) {
 			return;
 		}
-		if( m_falgHideUnitUI ) {
+		if( m_bHideUnitUI ) {
 			return;
 		}
 		GameObject kPrefab = AGameMain.instance.m_kPrefabTextBox;
@@ -201,7 +201,7 @@ public class ACharModel : MonoBehaviour {
 	}
 
 	public void HideUnitUIObject() {
-		m_falgHideUnitUI = true;
+		m_bHideUnitUI = true;
 		if( m_kObjUIRoot != null )
 		{
 			m_kObjUIRoot.SetActive(false);

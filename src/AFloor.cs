@@ -214,7 +214,7 @@ public class AFloor : MonoBehaviour
 		if( null != m_kUI_Root )
 		{
 			m_kUI_Root.SetActive( false );
-			// m_kSprIcon is set in Start2 alongside m_kUI_Root, so a non-null root means the icon
+			// m_kSprIcon is set in InitFloorUI alongside m_kUI_Root, so a non-null root means the icon
 			// was found.
 			m_kSprIcon.spriteName = AResManager.GetResourceIcon( m_iOutputResType );
 		}
@@ -499,10 +499,10 @@ public class AFloor : MonoBehaviour
 		}
 		// UI is built in Awake so Init, which uses m_kUI_Root and m_kLabelDepth, finds them in
 		// place.
-		Start2();
+		InitFloorUI();
 	}
 
-	void Start2()
+	void InitFloorUI()
 	{
 		GameObject kFloorUI = AGameMain.instance.m_kPrefabFloorUI;
 		if( kFloorUI != null )

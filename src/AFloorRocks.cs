@@ -10,9 +10,9 @@ public class AFloorRocks : MonoBehaviour
 	{
 		// Rocks left equals the starting count times (1 - rate/100); 20 rocks at 25% dig leaves
 		// 15. Only removes, never restores.
-		int iDestroy	= (int)( m_iDefaultChildCount * ( 100.0f - fDigRate ) / 100.0f );
+		int iRemain	= (int)( m_iDefaultChildCount * ( 100.0f - fDigRate ) / 100.0f );
 
-		int iDeleteCount	= m_kListChids.Count - iDestroy;
+		int iDeleteCount	= m_kListChids.Count - iRemain;
 		for( int i = 0; i < iDeleteCount; ++ i )
 		{
 			// The upper bound is exclusive, so every rock in the list can be picked.

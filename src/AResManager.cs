@@ -15,7 +15,7 @@ public class AResManager
 	List <GameObject> 			m_kPfFloors = new List <GameObject> ();	// this could go over 9.
 	GameObject 					m_kPfFloorDummy;
 	GameObject 					m_kPfFloorLast;
-	List<GameObject> 			m_kPfGolbins = new List<GameObject>();
+	List<GameObject> 			m_kPfGoblins = new List<GameObject>();
 	List <GameObject>			m_kPfEtcs = new List<GameObject>();
 	List<GameObject> 			m_kPfEffects = new List<GameObject> ();
 
@@ -283,8 +283,8 @@ public class AResManager
 
 	public GameObject CreateGoblinModelObject (int iIndex)
 	{
-		iIndex %= m_kPfGolbins.Count;
-		GameObject kPf = m_kPfGolbins [iIndex];
+		iIndex %= m_kPfGoblins.Count;
+		GameObject kPf = m_kPfGoblins [iIndex];
 		return (GameObject)UnityEngine.Object.Instantiate (kPf);
 	}
 	
@@ -306,41 +306,41 @@ public class AResManager
 	public GameObject CreateEffectObject (Const.EFFECT eIndex, bool bAutoDestroy = true)
 	{
 		GameObject kPf = m_kPfEffects [(int)eIndex];
-		GameObject kOBj = (GameObject) Object.Instantiate (kPf);
+		GameObject kObj = (GameObject) Object.Instantiate (kPf);
 
 		// auto destroy..
 		if (true == bAutoDestroy)
 		{
-			float iAutDestroyTime = 0.0f;
+			float fAutoDestroyTime = 0.0f;
 
 			// particle..
-			NcParticleSystem [] kPc = kOBj.GetComponentsInChildren <NcParticleSystem> ();
+			NcParticleSystem [] kPc = kObj.GetComponentsInChildren <NcParticleSystem> ();
 			for (int iC = 0; iC < kPc.Length; iC ++)
 			{
 				float fTime = kPc [iC].m_fStartLifeTimeRate;
-				if (fTime > iAutDestroyTime)
+				if (fTime > fAutoDestroyTime)
 				{
-					iAutDestroyTime =  fTime;
+					fAutoDestroyTime =  fTime;
 				}
 			}
 
 			// unity particle system
-			ParticleSystem [] kPs = kOBj.GetComponentsInChildren <ParticleSystem> ();
+			ParticleSystem [] kPs = kObj.GetComponentsInChildren <ParticleSystem> ();
 			for (int iC = 0; iC < kPs.Length; iC ++)
 			{
 				float fTime = kPs [iC].duration;
-				if (fTime > iAutDestroyTime)
+				if (fTime > fAutoDestroyTime)
 				{
-					iAutDestroyTime = fTime;
+					fAutoDestroyTime = fTime;
 				}
 			}
 
 			// animation..
-			if (null != kOBj.GetComponent<Animation> ())
+			if (null != kObj.GetComponent<Animation> ())
 			{
-				if (kOBj.GetComponent<Animation> ().clip.length > iAutDestroyTime)
+				if (kObj.GetComponent<Animation> ().clip.length > fAutoDestroyTime)
 				{
-					iAutDestroyTime = kOBj.GetComponent<Animation> ().clip.length;
+					fAutoDestroyTime = kObj.GetComponent<Animation> ().clip.length;
 				}
 			}
 
@@ -348,39 +348,39 @@ public class AResManager
 			switch (eIndex)
 			{
 			case Const.EFFECT.OBJ_BOSS_FOOTPIECE:
-				iAutDestroyTime = 3.7f;
+				fAutoDestroyTime = 3.7f;
 				break;
 			case Const.EFFECT.OBJ_ANOINT:
-				return kOBj;
+				return kObj;
 			case Const.EFFECT.OBJ_ELF:
-				return kOBj;
+				return kObj;
 			case Const.EFFECT.OBJ_REWARD:
-				return kOBj;
+				return kObj;
 			case Const.EFFECT.OBJ_HERO_PLACEMENT:
-				iAutDestroyTime = 2.0f;
+				fAutoDestroyTime = 2.0f;
 				break;
 			case Const.EFFECT.OBJ_ARROW:
-				return kOBj;
+				return kObj;
 			case Const.EFFECT.OBJ_FIRST_CHAPTER:
-				return kOBj;
+				return kObj;
 			case Const.EFFECT.OBJ_HERO_FINISH:
-				iAutDestroyTime = 2.0f;
+				fAutoDestroyTime = 2.0f;
 				break;
 			case Const.EFFECT.OBJ_TOUCH:
-				iAutDestroyTime = 5.0f;
+				fAutoDestroyTime = 5.0f;
 				break;
 			default:
 				break;
 			}
 
 			// does have life time?
-			if (iAutDestroyTime > 0.0f)
+			if (fAutoDestroyTime > 0.0f)
 			{
-				Object.Destroy (kOBj, iAutDestroyTime);
+				Object.Destroy (kObj, fAutoDestroyTime);
 			}
 		}
 
-		return kOBj;
+		return kObj;
 	}
 
 	public GameObject CreateTextEffect (Vector3 kPosition, int iDamage, int iType)
@@ -400,12 +400,12 @@ public class AResManager
 		}
 
 		// life time?
-		float iAutDestroyTime = 0.0f;
+		float fAutoDestroyTime = 0.0f;
 		if (null != kObj.GetComponent<Animation> ())
 		{
-			if (kObj.GetComponent<Animation> ().clip.length > iAutDestroyTime)
+			if (kObj.GetComponent<Animation> ().clip.length > fAutoDestroyTime)
 			{
-				iAutDestroyTime = kObj.GetComponent<Animation> ().clip.length;
+				fAutoDestroyTime = kObj.GetComponent<Animation> ().clip.length;
 			}
 		}
 
@@ -415,7 +415,7 @@ public class AResManager
 
 		// With no animation the delay stays 0, and Unity then removes the text at the end of the
 		// current frame.
-		Object.Destroy (kObj, iAutDestroyTime);
+		Object.Destroy (kObj, fAutoDestroyTime);
 
 		return kObj;
 	}
@@ -445,11 +445,11 @@ public class AResManager
 		return (GameObject) Object.Instantiate (kPf);
 	}
 	
-	public Color GetLampColor (int iRuinsRum, int iDepth1Base)
+	public Color GetLampColor (int iRuinsNum, int iDepth1Base)
 	{
 		int iBaseIndex = 9; // according to csv format..
 		
-		int iValueColor = ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsRum);
+		int iValueColor = ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsNum);
 		// The colour is packed as RRGGBB in decimal hundredths. For example, 504030 gives R 0.50,
 		// G 0.40 and B 0.30.
 		float fR = (iValueColor / 10000) / 100.0f;
@@ -531,7 +531,7 @@ public class AResManager
 			iC ++;
 		}
 		
-		// golbin dummy..
+		// goblin dummy..
 		string [] stGoblins = new string[]{"Prefabs/Goblin/unit_01_1",  null};
 		
 		iC = 0;
@@ -547,7 +547,7 @@ public class AResManager
 				kPrefabChar.AddComponent <ACharModel>();
 			}
 			
-			m_kPfGolbins.Add (kPrefabChar);
+			m_kPfGoblins.Add (kPrefabChar);
 			yield return null;
 			iC ++;
 		}

@@ -121,12 +121,12 @@ public class ATutorial : MonoBehaviour{
 	/// </summary>
 	/// <returns>The barrack button.</returns>
 	/// <param name="iButtonNum">Button number.</param>
-	/// <param name="iTye">I tye.</param>
-	public UIButton GetBarrackButton( int iButtonNum, int iTye ){
+	/// <param name="iType">0 unit, 1 info, 2 finish.</param>
+	public UIButton GetBarrackButton( int iButtonNum, int iType ){
 		UIButton kBtn = null;
-		if( iTye == 0 ){
+		if( iType == 0 ){
 			kBtn = AUI_Game.instance.m_kWND_UnitList.m_kBtnChar[iButtonNum];
-		}else if( iTye == 1 ){
+		}else if( iType == 1 ){
 			kBtn = AUI_Game.instance.m_kWND_UnitList.m_kBtnCharInfo[iButtonNum];		
 		}else{
 			kBtn = AUI_Game.instance.m_kWND_UnitList.m_kBtnFinishs[iButtonNum];
@@ -654,9 +654,9 @@ public class ATutorial : MonoBehaviour{
 					if( null != kScr && 1 == kScr.m_iRuinsNum1Base && 1 == kScr.m_iDepth1Base){
 						// Native action 14 returns the bundle amount for ruins 1 depth 1; zero or
 						// less leaves the step at STEP_8_1.
-						int iResBogs = ANativePlugIn.Action( 14,  kScr.m_iRuinsNum1Base, kScr.m_iDepth1Base, IntPtr.Zero);
-						if( 0 < iResBogs ){
-							kScr.OnPickingResouceBundle(iResBogs);
+						int iResAmount = ANativePlugIn.Action( 14,  kScr.m_iRuinsNum1Base, kScr.m_iDepth1Base, IntPtr.Zero);
+						if( 0 < iResAmount ){
+							kScr.OnPickingResouceBundle(iResAmount);
 							Step_8_1();
 						}
 					}
