@@ -82,7 +82,7 @@ public abstract class ACharBase : MonoBehaviour
 
 	public string GetKey()
 	{
-		return ANativePlugIn.CSVStr(2, m_iCharNum, 0);
+		return ANativePlugIn.CSVStr(Const.CConst.eTABLE_UNIT, m_iCharNum, (int)Const.tblUNIT.eS_KEY);
 	}
 
 	public string GetName()
@@ -391,11 +391,11 @@ public abstract class ACharBase : MonoBehaviour
 		if (m_eCurSkill == eSKILL.eNONE)
 		{
 			// Picks one of effects 4 to 7. The int overload excludes the upper bound.
-			iRand = 4 + UnityEngine.Random.Range(0, 4);
+			iRand = (int)Const.EFFECT.eATK_MONSTER + UnityEngine.Random.Range(0, 4);
 		}
 		else
 		{
-			iRand = 4 + UnityEngine.Random.Range(0, 4);
+			iRand = (int)Const.EFFECT.eATK_MONSTER + UnityEngine.Random.Range(0, 4);
 		}
 		kEffectObj	= AResManager.instance.CreateEffectObject((Const.EFFECT)iRand, true);
 

@@ -209,7 +209,7 @@ public class AFloor : MonoBehaviour
 			}
 		}
 		
-		m_iOutputResType = ANativePlugIn.CSVInt( 1, m_iDepth1Base-1, 4, m_iRuinsNum1Base );
+		m_iOutputResType = ANativePlugIn.CSVInt( Const.CConst.eTABLE_UNDERGROUND, m_iDepth1Base-1, (int)Const.tblFLOOR.eI_OUTPUT_RES_NUM, m_iRuinsNum1Base );
 
 		if( null != m_kUI_Root )
 		{

@@ -116,7 +116,7 @@ public class ANativePlugIn
 	{
 		for( int i = 1; i < CSVRowCount( Const.CConst.eTABLE_UNIT ); ++i )
 		{
-			if( CSVStr( Const.CConst.eTABLE_UNIT, i, 0 ) == stKey )
+			if( CSVStr( Const.CConst.eTABLE_UNIT, i, (int)Const.tblUNIT.eS_KEY ) == stKey )
 			{
 				return i;
 			}
@@ -138,7 +138,7 @@ public class ANativePlugIn
 	/// <summary>The item in a ruins' equipment slot: the item row naming the ruins' unit and the slot.</summary>
 	public static int GetEquipItemNum( int iRuins, int iSlot )
 	{
-		string stUnit = CSVStr( Const.CConst.eTABLE_UNIT, GetTrainUnit( iRuins ), 0 );
+		string stUnit = CSVStr( Const.CConst.eTABLE_UNIT, GetTrainUnit( iRuins ), (int)Const.tblUNIT.eS_KEY );
 		for( int i = 1; i < CSVRowCount( Const.CConst.eTABLE_ITEM ); ++i )
 		{
 			if( CSVStr( Const.CConst.eTABLE_ITEM, i, (int)Const.tblITEM.eS_UNIT_KEY ) == stUnit && Item( i, Const.tblITEM.eI_EUIP_SLOT ) == iSlot )
@@ -579,7 +579,7 @@ public class ANativePlugIn
 	const int	eMAX_FLOOR_UNITS	= 5;
 	const int	eHERO_HEAL_SECONDS	= 60;
 	const int	eROUND_TICKS		= (int)TimeSpan.TicksPerSecond;		// one round of blows a second
-	const int	eAI_ATTACK			= 10;								// ACharBase.eAI.eAI_ATTACK
+	const int	eAI_ATTACK			= (int)ACharBase.eAI.eAI_ATTACK;
 
 	/// <summary>A unit sent from its camp to fight on a floor.</summary>
 	class tagUnit

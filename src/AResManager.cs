@@ -152,7 +152,7 @@ public class AResManager
 
 	public static string GetEquipItemIcon (int iItemNum)
 	{
-		string stSpriteName = ANativePlugIn.CSVStr (Const.CConst.eTABLE_ITEM, iItemNum, 0);
+		string stSpriteName = ANativePlugIn.CSVStr (Const.CConst.eTABLE_ITEM, iItemNum, (int)Const.tblITEM.eS_KEY);
 		return stSpriteName;
 	}
 	#endregion
@@ -273,7 +273,7 @@ public class AResManager
 			return m_kPfFloorLast;
 		}
 
-		int iBaseDepth =  ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iZeroBaseIndex, 5, iRuinsNum);
+		int iBaseDepth =  ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iZeroBaseIndex, (int)Const.tblFLOOR.eWALL_TYPE, iRuinsNum);
 		// The modulo wraps the table depth onto the loaded backgrounds. With 4 floors, a depth of
 		// 6 uses floor 2.
 		iBaseDepth %= m_kPfFloors.Count; // temp limit..
@@ -290,9 +290,9 @@ public class AResManager
 	
 	public GameObject CreateCharModelObject (int iCharNum)		// "mom" behaviour will have related ./
 	{
-		// The name read from table 2 must match a key built at load time, such as "hero_01",
+		// The name read from the unit table must match a key built at load time, such as "hero_01",
 		// "unit_05" or "b_monster_12".
-		string stName = ANativePlugIn.CSVStr (2, iCharNum, 6);
+		string stName = ANativePlugIn.CSVStr (Const.CConst.eTABLE_UNIT, iCharNum, (int)Const.tblUNIT.eS_MODEL_ID);
 
 		if (!m_kPfCharModels.ContainsKey (stName))
 		{
@@ -428,7 +428,7 @@ public class AResManager
 
 	public GameObject CreateLampObject (int iRuinsNum, int iDepth1Base)
 	{
-		int iBaseIndex = 8; // according to csv format..
+		int iBaseIndex = (int)Const.tblFLOOR.eI_LAMP_TYPE;
 
 		// The row is iDepth1Base - 1 because the depth is counted from 1 while the table rows are
 		// counted from 0.
@@ -447,7 +447,7 @@ public class AResManager
 	
 	public Color GetLampColor (int iRuinsNum, int iDepth1Base)
 	{
-		int iBaseIndex = 9; // according to csv format..
+		int iBaseIndex = (int)Const.tblFLOOR.eI_LAMP_COLOR;
 		
 		int iValueColor = ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsNum);
 		// The colour is packed as RRGGBB in decimal hundredths. For example, 504030 gives R 0.50,
@@ -460,8 +460,8 @@ public class AResManager
 
 	public int GetLampPositionNum (int iRuinsNum, int iDepth1Base, int iOffset)
 	{
-		// Lamp positions sit in consecutive columns starting at 10, one per offset.
-		int iBaseIndex = 10 + iOffset; // according to csv format..
+		// Lamp positions sit in consecutive columns starting at eI_LAMP_POS0, one per offset.
+		int iBaseIndex = (int)Const.tblFLOOR.eI_LAMP_POS0 + iOffset;
 		
 		int iRetNum = ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsNum); 
 		return iRetNum;
@@ -554,7 +554,7 @@ public class AResManager
 		
 		for (int iR = 0; iR < 2; iR++)
 		{
-			for (int iS = 0; iS < 4; iS++)
+			for (int iS = 0; iS < eRES_PER_FLOOR; iS++)
 			{
 				// Bundles are named res{type}_{step}, with 2 types and 4 steps, matching
 				// m_kPFResBundle. Missing files leave a null that CreateResourceBundleObject
@@ -721,7 +721,7 @@ public class AResManager
 		
 		// Entry 1 is Mine_tapecut. It receives ATapeCutting here because the effect list is
 		// indexed by position.
-		GameObject kObjTape = m_kPfEffects [1];	// arrow tape..
+		GameObject kObjTape = m_kPfEffects [(int)Const.EFFECT.OBJ_ARROW];	// arrow tape..
 		ATapeCutting kScrTape = kObjTape.GetComponent <ATapeCutting>();
 		if (null == kScrTape)
 		{
@@ -765,8 +765,8 @@ public class AResManager
 		// Starts at row 1, so row 0 of the speech table is never read as a line.
 		for (iC = 1 ; iC < iRowCount; iC ++)
 		{
-			int iUnitType = ANativePlugIn.CSVInt (Const.CConst.eTABLE_SPEECH, iC, 1, -1);
-			string stKey = ANativePlugIn.CSVStr (Const.CConst.eTABLE_SPEECH, iC, 0);
+			int iUnitType = ANativePlugIn.CSVInt (Const.CConst.eTABLE_SPEECH, iC, (int)Const.tblSPEECH.eI_UNIT_TYPE, -1);
+			string stKey = ANativePlugIn.CSVStr (Const.CConst.eTABLE_SPEECH, iC, (int)Const.tblSPEECH.eS_KEY);
 
 			if (string.Empty != stKey)
 			{
@@ -785,8 +785,8 @@ public class AResManager
 
 				tagSpeech kSpeech;
 				kSpeech.m_stKey = stKey;
-				kSpeech.m_iShowType = ANativePlugIn.CSVInt (Const.CConst.eTABLE_SPEECH, iC, 2, -1);
-				kSpeech.m_iLevelLimit = ANativePlugIn.CSVInt (Const.CConst.eTABLE_SPEECH, iC, 3, -1);
+				kSpeech.m_iShowType = ANativePlugIn.CSVInt (Const.CConst.eTABLE_SPEECH, iC, (int)Const.tblSPEECH.eI_SHOW_TYPE, -1);
+				kSpeech.m_iLevelLimit = ANativePlugIn.CSVInt (Const.CConst.eTABLE_SPEECH, iC, (int)Const.tblSPEECH.eI_LEVEL_LIMIT, -1);
 
 				// Slot is the unit type minus one. A raw 21 becomes 8 and lands in slot 7, and a
 				// raw 31 becomes 11 and lands in slot 10. This matches GetSpeech, which subtracts

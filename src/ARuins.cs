@@ -33,7 +33,7 @@ public class ARuins : MonoBehaviour
 		m_iRuinsNum1Base	= iRuinsNum;
 		m_iTrainUnitTarget	= ANativePlugIn.GetTrainUnit( iRuinsNum );
 		m_iUnitType			= ANativePlugIn.CSVInt( (int)ANativePlugIn.eCSV.UTYPE, m_iTrainUnitTarget, (int)ANativePlugIn.eUTYPE.TYPE );
-		m_stUnitKey			= ANativePlugIn.CSVStr( Const.CConst.eTABLE_UNIT, m_iTrainUnitTarget, 0 );
+		m_stUnitKey			= ANativePlugIn.CSVStr( Const.CConst.eTABLE_UNIT, m_iTrainUnitTarget, (int)Const.tblUNIT.eS_KEY );
 		m_iMaxUnitCounts	= ANativePlugIn.GetMaxUnitCount( iRuinsNum );
 		for( int i = 0; i < m_iEquipItemNums.Length; ++i )
 		{

@@ -340,9 +340,8 @@ public class ATutorial : MonoBehaviour{
 		AUI_Game.instance.m_kUI_FloorMenu.VSetActive(false);
 		Destroy(m_kObjEffectLux);
 
-		// Native action 6 is called with arguments 1 and 2 to match this step; its return value is
-		// not used.
-		ANativePlugIn.Action(6, 1, 2, IntPtr.Zero);
+		// A monster is summoned on ruins 1, floor 2, for this step; the return value is not used.
+		ANativePlugIn.Action((int)Const.ACTION.eSUMMON_MONSTER, 1, 2, IntPtr.Zero);
 		ShowText("TuMsg_11_1", 0f);
 		// m_iNextStep jumps straight to STEP_13_2, so the alarm click goes to Step_13_2 and steps
 		// 12_1 and 13_1 are skipped on this path.
@@ -652,9 +651,9 @@ public class ATutorial : MonoBehaviour{
 				if(m_iNextStep == STEP_8_1){
 					AFloor kScr = kPickObjectTransform.parent.GetComponent<AFloor>();
 					if( null != kScr && 1 == kScr.m_iRuinsNum1Base && 1 == kScr.m_iDepth1Base){
-						// Native action 14 returns the bundle amount for ruins 1 depth 1; zero or
+						// eCOLLECT_RESOURCE returns the bundle amount for ruins 1 depth 1; zero or
 						// less leaves the step at STEP_8_1.
-						int iResAmount = ANativePlugIn.Action( 14,  kScr.m_iRuinsNum1Base, kScr.m_iDepth1Base, IntPtr.Zero);
+						int iResAmount = ANativePlugIn.Action( (int)Const.ACTION.eCOLLECT_RESOURCE,  kScr.m_iRuinsNum1Base, kScr.m_iDepth1Base, IntPtr.Zero);
 						if( 0 < iResAmount ){
 							kScr.OnPickingResouceBundle(iResAmount);
 							Step_8_1();
@@ -679,9 +678,9 @@ public class ATutorial : MonoBehaviour{
 
 			}else if( Const.HashCode.eHASH_ITEM_BOX == iTag ){
 				AItemBox scr	=	kPickObjectTransform.GetComponent<AItemBox>();
-				// Native action 5 returns the item type; only a positive result removes the box,
+				// eREWARD_FLOOR_BATTLE returns the item type; only a positive result removes the box,
 				// and only at STEP_3_1 does it advance.
-				int iItemType = ANativePlugIn.Action( 5, scr.m_iRuinsNum, scr.m_iFloorNum, IntPtr.Zero); 
+				int iItemType = ANativePlugIn.Action( (int)Const.ACTION.eREWARD_FLOOR_BATTLE, scr.m_iRuinsNum, scr.m_iFloorNum, IntPtr.Zero); 
 
 				if(0 < iItemType ){
 					scr.Destroy();

@@ -3,5 +3,5 @@
 /// </summary>
 public enum ERuinsType
 {
-	HERO	= 2,
+	HERO	= Const.UNIT.eHERO,
 }
