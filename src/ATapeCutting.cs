@@ -78,11 +78,11 @@ public class ATapeCutting : MonoBehaviour
 		gameObject.SetActive(false);
 
 
-		if( ANativePlugIn.Action(0, iRuinsNum1Base
+		if( ANativePlugIn.Action((int)Const.ACTION.eCUT_TAPE, iRuinsNum1Base
 						, 1, (System.IntPtr)0) > 0 )
 		{
 			
-		}	// End if( ANativePlugIn.Action(0, iRuinsNum1Base, 1, (System.IntPtr)0) > 0 )
+		}	// End if( ANativePlugIn.Action((int)Const.ACTION.eCUT_TAPE, iRuinsNum1Base, 1, (System.IntPtr)0) > 0 )
 
 			
 		//=====================================================
@@ -160,7 +160,7 @@ public class ATapeCutting : MonoBehaviour
 		// Blocks a second fanfare while one is playing.
 		if(!m_bFanfareVisible)
 		{
-		if( ANativePlugIn.Action(0, iRuinsNum1Base
+		if( ANativePlugIn.Action((int)Const.ACTION.eCUT_TAPE, iRuinsNum1Base
 			, 0, (System.IntPtr)0) > 0 )
 		{
 			StartCoroutine( ShowFanfare(iRuinsNum1Base, iFloorNum) );

@@ -48,12 +48,12 @@ public class AUI_AchieveItem : MonoBehaviour {
 	}
 	public void OnClickRewardGet() {
 		// Only a positive result refreshes the game-wide reward-ready state.
-		if(ANativePlugIn.Action(19, m_iAchieveNum, 0, IntPtr.Zero) > 0) {
+		if(ANativePlugIn.Action((int)Const.ACTION.eREWARD_ACHIVEMENT, m_iAchieveNum, 0, IntPtr.Zero) > 0) {
 			AGameMain.instance.UpdateAchivementRewardReady();
 		}
 	}
 	public void Refresh() {
-		string strKey = ANativePlugIn.CSVStr(4, m_iAchieveNum, 0);
+		string strKey = ANativePlugIn.CSVStr(Const.CConst.eTABLE_ACHIEVEMENT, m_iAchieveNum, (int)Const.tblACHIEVEMENT.eS_KEY);
 		// The description text is looked up under the title key plus "_DESC", and the threshold
 		// fills its format slot.
 		string strDesc = strKey + "_DESC";
@@ -77,7 +77,7 @@ public class AUI_AchieveItem : MonoBehaviour {
 				NGUITools.SetActiveSelf(m_kLabelAllSuc.gameObject, false);
 				// With every tier earned, the description quotes the top tier's threshold.
 				if(i==2) {
-					iMax = ANativePlugIn.CSVInt(4, m_iAchieveNum, 2+i);
+					iMax = ANativePlugIn.CSVInt(Const.CConst.eTABLE_ACHIEVEMENT, m_iAchieveNum, (int)Const.tblACHIEVEMENT.eI_NEED_VALUE1 + i);
 					m_kLabelDesc.text = string.Format(AMainInstance.GetString(strDesc), iMax);
 				}
 				continue;
@@ -97,7 +97,7 @@ public class AUI_AchieveItem : MonoBehaviour {
 
 				// Table columns run per tier: thresholds at 2+i, cash at 5+i, experience at 8+i.
 				// For tier 1 these are columns 3, 6 and 9.
-				iMax = ANativePlugIn.CSVInt(4, m_iAchieveNum, 2+i);
+				iMax = ANativePlugIn.CSVInt(Const.CConst.eTABLE_ACHIEVEMENT, m_iAchieveNum, (int)Const.tblACHIEVEMENT.eI_NEED_VALUE1 + i);
 				// Reaching the threshold offers the claim in place of the bar. The tier's bit
 				// stays clear until the claim is accepted.
 				if(iAcc >= iMax) {
@@ -114,9 +114,9 @@ public class AUI_AchieveItem : MonoBehaviour {
 				}
 				m_kLabelDesc.text = string.Format(AMainInstance.GetString(strDesc), iMax);
 
-				int iReward = ANativePlugIn.CSVInt(4, m_iAchieveNum, 8+i);
+				int iReward = ANativePlugIn.CSVInt(Const.CConst.eTABLE_ACHIEVEMENT, m_iAchieveNum, (int)Const.tblACHIEVEMENT.eI_REWARD_EXP1 + i);
 				m_kLabelRewardExp.text = iReward.ToString();
-				iReward = ANativePlugIn.CSVInt(4, m_iAchieveNum, 5+i);
+				iReward = ANativePlugIn.CSVInt(Const.CConst.eTABLE_ACHIEVEMENT, m_iAchieveNum, (int)Const.tblACHIEVEMENT.eI_REWARD_GEM1 + i);
 				m_kLabelRewardCash.text = iReward.ToString();
 				return;
 			}

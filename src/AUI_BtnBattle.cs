@@ -33,7 +33,7 @@ public class AUI_BtnBattle : MonoBehaviour {
 			return;
 		}
 		// 올라오는중이 아니면 성공.
-		int iResult = ANativePlugIn.Action(9, kFloor.m_iRuinsNum1Base, kFloor.m_iDepth1Base, (System.IntPtr)m_kRuins.m_iRuinsNum1Base);
+		int iResult = ANativePlugIn.Action((int)Const.ACTION.eUNIT_TO_FLOOR, kFloor.m_iRuinsNum1Base, kFloor.m_iDepth1Base, (System.IntPtr)m_kRuins.m_iRuinsNum1Base);
 		// A negative result carries a packed ruins and floor number in its magnitude; -1 is the
 		// one code that is not decoded that way.
 		if (0 > iResult) {
@@ -114,13 +114,13 @@ public class AUI_BtnBattle : MonoBehaviour {
 			iSec = (int)kDuration.TotalSeconds;
 		}
 		if (m_kRuins.IsHero()) {
-			ANativePlugIn.Action(13, m_kRuins.m_iRuinsNum1Base, iSec, (System.IntPtr)0);
+			ANativePlugIn.Action((int)Const.ACTION.eUSE_CASH_TO_RECOVER, m_kRuins.m_iRuinsNum1Base, iSec, (System.IntPtr)0);
 		}
 		else {
-			int		iResult = ANativePlugIn.Action(11, m_kRuins.m_iRuinsNum1Base, iSec, (System.IntPtr)0);
-			if (-88 == iResult) {
+			int		iResult = ANativePlugIn.Action((int)Const.ACTION.eUSE_CASH_TO_TRAIN, m_kRuins.m_iRuinsNum1Base, iSec, (System.IntPtr)0);
+			if (ANativePlugIn.eRESULT_CASHLESS == iResult) {
 				// 인벤토리 부족.
-				AUI_Game.instance.Notice_CashCheck(-88, 0, 0, 0);
+				AUI_Game.instance.Notice_CashCheck(ANativePlugIn.eRESULT_CASHLESS, 0, 0, 0);
 			}
 			// A positive result counts as success and lets the tutorial advance; a negative one
 			// does not.

@@ -107,7 +107,7 @@ public struct tagUI_Top
 		m_kLabelUserExp = GameObject.Find("/UI/Top_Controls/Spt_UserLevel/Lbl_Exp").GetComponent<UILabel>();
 		
 		m_kBtnUserRank = GameObject.Find("/UI/Top_Controls/Spt_UserLevel").GetComponent<UIButton>();
-		EventDelegate kEvent = new EventDelegate((MonoBehaviour)kObjParent.GetComponent<AUI_Game>(), "OnClickGoogleRanking");
+		EventDelegate kEvent = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "OnClickGoogleRanking");
 		EventDelegate.Add(m_kBtnUserRank.onClick, kEvent);
 		
 		
@@ -219,7 +219,7 @@ public struct tagUI_Top
 		// 구글게임서비스(GameService)에 설정된  랭킹 리스트의 랭킹 조회 시 보여지는 소숫점 포함 다섯 자리의 숫자.
 		long	lRankValue = (iUserLevel - 1) * 100 + (int)(fCurExpNorm * 100.0f); 
 		
-		AUM_GameService.instance.UpdateLeaderBoard(0, lRankValue);
+		AUM_GameService.instance.UpdateLeaderBoard((int)AUM_GameService.eLeaderBoard.eLB_SCORE, lRankValue);
 	} // SetUserLevel()
 
 	public void Refresh() {

@@ -61,7 +61,7 @@ public class AUM_Ads {
                 Debug.Log(result.ToString());
 
                 if(result == ShowResult.Finished) {
-                    ANativePlugIn.Action(1, 3, iAmount, IntPtr.Zero);
+                    ANativePlugIn.Action((int)Const.ACTION.eADD_RESOURCE, ANativePlugIn.eCASH, iAmount, IntPtr.Zero);
                 }
             };
             Advertisement.Show(null, options);

@@ -35,7 +35,7 @@ public class AUM_GameService {
 		"lb_03", //eLB_GOLD                = 2, 
 		"lb_04",    //eLB_OIL                = 3, 
 	};
-    tagScore[]      m_kBoardScores  = new tagScore[(int)(4)];
+    tagScore[]      m_kBoardScores  = new tagScore[4];
 
     public void Awake() {
         m_iLoggedIn = PlayerPrefs.GetInt("GS_LOGIN");

@@ -98,7 +98,7 @@ public class	tagUI_FloorInfo : tagWND_BASE
 
 		// A negative cost from the native lookup means there is no further upgrade. The hire
 		// button is hidden and the icon and income labels keep their previous values.
-		m_iLevelUpCost	= ANativePlugIn.GetValue( 4, 
+		m_iLevelUpCost	= ANativePlugIn.GetValue( (int)Const.eValueType.eFLOOR_INFO, 
 													ref iRuinsNum, 
 													ref iFloorNum, 
 													ref iResourceIncomeValue, 

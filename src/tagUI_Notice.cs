@@ -21,7 +21,7 @@ public class tagUI_Notice : tagWND_BASE
     private GameObject kObjEventHandler;
 
     /// <summary>
-    /// Reset to true on every OkSet_CashCheck call; only type -88 clears it.
+    /// Reset to true on every OkSet_CashCheck call; only type eRESULT_CASHLESS clears it.
     /// </summary>
     public bool m_flagCloseWindow = true;
 
@@ -166,7 +166,7 @@ public class tagUI_Notice : tagWND_BASE
                             iTime += (iTrainingCount - 1) * AUI_Game.instance.m_kWND_UnitList.m_kComs[iValue - 1].m_kRuins.m_iTrainUnitTime;
                         }
 
-                        int iPrice = ANativePlugIn.Action(10, iTime); // 코인 합산 계산.
+                        int iPrice = ANativePlugIn.Action((int)Const.ACTION.eGET_NEED_CASH_COUNT, iTime); // 코인 합산 계산.
                         // A price under 6 completes at once via the success handler and returns
                         // before the dialog is shown, so no confirmation appears.
                         if (iPrice < 6)
@@ -271,7 +271,7 @@ public class tagUI_Notice : tagWND_BASE
                     m_kLabelBtnDesc.gameObject.SetActive(true);
                 }
                 break;
-            case -88:                
+            case ANativePlugIn.eRESULT_CASHLESS:
                 {
                     // This case alone leaves the flag false so the window stays open after OK.
                     m_flagCloseWindow = false;

@@ -263,7 +263,7 @@ public class tagWND_ArtefactInfo : tagWND_BASE
         NGUITools.SetActiveSelf(m_kBtnHealFinish.gameObject, false);
         NGUITools.SetActiveSelf(m_kLabelHPFull.gameObject, true);
 
-        int iTargetRuin = ANativePlugIn.Action(20, m_kScrRuins.m_iRuinsNum1Base,
+        int iTargetRuin = ANativePlugIn.Action((int)Const.ACTION.eGET_HERO_POSITON, m_kScrRuins.m_iRuinsNum1Base,
             0, (IntPtr)0);
 
         int iFloorNum = AGameMain.GetFloorNum(iTargetRuin);
@@ -466,7 +466,7 @@ public class tagWND_ArtefactInfo : tagWND_BASE
 
         string strUnitName;
 
-        strUnitName = ANativePlugIn.CSVStr(2, m_kScrRuins.m_iTrainUnitTarget, 6);
+        strUnitName = ANativePlugIn.CSVStr(Const.CConst.eTABLE_UNIT, m_kScrRuins.m_iTrainUnitTarget, (int)Const.tblUNIT.eS_MODEL_ID);
 
         m_kSprCharPic.spriteName = strUnitName + "_s";
 
@@ -518,10 +518,10 @@ public class tagWND_ArtefactInfo : tagWND_BASE
             iLevel = m_kScrRuins.GetLevel();
             iCount = i;
 
-            // Query 11 overwrites the refs: iType comes back as a resource type and iLevel as the
+            // eUNIT_TRAIN_RES overwrites the refs: iType comes back as a resource type and iLevel as the
             // amount needed. A non-positive amount means that cost entry is unused.
             ANativePlugIn.GetValue(
-                11,
+                (int)Const.eValueType.eUNIT_TRAIN_RES,
                 ref iType,
                 ref iLevel,
                 ref iCount,
@@ -543,12 +543,12 @@ public class tagWND_ArtefactInfo : tagWND_BASE
         }
         
         // iLevel and iCount here keep whatever the cost loop left in them. The values they hold
-        // after query 10 are not read afterwards.
+        // after eUNIT_TRAIN_INFO are not read afterwards.
         int iUnitType = m_kScrRuins.m_iUnitType;
 
         iType = m_kScrRuins.m_iRuinsNum1Base;
         ANativePlugIn.GetValue(
-            10,
+            (int)Const.eValueType.eUNIT_TRAIN_INFO,
             ref iType,
             ref iLevel,
             ref iCount,
@@ -788,7 +788,7 @@ public class tagWND_ArtefactInfo : tagWND_BASE
       int iCount = i;
 
       ANativePlugIn.GetValue(
-          11,
+          (int)Const.eValueType.eUNIT_TRAIN_RES,
           ref iType,
           ref iLevel,
           ref iCount,
@@ -825,10 +825,10 @@ public class tagWND_ArtefactInfo : tagWND_BASE
       // A hero sends the heal time left.
       tsQueTime = m_kEndTrainTime - System.DateTime.Now;
       int iRet =
-      ANativePlugIn.Action(13, m_kScrRuins.m_iRuinsNum1Base,
+      ANativePlugIn.Action((int)Const.ACTION.eUSE_CASH_TO_RECOVER, m_kScrRuins.m_iRuinsNum1Base,
                            (int)tsQueTime.TotalSeconds/*남은시간*/, (IntPtr)0);
       //실패
-      if (-88 == iRet)
+      if (ANativePlugIn.eRESULT_CASHLESS == iRet)
       {
         AUI_Game.instance.Notice_CashCheck(iRet, 0, 0, 0);
       }
@@ -838,11 +838,11 @@ public class tagWND_ArtefactInfo : tagWND_BASE
     else
     {
       int iRet = 
-      ANativePlugIn.Action(11, m_kScrRuins.m_iRuinsNum1Base,
+      ANativePlugIn.Action((int)Const.ACTION.eUSE_CASH_TO_TRAIN, m_kScrRuins.m_iRuinsNum1Base,
                            (int)tsQueTime.TotalSeconds/*남은시간*/, (IntPtr)0);
 
       //실패
-      if (-88 == iRet)
+      if (ANativePlugIn.eRESULT_CASHLESS == iRet)
       {
         AUI_Game.instance.Notice_CashCheck(iRet, 0, 0, 0);
       }

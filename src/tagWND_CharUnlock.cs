@@ -101,7 +101,7 @@ public class tagWND_CharUnlock : tagWND_BASE
 				int id = 0;
 				int val = 0;
 				int type = 0;
-				string stKey = ANativePlugIn.CSVStr( 2, m_kScrRuins.m_iTrainUnitTarget, 6);
+				string stKey = ANativePlugIn.CSVStr( Const.CConst.eTABLE_UNIT, m_kScrRuins.m_iTrainUnitTarget, (int)Const.tblUNIT.eS_MODEL_ID);
 				m_kSprCharPic.spriteName = stKey + "_s";
 				m_kLabelName.text = AMainInstance.GetString( stKey);
 				if (m_kScrRuins.IsHero() ) {
@@ -123,7 +123,7 @@ public class tagWND_CharUnlock : tagWND_BASE
 						id = m_kScrRuins.m_iRuinsNum1Base;
 						val = m_kScrRuins.GetLevel();
 						type = i;
-						ANativePlugIn.GetValue( 11, ref id, ref val, ref type);
+						ANativePlugIn.GetValue( (int)Const.eValueType.eUNIT_TRAIN_RES, ref id, ref val, ref type);
 						if( 0 < val)
 						{
 							NGUITools.SetActiveSelf( m_kSprCharResource[i].gameObject, true);
@@ -153,7 +153,7 @@ public class tagWND_CharUnlock : tagWND_BASE
 					// returns the amount and type returns the total unlock seconds that Refresh
 					// uses for the slider.
 					id = iRuinsNum;
-					ANativePlugIn.GetValue( 1, ref id, ref val, ref type);
+					ANativePlugIn.GetValue( (int)Const.eValueType.eRUIN_LEVEL_UP_COST, ref id, ref val, ref type);
 					m_iUnlockResType = id;
 					m_iUnlockResAmount = val;
 					m_iTotalUnlockTime = type;
@@ -240,7 +240,7 @@ public class tagWND_CharUnlock : tagWND_BASE
 		int iRuinsNum = m_kScrRuins.m_iRuinsNum1Base;
 		// A result of 0 or less is taken as a resource shortfall. Only the resource_1 slot gets
 		// the missing amount, and the other two slots are passed as 0.
-		int iRet = ANativePlugIn.Action( 3, iRuinsNum, 0);
+		int iRet = ANativePlugIn.Action( (int)Const.ACTION.eLEVEL_UP_RUINS, iRuinsNum, 0);
 		if( iRet > 0)
 		{}
 		else
@@ -299,17 +299,17 @@ public class tagWND_CharUnlock : tagWND_BASE
 	{
 		if( null == m_kScrRuins)	return;
 		System.TimeSpan span = m_kScrRuins.m_kTimeToOpen - System.DateTime.Now;
-		// Sends the remaining whole seconds to the native action. -88 is passed on to the
+		// Sends the remaining whole seconds to the core. eRESULT_CASHLESS is passed on to the
 		// cash-check notice, and any other non-positive result is ignored.
-		int iRet = ANativePlugIn.Action( 12, m_kScrRuins.m_iRuinsNum1Base, (int)span.TotalSeconds);
+		int iRet = ANativePlugIn.Action( (int)Const.ACTION.eUSE_CASH_TO_BUILD, m_kScrRuins.m_iRuinsNum1Base, (int)span.TotalSeconds);
 		if( iRet > 0)
 		{
 			Vhide();
 			AGameMain.instance.ScrollTo( m_kScrRuins.m_iRuinsNum1Base, 0.5f, 0.3f);
 		}
-		else if( -88 == iRet)
+		else if( ANativePlugIn.eRESULT_CASHLESS == iRet)
 		{
-			AUI_Game.instance.Notice_CashCheck( (int)iRet);
+			AUI_Game.instance.Notice_CashCheck( iRet);
 		}
 	}
 }

@@ -152,27 +152,27 @@ public class tagWND_ExpeditionResult : tagWND_BASE
         // row value of 3 at level 4, the text reads "12". If several columns are positive, their
         // numbers are joined with no separator.
         string sz = string.Empty;
-        int valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, (int)(iNum + 1), (int)ANativePlugIn.eCommon_db.AttSkill_Value, -1);
+        int valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, iNum + 1, (int)ANativePlugIn.eCommon_db.AttSkill_Value, -1);
         if (valueTemp > 0)
         {
             sz += (iSkillLevel * valueTemp).ToString();
         }
-        valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, (int)(iNum + 1), (int)ANativePlugIn.eCommon_db.DefSkill_Value, -1);
+        valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, iNum + 1, (int)ANativePlugIn.eCommon_db.DefSkill_Value, -1);
         if (valueTemp > 0)
         {
             sz += (iSkillLevel * valueTemp).ToString();
         }
-        valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, (int)(iNum + 1), (int)ANativePlugIn.eCommon_db.MaxHpSkill_Value, -1);
+        valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, iNum + 1, (int)ANativePlugIn.eCommon_db.MaxHpSkill_Value, -1);
         if (valueTemp > 0)
         {
             sz += (iSkillLevel * valueTemp).ToString();
         }
-        valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, (int)(iNum + 1), (int)ANativePlugIn.eCommon_db.CriSkill_Value, -1);
+        valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, iNum + 1, (int)ANativePlugIn.eCommon_db.CriSkill_Value, -1);
         if (valueTemp > 0)
         {
             sz += (iSkillLevel * valueTemp).ToString();
         }
-        valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, (int)(iNum + 1), (int)ANativePlugIn.eCommon_db.AvdSkill_Value, -1);
+        valueTemp = ANativePlugIn.CSVInt((int)ANativePlugIn.eTableIdx.Common_db, iNum + 1, (int)ANativePlugIn.eCommon_db.AvdSkill_Value, -1);
         if (valueTemp > 0)
         {
             sz += (iSkillLevel * valueTemp).ToString();

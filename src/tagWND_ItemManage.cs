@@ -282,19 +282,19 @@ public class tagWND_ItemManage : tagWND_BASE
 			m_kSptMetarial.spriteName = sItemIcon;
 			m_kLabelMetarialEa.text = "x " + iItemLv.ToString();
 
-            // GetValue(18) reads the stats for item iItemNum at the level passed in the third
+            // eITEM_INFO reads the stats for item iItemNum at the level passed in the third
             // argument. The first argument comes back as the value shown as HP, the second as the
             // value shown as ATK.
             int iATK_Old       = 0;
             int iDEF_Old       = iItemNum;
             int i_Old          = iItemLv;
-            ANativePlugIn.GetValue(18, ref iATK_Old, ref iDEF_Old, ref i_Old);
+            ANativePlugIn.GetValue((int)Const.eValueType.eITEM_INFO, ref iATK_Old, ref iDEF_Old, ref i_Old);
             int iOldAck = iATK_Old;
 			int iOldDef = iDEF_Old;
             int iATK_New = 0;
             int iDEF_New = iItemNum;
             int i_New    = iItemLv+1;
-            ANativePlugIn.GetValue(18, ref iATK_New, ref iDEF_New, ref i_New);
+            ANativePlugIn.GetValue((int)Const.eValueType.eITEM_INFO, ref iATK_New, ref iDEF_New, ref i_New);
             int iAck = iATK_New;
 			int iDef = iDEF_New;
             if (kRuins.IsHero())
@@ -387,13 +387,13 @@ public class tagWND_ItemManage : tagWND_BASE
 				NGUITools.SetActiveSelf( m_kSprRes[i].gameObject, false );
 			}
 
-            // GetValue(19) takes the item number, the current grade and the next level. It writes
+            // eITEM_UPGRADE_RES takes the item number, the current grade and the next level. It writes
             // the three resource costs back into these variables and returns the premium cash
             // price; 0 or less hides the premium button.
             iATK_Old = iItemNum;
             iDEF_Old = iItemLv;
             int iLevel = i_New;
-            int iTroopSlot = ANativePlugIn.GetValue( 19, ref iATK_Old, ref iDEF_Old, ref iLevel );
+            int iTroopSlot = ANativePlugIn.GetValue( (int)Const.eValueType.eITEM_UPGRADE_RES, ref iATK_Old, ref iDEF_Old, ref iLevel );
 
             if ( 0 < iATK_Old )
             {
@@ -463,7 +463,7 @@ public class tagWND_ItemManage : tagWND_BASE
 
 	            m_kObj_EquipSet.SetActive(false);
 	            m_kObj_BuySet.SetActive(true);
-                ((UILabel)m_kLabelItemHaveEa).gameObject.SetActive(false);
+                m_kLabelItemHaveEa.gameObject.SetActive(false);
 
 				// Fixed prices for hero items 25 to 28. Any other item number leaves the previous
 				// price text in place.
@@ -495,13 +495,13 @@ public class tagWND_ItemManage : tagWND_BASE
 					m_kObj_BuyHero.SetActive(false);
 				}
 
-                ((UILabel)m_kLabelItemHaveEa).gameObject.SetActive(true);
+                m_kLabelItemHaveEa.gameObject.SetActive(true);
 			}
             // Level 1 stats preview what the item gives once equipped.
             int iAck = 0;
             int iDef = iItemNum;
             int iLevel = 1;
-            ANativePlugIn.GetValue(18, ref iAck, ref iDef, ref iLevel);
+            ANativePlugIn.GetValue((int)Const.eValueType.eITEM_INFO, ref iAck, ref iDef, ref iLevel);
 			int iIdx = 0;
             if ( 0 < iDef )
             {
@@ -552,9 +552,9 @@ public class tagWND_ItemManage : tagWND_BASE
 		int iResult;
         if( 1 == iType )
         {
-            iResult = ANativePlugIn.Action(16, m_kRuins.m_iRuinsNum1Base, iItemNum);
-            // -88 from the plug-in is passed straight to Notice_CashCheck as the notice code.
-            if( -88 == iResult )
+            iResult = ANativePlugIn.Action((int)Const.ACTION.eUSE_CASH_TO_ITEM_UPGRADE, m_kRuins.m_iRuinsNum1Base, iItemNum);
+            // eRESULT_CASHLESS from the core is passed straight to Notice_CashCheck as the notice code.
+            if( ANativePlugIn.eRESULT_CASHLESS == iResult )
             {
 				AUI_Game.instance.Notice_CashCheck( iResult, 0, 0, 0 );
 			}
@@ -562,8 +562,8 @@ public class tagWND_ItemManage : tagWND_BASE
         }
         else
         {
-            iResult = ANativePlugIn.Action(15, m_kRuins.m_iRuinsNum1Base, iItemNum);
-            if (-88 == iResult)
+            iResult = ANativePlugIn.Action((int)Const.ACTION.eUPGRADE_ITEM, m_kRuins.m_iRuinsNum1Base, iItemNum);
+            if (ANativePlugIn.eRESULT_CASHLESS == iResult)
             {
                 AUI_Game.instance.Notice_CashCheck(iResult, 0, 0, 0);
             }
@@ -607,13 +607,13 @@ public class tagWND_ItemManage : tagWND_BASE
             int DEF_Old = iItemLevel;
             // The arguments are in a different order than in Show: the first comes back as the
             // value shown as HP, the second as ATK.
-            ANativePlugIn.GetValue(18, ref i, ref ATK_Old, ref DEF_Old);
+            ANativePlugIn.GetValue((int)Const.eValueType.eITEM_INFO, ref i, ref ATK_Old, ref DEF_Old);
             int iOldDef = i;
             int iOldAck = ATK_Old;
             i = 0;
             int ATK_New = iItemNum;
             int DEF_New = iItemLevel + 1;
-            ANativePlugIn.GetValue(18, ref i, ref ATK_New, ref DEF_New);
+            ANativePlugIn.GetValue((int)Const.eValueType.eITEM_INFO, ref i, ref ATK_New, ref DEF_New);
             int iDef = i;
             int iAck = ATK_New;
 
@@ -685,9 +685,9 @@ public class tagWND_ItemManage : tagWND_BASE
                 iItemLevel,
                 iItemLevel + 1
             };
-            // GetValue(19) overwrites iMetarials in place with the three resource costs, so the
+            // eITEM_UPGRADE_RES overwrites iMetarials in place with the three resource costs, so the
             // loop below compares costs, not the item inputs.
-            int result = ANativePlugIn.GetValue(19, ref iMetarials[0], ref iMetarials[1], ref iMetarials[2]);
+            int result = ANativePlugIn.GetValue((int)Const.eValueType.eITEM_UPGRADE_RES, ref iMetarials[0], ref iMetarials[1], ref iMetarials[2]);
 
 			string[] nam = new string[]
 			{
@@ -753,13 +753,13 @@ public class tagWND_ItemManage : tagWND_BASE
 
 
     /// <summary>
-    /// Action(22) buys m_iBuyEa copies of the slot's item. A positive result shows notice 9.
+    /// eBUY_EQUIP_ITEM buys m_iBuyEa copies of the slot's item. A positive result shows notice 9.
     /// Otherwise notice 8 is shown, except when the count is 0.
     /// </summary>
     public void BuyUnitItem()
     {
 		int iItemNum = m_kRuins.m_iEquipItemNums[ m_iItemSlotNum ];
-		int param = ANativePlugIn.Action(22, iItemNum, m_iBuyEa);
+		int param = ANativePlugIn.Action((int)Const.ACTION.eBUY_EQUIP_ITEM, iItemNum, m_iBuyEa);
         if( 0 < param )
         {
 			AUI_Game.instance.Notice_CashCheck( 9, 0, 0, 0 );

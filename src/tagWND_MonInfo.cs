@@ -46,15 +46,15 @@ public class tagWND_MonInfo : tagWND_BASE
 		StringBuilder	kSb = AMainInstance.ms_sbTemp;
 		kSb.Remove( 0, kSb.Length );
 
-		int		iRarity	= ANativePlugIn.CSVInt( 2, kScrChar.m_iCharNum, 2, -1 );
+		int		iUnitType	= ANativePlugIn.CSVInt( Const.CConst.eTABLE_UNIT, kScrChar.m_iCharNum, (int)Const.tblUNIT.eI_UNIT_TYPE, -1 );
 		int		iCurHp	= 0;
 		int		iMaxHp	= 0;
 		int		iAtk	= 0;
 		int		iNeedStamina	= 0;
 
 		// Health, attack and stamina are computed from the monster's ruins, depth, level and its
-		// rarity read from the CSV table, not from fields on the monster.
-		ACharManager.GetUnitInfo( kScrChar.m_iRuinsNum1Base, kScrChar.m_iDepth1Base, kScrChar.m_iLevel, iRarity, ref iCurHp, ref iMaxHp, ref iAtk, ref iNeedStamina );
+		// unit type read from the unit table, not from fields on the monster.
+		ACharManager.GetUnitInfo( kScrChar.m_iRuinsNum1Base, kScrChar.m_iDepth1Base, kScrChar.m_iLevel, iUnitType, ref iCurHp, ref iMaxHp, ref iAtk, ref iNeedStamina );
 
 		kSb.AppendFormat( "{0} / {1}", iCurHp, iMaxHp );
 		m_kLabelMonHp.text	= kSb.ToString();

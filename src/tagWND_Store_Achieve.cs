@@ -101,7 +101,7 @@ public class tagWND_Store : tagWND_BASE
 			int iID = iLv;
 			int iNeedGold = 0;
 			int iNeedHeart = 0;
-			int iRet = ANativePlugIn.GetValue(22, ref iID, ref iNeedGold, ref iNeedHeart, null);
+			int iRet = ANativePlugIn.GetValue((int)Const.eValueType.eVIP_DATA, ref iID, ref iNeedGold, ref iNeedHeart, null);
             // Levels 1 to 3 use a format without the heart value. Levels 4 and 5 add it.
             if (index < 3)
             {
@@ -121,7 +121,7 @@ public class tagWND_Store : tagWND_BASE
 		int iID = iVIPLevel;
 		int iNeedGold = 0;
 		int iNeedHeart = 0;
-		int iRet = ANativePlugIn.GetValue(22, ref iID, ref iNeedGold, ref iNeedHeart, null);
+		int iRet = ANativePlugIn.GetValue((int)Const.eValueType.eVIP_DATA, ref iID, ref iNeedGold, ref iNeedHeart, null);
 		// The value returned by the level-1 query is grouped into levels 0 to 5. For example, 300
 		// falls in 275 to 574, which is level 2.
 		if(iRet < 100)
@@ -152,7 +152,7 @@ public class tagWND_Store : tagWND_BASE
 		iID = iVIPLevel;
 		iNeedGold = 0;
 		iNeedHeart = 0;
-		iRet = ANativePlugIn.GetValue(22, ref iID, ref iNeedGold, ref iNeedHeart, null);
+		iRet = ANativePlugIn.GetValue((int)Const.eValueType.eVIP_DATA, ref iID, ref iNeedGold, ref iNeedHeart, null);
 		m_kLabelVIPLv.text = iVIPLevel.ToString();
 		
 		if(iVIPLevel < 5)
@@ -162,7 +162,7 @@ public class tagWND_Store : tagWND_BASE
 			iNeedHeart = 0;
 			// iID is passed by ref and is read back after the call as the target. If the call
 			// leaves iRet 300 and iID 575, the bar shows 0.52 and the label reads 300/575.
-			iRet = ANativePlugIn.GetValue(22, ref iID, ref iNeedGold, ref iNeedHeart, null);
+			iRet = ANativePlugIn.GetValue((int)Const.eValueType.eVIP_DATA, ref iID, ref iNeedGold, ref iNeedHeart, null);
 			m_kLabelRemindVIPDesc.text = string.Format(AMainInstance.GetString("UI_POP_VIP_DESC1"), (iID - iRet).ToString(), (iVIPLevel+1).ToString());
 			m_kBarRemindVIPExp.value = (float)iRet/(float)iID;
 			m_kLabelRemindVIPExp.text = iRet + "/" + iID;
@@ -172,7 +172,7 @@ public class tagWND_Store : tagWND_BASE
 			iID = iVIPLevel;
 			iNeedGold = 0;
 			iNeedHeart = 0;
-			iRet = ANativePlugIn.GetValue(22, ref iID, ref iNeedGold, ref iNeedHeart, null);
+			iRet = ANativePlugIn.GetValue((int)Const.eValueType.eVIP_DATA, ref iID, ref iNeedGold, ref iNeedHeart, null);
 			m_kLabelRemindVIPDesc.text =  AMainInstance.GetString("UI_POP_VIP_DESC2");
 			m_kBarRemindVIPExp.value = 1.0f;
 			m_kLabelRemindVIPExp.text = iRet + "/" + iID;
