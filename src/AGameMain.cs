@@ -277,7 +277,7 @@ public class AGameMain : MonoBehaviour
 		}
 		AUI_Game.instance.m_kUI_Bottom.SetGetAllResRer();
 		int iAway = 0;
-		AUI_Game.instance.m_kUI_Bottom.m_kCurExpeditionCount = ANativePlugIn.GetValue( (int)Const.eValueType.eEXPEDITION_INFO, ref iAway, ref iAway, ref iAway );
+		AUI_Game.instance.m_kUI_Bottom.m_iCurExpeditionCount = ANativePlugIn.GetValue( (int)Const.eValueType.eEXPEDITION_INFO, ref iAway, ref iAway, ref iAway );
 		AUI_Game.instance.m_kUI_Bottom.SetExpeditionAlarm();
 
 		UpdateAchivementRewardReady();

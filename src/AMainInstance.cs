@@ -151,7 +151,7 @@ public class AMainInstance : MonoBehaviour
 	}
 
 	/// <summary>Whole seconds left until kTime, 0 once it has passed.</summary>
-	public static int GetReaminTime( DateTime kTime )
+	public static int GetRemainTime( DateTime kTime )
 	{
 		return Math.Max( 0, (int)Math.Ceiling( ( kTime - DateTime.Now ).TotalSeconds ) );
 	}

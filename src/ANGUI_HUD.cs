@@ -50,17 +50,17 @@ public class ANGUI_HUD : MonoBehaviour {
 		mPos = mGameCam.WorldToViewportPoint(kTargetPos);
 
 		// Update the visibility state
-		bool kIsVisible;
+		bool bIsVisible;
 		if(null != m_kMeshRender) {
-			kIsVisible = m_kMeshRender.isVisible;
+			bIsVisible = m_kMeshRender.isVisible;
 		}
 		else {
 			InitTargetRender();
-			kIsVisible = mPos.z > 0f && mPos.x > 0f && mPos.x < 1f && mPos.y > 0f && mPos.y < 1f;
+			bIsVisible = mPos.z > 0f && mPos.x > 0f && mPos.x < 1f && mPos.y > 0f && mPos.y < 1f;
 		}
 
-		if (mVisible != kIsVisible) {
-			mVisible = kIsVisible;
+		if (mVisible != bIsVisible) {
+			mVisible = bIsVisible;
 
 			foreach(UIWidget widget in m_kWidgets){
 				widget.enabled = mVisible;

@@ -117,13 +117,13 @@ public class ATapeCutting : MonoBehaviour
 		
 		if(!bSkipADs)
 		{
-			long iPrev			= (uint)AMainInstance.ms_iADLastTime_2;
+			long lPrev			= (uint)AMainInstance.ms_iADLastTime_2;
 			// The last ad time is kept as two 32-bit halves, with _1 as the high word.
-			iPrev				|= ((long)AMainInstance.ms_iADLastTime_1 << 32);
+			lPrev				|= ((long)AMainInstance.ms_iADLastTime_1 << 32);
 			
-			long iNow			= System.DateTime.Now.Ticks ;
-			long iTime			= iNow-iPrev;
-			System.TimeSpan span= new System.TimeSpan(iTime);
+			long lNow			= System.DateTime.Now.Ticks ;
+			long lTime			= lNow-lPrev;
+			System.TimeSpan span= new System.TimeSpan(lTime);
 			
 			Debug.Log("spanValue.Minutes : " + (int)span.TotalMinutes);
 		

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 public class AUI_TextMessage : MonoBehaviour {
     public static List<AUI_TextMessage> m_kList = new List<AUI_TextMessage>();
-    public static int m_knCount;
-    public static float m_kXPos;
-    public static float m_kYPos;
+    public static int ms_iCount;
+    public static float ms_fXPos;
+    public static float ms_fYPos;
     public static Vector2 kTouchPos;
 
     TweenScale tweenscale;
@@ -21,7 +21,7 @@ public class AUI_TextMessage : MonoBehaviour {
         kTouchPos = Convert2DScreenPointToWorldPoint(kTouchPos);
 
         m_kList.Add(this);
-        m_knCount++;
+        ms_iCount++;
 
         UISprite    kSpr = GetComponentInChildren<UISprite>();
         UILabel     kLbl = GetComponentInChildren<UILabel>();
@@ -30,14 +30,14 @@ public class AUI_TextMessage : MonoBehaviour {
         Invoke("CountReset", 0.1f);
 
         if(m_kList.Count == 1) {
-            m_knCount = 0;
+            ms_iCount = 0;
 
-            m_kXPos = kTouchPos.x - 20f;
-            m_kYPos = kTouchPos.y + 100f;
+            ms_fXPos = kTouchPos.x - 20f;
+            ms_fYPos = kTouchPos.y + 100f;
         }
 
-        kTweenPosition.from = new Vector3(m_kXPos, m_kYPos + (m_knCount%5) * 50, 1f);
-        kTweenPosition.to = new Vector3(m_kXPos, m_kYPos + 50f + (m_knCount%5) * 50, 1f);
+        kTweenPosition.from = new Vector3(ms_fXPos, ms_fYPos + (ms_iCount%5) * 50, 1f);
+        kTweenPosition.to = new Vector3(ms_fXPos, ms_fYPos + 50f + (ms_iCount%5) * 50, 1f);
 
         kSpr.spriteName = AResManager.GetResourceIcon(iIconIndex);
 
@@ -64,7 +64,7 @@ public class AUI_TextMessage : MonoBehaviour {
     // 모든 재화에 대한 메시지 팝업
     public void SetScrollMessage(int iIconIndex, string stMessage, bool flagAllRes) {
         m_kList.Add(this);
-        m_knCount++;
+        ms_iCount++;
         UISprite    kSpr = GetComponentInChildren<UISprite>();
         UILabel     kLbl = GetComponentInChildren<UILabel>();
         TweenPosition kTweenPosition = GetComponent<TweenPosition>();
@@ -72,13 +72,13 @@ public class AUI_TextMessage : MonoBehaviour {
         Invoke("CountReset", 0.1f);
 
         if(m_kList.Count == 1) {
-            m_knCount = 0;
-            m_kXPos = -20f;
-            m_kYPos = 360f;
+            ms_iCount = 0;
+            ms_fXPos = -20f;
+            ms_fYPos = 360f;
         }
 
-        kTweenPosition.from = new Vector3(m_kXPos, m_kYPos + (m_knCount%5) * 50, 1f);
-        kTweenPosition.to = new Vector3(m_kXPos, m_kYPos + 50f + (m_knCount%5) * 50, 1f);
+        kTweenPosition.from = new Vector3(ms_fXPos, ms_fYPos + (ms_iCount%5) * 50, 1f);
+        kTweenPosition.to = new Vector3(ms_fXPos, ms_fYPos + 50f + (ms_iCount%5) * 50, 1f);
 
         kSpr.spriteName = AResManager.GetResourceIcon(iIconIndex);
 

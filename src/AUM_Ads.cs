@@ -39,10 +39,10 @@ public class AUM_Ads {
     public void Start() {
         SA_Singleton<UM_AdManager>.instance.Init();
         
-        GoogleMobileAd.addEventListener("on_interstitial_ad_loaded", OnInterstisialsLoaded);
-        GoogleMobileAd.addEventListener("on_interstitial_ad_opened", OnInterstisialsOpen);
-        GoogleMobileAd.addEventListener("on_interstitial_ad_closed", OnInterstisialsClosed);
-        GoogleMobileAd.addEventListener("on_interstitial_ad_failed_loading", OnInterstisialsFailed);
+        GoogleMobileAd.addEventListener("on_interstitial_ad_loaded", OnInterstitialLoaded);
+        GoogleMobileAd.addEventListener("on_interstitial_ad_opened", OnInterstitialOpen);
+        GoogleMobileAd.addEventListener("on_interstitial_ad_closed", OnInterstitialClosed);
+        GoogleMobileAd.addEventListener("on_interstitial_ad_failed_loading", OnInterstitialFailed);
     }
 
     public void OnDestroy() {
@@ -71,22 +71,22 @@ public class AUM_Ads {
     }
 
     /* GOOGLE ADS(ADMOB) */
-    void OnInterstisialsLoaded() {
+    void OnInterstitialLoaded() {
         m_eStep = eStep.eREADY;
 
         Debug.Log("ON_INTERSTITIAL_AD_LOADED");
     }
-    void OnInterstisialsOpen() {
+    void OnInterstitialOpen() {
         m_eStep = eStep.eNONE;
 
         Debug.Log("ON_INTERSTITIAL_AD_OPENED");
     }
-    void OnInterstisialsClosed() {
+    void OnInterstitialClosed() {
         LoadGoogleAds();
 
         Debug.Log("ON_INTERSTITIAL_AD_CLOSED");
     }
-    void OnInterstisialsFailed() {
+    void OnInterstitialFailed() {
         m_eStep = eStep.eNONE;
 
         Debug.Log("ON_INTERSTITIAL_AD_FAILED_LOADING");

@@ -47,14 +47,14 @@ public struct tagUI_Bottom
 
     UISprite m_kExpeditionAlarm;
 
-    public int m_kCurExpeditionCount;
+    public int m_iCurExpeditionCount;
 
     // public
     public void Init(GameObject kObjParent)
     {
         // Init must run before any other method: the lists and widget references stay null until
         // it does, and the lookups assume every named child exists in the scene.
-        m_kCurExpeditionCount = 0;
+        m_iCurExpeditionCount = 0;
 
         m_iNextDungeon = 0;
         m_iNextMonster = 0;
@@ -149,7 +149,7 @@ public struct tagUI_Bottom
 
     public void SetExpeditionAlarm()
     {      
-        if(m_kCurExpeditionCount > 0)
+        if(m_iCurExpeditionCount > 0)
             m_kExpeditionAlarm.gameObject.SetActive(true);
         else
             m_kExpeditionAlarm.gameObject.SetActive(false);

@@ -33,7 +33,7 @@ public class tagUI_Notice : tagWND_BASE
 
     UILabel    m_kLabelCash;
     UILabel    m_kLabelBtnDesc;
-    UIButton   m_kBtnChech;
+    UIButton   m_kBtnCheck;
     UIButton   m_kBtnClose;
     UILabel[]  m_kLabelResource = new UILabel[2];
 
@@ -51,7 +51,7 @@ public class tagUI_Notice : tagWND_BASE
         m_kLabelDesc = GameObject.Find("UI/Popup_Notice/Lbl_Content").GetComponent<UILabel>();
         m_kLabelCash = GameObject.Find("UI/Popup_Notice/Bg_OkSet/Btn_Ok/Lbl_Resource").GetComponent<UILabel>();
         m_kLabelBtnDesc = GameObject.Find("UI/Popup_Notice/Bg_OkSet/Btn_Ok/Lbl_Ok").GetComponent<UILabel>();
-        m_kBtnChech = GameObject.Find("UI/Popup_Notice/Bg_OkSet/Btn_Ok").GetComponent<UIButton>();
+        m_kBtnCheck = GameObject.Find("UI/Popup_Notice/Bg_OkSet/Btn_Ok").GetComponent<UIButton>();
         m_kBtnClose = GameObject.Find("UI/Popup_Notice/BtnClose").GetComponent<UIButton>();
 
         m_kLabelResource[0] = GameObject.Find("UI/Popup_Notice/Bg_OkSet/Lbl_Resource0").GetComponent<UILabel>();
@@ -73,7 +73,7 @@ public class tagUI_Notice : tagWND_BASE
         kEventOnClick.parameters[3].value = 0;
         m_kParam4 = kEventOnClick.parameters[3];
         
-        EventDelegate.Add(m_kBtnChech.onClick, kEventOnClick);
+        EventDelegate.Add(m_kBtnCheck.onClick, kEventOnClick);
 
         kEventOnClick = new EventDelegate(kObjEventHandler.GetComponent<AUI_Game>(), "ClickCloseSelfOnly");
         kEventOnClick.parameters[0] = new EventDelegate.Parameter();

@@ -12,7 +12,7 @@ public class tagUI_ResManage : tagWND_BASE
 
     private UILabel m_kLabelCash;
 
-    private UIButton m_kBtnChech;
+    private UIButton m_kBtnCheck;
 
     private UIButton m_kBtnClose;
 
@@ -46,7 +46,7 @@ public class tagUI_ResManage : tagWND_BASE
 
         this.m_kLabelCash = GameObject.Find("UI/Popup_ResManage/Bg_OkSet/Btn_Ok/Lbl_Resource").GetComponent<UILabel>();
 
-        this.m_kBtnChech = GameObject.Find("UI/Popup_ResManage/Bg_OkSet/Btn_Ok").GetComponent<UIButton>();
+        this.m_kBtnCheck = GameObject.Find("UI/Popup_ResManage/Bg_OkSet/Btn_Ok").GetComponent<UIButton>();
 
         this.m_kBtnClose = GameObject.Find("UI/Popup_ResManage/BtnClose").GetComponent<UIButton>();
 
@@ -84,7 +84,7 @@ public class tagUI_ResManage : tagWND_BASE
         kDelegate.parameters[1] = new EventDelegate.Parameter();
         kDelegate.parameters[1].value = 0; m_kParam2 = kDelegate.parameters[1];
 
-        EventDelegate.Add(this.m_kBtnChech.onClick, kDelegate);
+        EventDelegate.Add(this.m_kBtnCheck.onClick, kDelegate);
 
 
         kDelegate = new EventDelegate(kObjEventHandler.GetComponent<AUI_Game>(), "ClickCloseSelfOnly");

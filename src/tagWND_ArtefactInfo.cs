@@ -235,10 +235,10 @@ public class tagWND_ArtefactInfo : tagWND_BASE
 
       int iDefAttack = 0;
 
-      int iImageRes = 0;
+      int iTrainTime = 0;
       
       ACharManager.GetUnitInfo(iRuinsNum, 0, iLevel, m_kScrRuins.m_iUnitType,
-          ref iDefHP, ref iMaxHP, ref iDefAttack, ref iImageRes);
+          ref iDefHP, ref iMaxHP, ref iDefAttack, ref iTrainTime);
 
       int iTmpDefHP = 0;
       int iTmpMaxHP = 0;
@@ -247,7 +247,7 @@ public class tagWND_ArtefactInfo : tagWND_BASE
 
       // Asking for level 999 gives the value shown as the "(+n)" bonus next to the current max HP.
       ACharManager.GetUnitInfo(iRuinsNum, 0, 999, m_kScrRuins.m_iUnitType,
-          ref iTmpDefHP, ref iTmpMaxHP, ref iTmpDefAttack, ref iImageRes);
+          ref iTmpDefHP, ref iTmpMaxHP, ref iTmpDefAttack, ref iTrainTime);
       
       m_kLabelHp.text =
         string.Format("{0}(+{1})", iMaxHP, iTmpMaxHP);
@@ -559,11 +559,11 @@ public class tagWND_ArtefactInfo : tagWND_BASE
         //최대치일떈 아이템으로 증가된 값 안보이게 하고.
         int iDefAttack = 0;
 
-        int iImageRes = 0;
+        int iTrainTime = 0;
 
         ACharManager.GetUnitInfo(iRuinsNum, 0, iUnitLevel, iUnitType, 
                                  ref iDefHP, ref iMaxHP, ref iDefAttack,
-                                 ref iImageRes);
+                                 ref iTrainTime);
         
         int iTmpDefHP = 0;
         int iTmpMaxHP = 0;
@@ -572,7 +572,7 @@ public class tagWND_ArtefactInfo : tagWND_BASE
 
         ACharManager.GetUnitInfo(iRuinsNum, 0, 999, iUnitType,
             ref iTmpDefHP, ref iTmpMaxHP, ref iTmpDefAttack, 
-            ref iImageRes);
+            ref iTrainTime);
 
         //영웅.
         if (m_kScrRuins.IsHero())
@@ -708,10 +708,10 @@ public class tagWND_ArtefactInfo : tagWND_BASE
     int iMaxHP = 0;
     int iDefAttack = 0;
 
-    int iImageRes = 0;
+    int iTrainTime = 0;
 
     ACharManager.GetUnitInfo(iCurRuinsNum, 0, iLevel, iType,
-        ref iDefHP, ref iMaxHP, ref iDefAttack, ref iImageRes);
+        ref iDefHP, ref iMaxHP, ref iDefAttack, ref iTrainTime);
 
     //영웅.
     if (m_kScrRuins.IsHero())

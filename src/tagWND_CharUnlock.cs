@@ -137,15 +137,12 @@ public class tagWND_CharUnlock : tagWND_BASE
 					}
 				}
 				
-				int iHp = 0, iAtk = 0, iDef = 0, iType = 0;
-				ACharManager.GetUnitInfo( iRuinsNum, 0, 1, -1, ref iHp, ref iAtk, ref iDef, ref iType);
-				int hp = iHp;
-				// The attack label shows the value returned in iDef, not iAtk.
-				int atk = iDef;
-				m_kLabelHp.text = hp.ToString();
-				m_kLabelAtt.text = atk.ToString();
+				int iHp = 0, iMaxHp = 0, iAtk = 0, iTrainTime = 0;
+				ACharManager.GetUnitInfo( iRuinsNum, 0, 1, -1, ref iHp, ref iMaxHp, ref iAtk, ref iTrainTime);
+				m_kLabelHp.text = iHp.ToString();
+				m_kLabelAtt.text = iAtk.ToString();
 				
-				ACharManager.GetUnitInfo( iRuinsNum, 0, 999, -1, ref iHp, ref iAtk, ref iDef, ref iType);
+				ACharManager.GetUnitInfo( iRuinsNum, 0, 999, -1, ref iHp, ref iMaxHp, ref iAtk, ref iTrainTime);
 				
 				// 유닛 오픈 비용 계산
 				{
@@ -259,10 +256,10 @@ public class tagWND_CharUnlock : tagWND_BASE
 
 		if( m_kBtnFinish.gameObject.activeSelf)
 		{
-			int iReaminTime = AMainInstance.GetReaminTime(m_kScrRuins.m_kTimeToOpen);
+			int iRemainTime = AMainInstance.GetRemainTime(m_kScrRuins.m_kTimeToOpen);
 			// Fraction of unlock time left, so the bar empties as the unlock nears completion.
 			// m_iTotalUnlockTime comes from the GetValue call made in SetActive.
-			m_kSliderRemainedTime.value = (float)iReaminTime / (float)m_iTotalUnlockTime;
+			m_kSliderRemainedTime.value = (float)iRemainTime / (float)m_iTotalUnlockTime;
 			
 			System.TimeSpan	kSpan = m_kScrRuins.m_kTimeToOpen - System.DateTime.Now;
 			// Once the time runs out, the finish UI hides itself. The unlock button is not

@@ -74,22 +74,22 @@ public class tagWND_ExpeditionResult : tagWND_BASE
 		m_kBtnQuit = GameObject.Find("UI/Popup_ExpeditionResult/Spt_Case/BtnClose").GetComponent<UIButton>();
 
 		// The handler receives this window as its argument, so the parent closes only this popup.
-		EventDelegate kDelege = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "ClickCloseSelfOnlyExped");
-		kDelege.parameters[0] = new EventDelegate.Parameter();
-		kDelege.parameters[0].value = this;
-		EventDelegate.Add(m_kBtnQuit.onClick, kDelege);
+		EventDelegate kDelegate = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "ClickCloseSelfOnlyExped");
+		kDelegate.parameters[0] = new EventDelegate.Parameter();
+		kDelegate.parameters[0].value = this;
+		EventDelegate.Add(m_kBtnQuit.onClick, kDelegate);
 		
 		// The success and fail close buttons share one handler. Each passes its own set object so
 		// that only that set is closed.
-		kDelege = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "ClosedExpeditionEffect");
-		kDelege.parameters[0] = new EventDelegate.Parameter();
-		kDelege.parameters[0].value = m_kObjSucSet;
-		EventDelegate.Add(m_kBtnSucSetClose.onClick, kDelege);
+		kDelegate = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "ClosedExpeditionEffect");
+		kDelegate.parameters[0] = new EventDelegate.Parameter();
+		kDelegate.parameters[0].value = m_kObjSucSet;
+		EventDelegate.Add(m_kBtnSucSetClose.onClick, kDelegate);
 
-		kDelege = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "ClosedExpeditionEffect");
-		kDelege.parameters[0] = new EventDelegate.Parameter();
-		kDelege.parameters[0].value = m_kObjFailSet;
-		EventDelegate.Add(m_kBtnFailSetClose.onClick, kDelege);
+		kDelegate = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "ClosedExpeditionEffect");
+		kDelegate.parameters[0] = new EventDelegate.Parameter();
+		kDelegate.parameters[0].value = m_kObjFailSet;
+		EventDelegate.Add(m_kBtnFailSetClose.onClick, kDelegate);
 
 		return this;
     }

@@ -28,8 +28,8 @@ public class tagWND_ItemManage : tagWND_BASE
     public static UILabel   m_kLabelItemName;
     private UILabel         m_kLabelItemHaveEa;
     private UILabel[]       m_kLabelItemStat    = new UILabel[2];
-    private UISprite m_kSptMetarial;
-    private UILabel m_kLabelMetarialEa;
+    private UISprite m_kSptMaterial;
+    private UILabel m_kLabelMaterialEa;
     private UISprite[]      m_kSprRes           = new UISprite[3];
     private UILabel[]       m_kLabelRes         = new UILabel[3];
     private UIButton        m_kUpgradeBtnOk;
@@ -97,8 +97,8 @@ public class tagWND_ItemManage : tagWND_BASE
 		m_kLabelItemStat[0] = (GameObject.Find("UI/Popup_ItemManage/All_Set/Spt_ItemStatBG/Lbl_ItemStat0")).GetComponent<UILabel>();
 		m_kLabelItemStat[1] = (GameObject.Find("UI/Popup_ItemManage/All_Set/Spt_ItemStatBG/Lbl_ItemStat1")).GetComponent<UILabel>();
 
-		m_kSptMetarial = (GameObject.Find("UI/Popup_ItemManage/Upgrade_Set/Spt_Item/Spt_ItemImg")).GetComponent<UISprite>();
-		m_kLabelMetarialEa = (GameObject.Find("UI/Popup_ItemManage/Upgrade_Set/Lbl_ItemEa")).GetComponent<UILabel>();
+		m_kSptMaterial = (GameObject.Find("UI/Popup_ItemManage/Upgrade_Set/Spt_Item/Spt_ItemImg")).GetComponent<UISprite>();
+		m_kLabelMaterialEa = (GameObject.Find("UI/Popup_ItemManage/Upgrade_Set/Lbl_ItemEa")).GetComponent<UILabel>();
 		m_kSprRes[0] = (GameObject.Find("UI/Popup_ItemManage/Upgrade_Set/Spt_Resource0")).GetComponent<UISprite>();
 		m_kSprRes[1] = (GameObject.Find("UI/Popup_ItemManage/Upgrade_Set/Spt_Resource1")).GetComponent<UISprite>();
 		m_kSprRes[2] = (GameObject.Find("UI/Popup_ItemManage/Upgrade_Set/Spt_Resource2")).GetComponent<UISprite>();
@@ -189,7 +189,7 @@ public class tagWND_ItemManage : tagWND_BASE
         if( 0 < iItemLv )
         {
             iNeedItemNum = iItemLv;
-            m_kLabelMetarialEa.text = ("x " + iItemLv.ToString());
+            m_kLabelMaterialEa.text = ("x " + iItemLv.ToString());
         }
 
         bool bEnoughMaterial = ( iNeedItemNum <= AGameMain.instance.m_iInvenItemCounts[iItemNum] );
@@ -242,8 +242,8 @@ public class tagWND_ItemManage : tagWND_BASE
                     NGUITools.SetActive(m_kLabelUpgradeDesc.gameObject, !m_kRuins.IsHero());
                     // The value shown in the description is five times m_iRuinsNum1Base. For
                     // example, a base of 3 shows 15.
-                    int iUpgradeVaule = m_kRuins.m_iRuinsNum1Base * 5;
-                    m_kLabelUpgradeDesc.text = string.Format(AMainInstance.GetString("UI_POP_ITEMUDDESC"), iUpgradeVaule);
+                    int iUpgradeValue = m_kRuins.m_iRuinsNum1Base * 5;
+                    m_kLabelUpgradeDesc.text = string.Format(AMainInstance.GetString("UI_POP_ITEMUDDESC"), iUpgradeValue);
                 }
 
 				m_kObj_BuySet.SetActive(false);
@@ -279,8 +279,8 @@ public class tagWND_ItemManage : tagWND_BASE
                 }
             }
 
-			m_kSptMetarial.spriteName = sItemIcon;
-			m_kLabelMetarialEa.text = "x " + iItemLv.ToString();
+			m_kSptMaterial.spriteName = sItemIcon;
+			m_kLabelMaterialEa.text = "x " + iItemLv.ToString();
 
             // eITEM_INFO reads the stats for item iItemNum at the level passed in the third
             // argument. The first argument comes back as the value shown as HP, the second as the
@@ -393,7 +393,7 @@ public class tagWND_ItemManage : tagWND_BASE
             iATK_Old = iItemNum;
             iDEF_Old = iItemLv;
             int iLevel = i_New;
-            int iTroopSlot = ANativePlugIn.GetValue( (int)Const.eValueType.eITEM_UPGRADE_RES, ref iATK_Old, ref iDEF_Old, ref iLevel );
+            int iCashPrice = ANativePlugIn.GetValue( (int)Const.eValueType.eITEM_UPGRADE_RES, ref iATK_Old, ref iDEF_Old, ref iLevel );
 
             if ( 0 < iATK_Old )
             {
@@ -440,10 +440,10 @@ public class tagWND_ItemManage : tagWND_BASE
                 }
             }
 
-            if( 0 < iTroopSlot )
+            if( 0 < iCashPrice )
             {
                 NGUITools.SetActiveSelf( m_kUpgrade100BtnOk.gameObject, true );
-                m_kLabel100Cash.text = iTroopSlot.ToString();
+                m_kLabel100Cash.text = iCashPrice.ToString();
             }
             else
             {
@@ -484,8 +484,8 @@ public class tagWND_ItemManage : tagWND_BASE
 	            if (m_kObj_EquipSet.activeSelf)
                 {
                     NGUITools.SetActive(m_kLabelEquipDesc.gameObject, !m_kRuins.IsHero());
-                    int iUpgradeVaule = m_kRuins.m_iRuinsNum1Base * 5;
-                    m_kLabelEquipDesc.text = string.Format(AMainInstance.GetString("UI_POP_EQUIPDESC"), iUpgradeVaule);
+                    int iUpgradeValue = m_kRuins.m_iRuinsNum1Base * 5;
+                    m_kLabelEquipDesc.text = string.Format(AMainInstance.GetString("UI_POP_EQUIPDESC"), iUpgradeValue);
 					m_kObj_BuySet.SetActive(false);
 	            }
 				else
@@ -678,18 +678,18 @@ public class tagWND_ItemManage : tagWND_BASE
 		{
             // For example, a cost of 800 with 500 in stock gives a shortfall of 300, and a stock
             // of 1000 gives 0.
-            int[] Rst = new int[ 3 ] ;
-            int[] iMetarials = new int[]
+            int[] iShortfall = new int[ 3 ] ;
+            int[] iMaterials = new int[]
             {
                 iItemNum,
                 iItemLevel,
                 iItemLevel + 1
             };
-            // eITEM_UPGRADE_RES overwrites iMetarials in place with the three resource costs, so the
+            // eITEM_UPGRADE_RES overwrites iMaterials in place with the three resource costs, so the
             // loop below compares costs, not the item inputs.
-            int result = ANativePlugIn.GetValue((int)Const.eValueType.eITEM_UPGRADE_RES, ref iMetarials[0], ref iMetarials[1], ref iMetarials[2]);
+            int result = ANativePlugIn.GetValue((int)Const.eValueType.eITEM_UPGRADE_RES, ref iMaterials[0], ref iMaterials[1], ref iMaterials[2]);
 
-			string[] nam = new string[]
+			string[] stResNames = new string[]
 			{
 				"money",
 				"resource_0",
@@ -698,18 +698,18 @@ public class tagWND_ItemManage : tagWND_BASE
 
             for (int i = 0; i < 3; i++)
             {
-                if (iMetarials[i] > AGameMain.instance.m_iCurRes[i])
+                if (iMaterials[i] > AGameMain.instance.m_iCurRes[i])
                 {
-                    Rst[i] = (iMetarials[i] - AGameMain.instance.m_iCurRes[i]);
+                    iShortfall[i] = (iMaterials[i] - AGameMain.instance.m_iCurRes[i]);
                 }
                 else
                 {
-                    Rst[i] = 0;
+                    iShortfall[i] = 0;
                 }
             }
 
             AUI_Game.instance.m_kUI_RuinsMenu.m_kObjRoot.SetActive(false);
-            AUI_Game.instance.m_kWND_Resles.Show(nam, Rst, iType);
+            AUI_Game.instance.m_kWND_Resles.Show(stResNames, iShortfall, iType);
 		}
 		AUI_Game.instance.m_kUI_RuinsMenu.RefreshItemStatus();
 		base.Vhide();
@@ -759,8 +759,8 @@ public class tagWND_ItemManage : tagWND_BASE
     public void BuyUnitItem()
     {
 		int iItemNum = m_kRuins.m_iEquipItemNums[ m_iItemSlotNum ];
-		int param = ANativePlugIn.Action((int)Const.ACTION.eBUY_EQUIP_ITEM, iItemNum, m_iBuyEa);
-        if( 0 < param )
+		int iBought = ANativePlugIn.Action((int)Const.ACTION.eBUY_EQUIP_ITEM, iItemNum, m_iBuyEa);
+        if( 0 < iBought )
         {
 			AUI_Game.instance.Notice_CashCheck( 9, 0, 0, 0 );
         }

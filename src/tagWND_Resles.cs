@@ -35,18 +35,18 @@ public class tagWND_Resles : tagWND_BASE
 		m_kBtnOK = GameObject.Find("UI/Popup_Resless/Btn_Ok").GetComponent<UIButton>();
         m_kBtnQuit = GameObject.Find("UI/Popup_Resless/BtnClose").GetComponent<UIButton>();
 
-		EventDelegate kDelege = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "onClickReslessOK");
+		EventDelegate kDelegate = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "onClickReslessOK");
 		// The parameter object is kept so that Show can change the type passed to onClickReslessOK
 		// later. The value set here is only the type held at Init.
 		m_kParam = new EventDelegate.Parameter();
-		kDelege.parameters[0] = m_kParam;
-        kDelege.parameters[0].value = m_iType;
-        EventDelegate.Add(m_kBtnOK.onClick, kDelege);
+		kDelegate.parameters[0] = m_kParam;
+        kDelegate.parameters[0].value = m_iType;
+        EventDelegate.Add(m_kBtnOK.onClick, kDelegate);
 
-		kDelege = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "ClickCloseSelfOnly");
-		kDelege.parameters[0] = new EventDelegate.Parameter();
-		kDelege.parameters[0].value = this;
-		EventDelegate.Add(m_kBtnQuit.onClick, kDelege);
+		kDelegate = new EventDelegate(kObjParent.GetComponent<AUI_Game>(), "ClickCloseSelfOnly");
+		kDelegate.parameters[0] = new EventDelegate.Parameter();
+		kDelegate.parameters[0].value = this;
+		EventDelegate.Add(m_kBtnQuit.onClick, kDelegate);
 
         m_kLabelOKCash = GameObject.Find("UI/Popup_Resless/Btn_Ok/Lbl_Resource").GetComponent<UILabel>();
 

@@ -16,7 +16,7 @@ public class tagWND_Store : tagWND_BASE
 	UILabel m_kLabelVIPEffect;
 	UIButton m_kBtnAd;
 
-	private AUI_GameStoreItem[] m_kStoreItmes;
+	private AUI_GameStoreItem[] m_kStoreItems;
 	
 	int m_iVIPLevel;
 	public tagWND_BASE Init(GameObject kObjParent)
@@ -58,7 +58,7 @@ public class tagWND_Store : tagWND_BASE
 		m_kBtnStoreItem[3] = GameObject.Find("UI/Popup_Store/Btn_StoreBtn4").GetComponent<UIButton>();
 		m_kBtnStoreItem[4] = GameObject.Find("UI/Popup_Store/Btn_StoreBtn5").GetComponent<UIButton>();
 
-		m_kStoreItmes = new AUI_GameStoreItem[eITEM_COUNT];
+		m_kStoreItems = new AUI_GameStoreItem[eITEM_COUNT];
 		for(int i=0; i<eITEM_COUNT; i++)
 		{
 			AUI_GameStoreItem kValue = m_kBtnStoreItem[i].GetComponent<AUI_GameStoreItem>();
@@ -67,7 +67,7 @@ public class tagWND_Store : tagWND_BASE
 				kValue = m_kBtnStoreItem[i].gameObject.AddComponent<AUI_GameStoreItem>();
 			}
 			
-			m_kStoreItmes[i] = kValue;
+			m_kStoreItems[i] = kValue;
 			
 			// The item receives i + 1, but the click handler receives the slot index i.
 			kValue.Init(i+1);
@@ -87,8 +87,8 @@ public class tagWND_Store : tagWND_BASE
 	{
         Debug.Log("iAmount : " + iAmount);
         Debug.Log("szPrice : " + szPrice);
-		m_kStoreItmes[iNum].m_kLblAmount.text = iAmount.ToString();	//Bullet
-		m_kStoreItmes[iNum].m_kLblPrice.text = szPrice;	//price
+		m_kStoreItems[iNum].m_kLblAmount.text = iAmount.ToString();	//Bullet
+		m_kStoreItems[iNum].m_kLblPrice.text = szPrice;	//price
 	}
 	
 	public void onChangeValueVIPDesc(int index)
