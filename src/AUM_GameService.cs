@@ -187,8 +187,7 @@ public class AUM_GameService {
             return 0;
         }
 
-        long lScore = SA_Singleton<UM_GameServiceManager>.instance.GetCurrentPlayerScore(m_stLeaderBoardIds[iBoardNum]);
-        return lScore;
+        return SA_Singleton<UM_GameServiceManager>.instance.GetCurrentPlayerScore(m_stLeaderBoardIds[iBoardNum]);
     }
 
     public long GetLeaderBoardRank(int iBoardNum) {
@@ -200,8 +199,7 @@ public class AUM_GameService {
             return -1;
         }
 
-        long lRank = SA_Singleton<UM_GameServiceManager>.instance.GetCurrentPlayerRank(m_stLeaderBoardIds[iBoardNum]);
-        return lRank;
+        return SA_Singleton<UM_GameServiceManager>.instance.GetCurrentPlayerRank(m_stLeaderBoardIds[iBoardNum]);
     }
 
     //업적, 미션, 도전과제

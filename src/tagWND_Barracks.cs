@@ -198,40 +198,38 @@ public class tagWND_Barracks : tagWND_BASE
 
 		for( int i = 0; i < 7; i++)
 		{
-			int index = i;
 			// A slot with no create-amount label is treated as a hero slot and shows HP in the
 			// else-if branch further down.
-			if( null != m_kLabelCharCreateAmounts[index])
+			if( null != m_kLabelCharCreateAmounts[i])
 			{
 				int iTrained = m_kComs[i].m_kRuins.m_iTrainedUnitCount;
 				if( iTrained > 0)
 				{
-					NGUITools.SetActiveSelf( m_kLabelCharAmounts[index].gameObject, true);
+					NGUITools.SetActiveSelf( m_kLabelCharAmounts[i].gameObject, true);
 
 					int iMaxUnit = m_kComs[i].m_kRuins.GetMaxUnitCount();
-					int iCurrentUnit = iTrained;
-					m_kLabelCharAmounts[index].text = string.Format( "{0}/{1}", iCurrentUnit, iMaxUnit);
+					m_kLabelCharAmounts[i].text = string.Format( "{0}/{1}", iTrained, iMaxUnit);
 				}
 				else
-					NGUITools.SetActiveSelf( m_kLabelCharAmounts[index].gameObject, false);
+					NGUITools.SetActiveSelf( m_kLabelCharAmounts[i].gameObject, false);
 				
 				int iTraining = m_kComs[i].m_kRuins.m_iTrainingUnitCount;
 				if( iTraining > 0)
 				{
-					if( false == m_kLabelCharCreateAmounts[index].gameObject.activeSelf)
+					if( false == m_kLabelCharCreateAmounts[i].gameObject.activeSelf)
 					{
-						NGUITools.SetActiveSelf( m_kLabelCharCreateAmounts[index].gameObject, true);
-						NGUITools.SetActiveSelf( m_kBarCharCreateHP[index].gameObject, true);
-						if( null != m_kBtnFinishs[index])
-							NGUITools.SetActiveSelf( m_kBtnFinishs[index].gameObject, true);
+						NGUITools.SetActiveSelf( m_kLabelCharCreateAmounts[i].gameObject, true);
+						NGUITools.SetActiveSelf( m_kBarCharCreateHP[i].gameObject, true);
+						if( null != m_kBtnFinishs[i])
+							NGUITools.SetActiveSelf( m_kBtnFinishs[i].gameObject, true);
 					}
-					m_kLabelCharCreateAmounts[index].text = string.Format( "+{0}", iTraining);
+					m_kLabelCharCreateAmounts[i].text = string.Format( "+{0}", iTraining);
 
 					// The bar tracks only the unit currently in training. Example: with
 					// m_iTrainUnitTime 60 and 15 s left, 1 - 15/60 gives 0.75.
 					System.TimeSpan kTime = m_kComs[i].m_kRuins.m_kEndTrainTime - System.DateTime.Now;
 					int iSec = (int)kTime.TotalSeconds;
-					m_kBarCharCreateHP[index].value = 1.0f - (float)(kTime.TotalSeconds / (float)m_kComs[i].m_kRuins.m_iTrainUnitTime);
+					m_kBarCharCreateHP[i].value = 1.0f - (float)(kTime.TotalSeconds / (float)m_kComs[i].m_kRuins.m_iTrainUnitTime);
 					
 					// Each queued unit after the first adds a full unit time to the remaining
 					// seconds. Example: 3 in training, 15 s left and 60 s per unit gives 15 + 2*60
@@ -247,21 +245,21 @@ public class tagWND_Barracks : tagWND_BASE
 				}
 				else
 				{
-					NGUITools.SetActiveSelf( m_kLabelCharCreateAmounts[index].gameObject, false);
-					NGUITools.SetActiveSelf( m_kBarCharCreateHP[index].gameObject, false);
-					if( null != m_kBtnFinishs[index])
-						NGUITools.SetActiveSelf( m_kBtnFinishs[index].gameObject, false);
+					NGUITools.SetActiveSelf( m_kLabelCharCreateAmounts[i].gameObject, false);
+					NGUITools.SetActiveSelf( m_kBarCharCreateHP[i].gameObject, false);
+					if( null != m_kBtnFinishs[i])
+						NGUITools.SetActiveSelf( m_kBtnFinishs[i].gameObject, false);
 				}
 			}
 			else if( m_kComs[i].m_kRuins.m_iCompletedKm > 0)
 			{
-				if( false == m_kBarCharCreateHP[index].gameObject.activeSelf)
+				if( false == m_kBarCharCreateHP[i].gameObject.activeSelf)
 				{
-					NGUITools.SetActiveSelf( m_kBarCharCreateHP[index].gameObject, true);
+					NGUITools.SetActiveSelf( m_kBarCharCreateHP[i].gameObject, true);
 				}
 				// Hero HP ratio. This is a float division, so an m_iHeroMaxHP of 0 yields NaN or
 				// Infinity, not an exception.
-				m_kBarCharCreateHP[index].value = (float)m_kComs[i].m_kRuins.m_iHeroCurHP / (float)m_kComs[i].m_kRuins.m_iHeroMaxHP;
+				m_kBarCharCreateHP[i].value = (float)m_kComs[i].m_kRuins.m_iHeroCurHP / (float)m_kComs[i].m_kRuins.m_iHeroMaxHP;
 			}
 		}
 	}

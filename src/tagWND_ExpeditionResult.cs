@@ -264,19 +264,17 @@ public class tagWND_ExpeditionResult : tagWND_BASE
             int iAtt = iItemNum;
             int iDef = 1;
             ANativePlugIn.GetValue((int)ANativePlugIn.eTableIdx.Servants_db, ref iHp, ref iAtt, ref iDef, null);
-            int valueHP = iHp;
-            int valueAtk = iAtt;
-            if (valueAtk > 0)
+            if (iAtt > 0)
             {
-                m_kLabelItemDesc.text = string.Format("{0} {1}", AMainInstance.GetString("UI_POP_ACK"), valueAtk);
+                m_kLabelItemDesc.text = string.Format("{0} {1}", AMainInstance.GetString("UI_POP_ACK"), iAtt);
 				// The line break is added only when an HP line will follow the attack line.
-				if (valueHP > 0)
+				if (iHp > 0)
 					m_kLabelItemDesc.text += "\n";
             }
 
-			if (valueHP > 0)
+			if (iHp > 0)
 			{
-	            m_kLabelItemDesc.text += string.Format("{0} {1}", AMainInstance.GetString("UI_POP_HP"), valueHP);
+	            m_kLabelItemDesc.text += string.Format("{0} {1}", AMainInstance.GetString("UI_POP_HP"), iHp);
 			}
 		}
     }	
