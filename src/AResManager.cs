@@ -152,8 +152,7 @@ public class AResManager
 
 	public static string GetEquipItemIcon (int iItemNum)
 	{
-		string stSpriteName = ANativePlugIn.CSVStr (Const.CConst.eTABLE_ITEM, iItemNum, (int)Const.tblITEM.eS_KEY);
-		return stSpriteName;
+		return ANativePlugIn.CSVStr (Const.CConst.eTABLE_ITEM, iItemNum, (int)Const.tblITEM.eS_KEY);
 	}
 	#endregion
 
@@ -256,8 +255,7 @@ public class AResManager
 			return null;
 		}
 		
-		GameObject kMom = Object.Instantiate (m_kPFResBundle [iResType, iStep]) as GameObject;
-		return kMom;
+		return Object.Instantiate (m_kPFResBundle [iResType, iStep]) as GameObject;
 	}
 
 	public GameObject GetFloorPrefab (int iZeroBaseIndex, int iRuinsNum)
@@ -463,8 +461,7 @@ public class AResManager
 		// Lamp positions sit in consecutive columns starting at eI_LAMP_POS0, one per offset.
 		int iBaseIndex = (int)Const.tblFLOOR.eI_LAMP_POS0 + iOffset;
 		
-		int iRetNum = ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsNum); 
-		return iRetNum;
+		return ANativePlugIn.CSVInt (Const.CConst.eTABLE_UNDERGROUND, iDepth1Base - 1,  iBaseIndex, iRuinsNum);
 	}
 	#endregion
 

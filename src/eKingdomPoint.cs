@@ -1,7 +1,7 @@
 /// <summary>
-/// Which resource an outside service's points are added to: tapjoy points become cash (index 3).
+/// Which resource an outside service's points are added to: tapjoy points become cash.
 /// </summary>
 public enum eKingdomPoint
 {
-	tapjoy = 3,
+	tapjoy = ANativePlugIn.eCASH,
 }
